@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.RichEdit;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
+
+namespace GALMENIX
+{
+    /// <summary>
+    /// TestWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class TestWindow : Window
+    {
+        /// <summary>
+        /// One CCWindow instance is created with this window and reused by every click on the
+        /// button.
+        /// </summary>
+        internal CCWindow bcWindow = new CCWindow();
+
+        public TestWindow()
+        {
+            InitializeComponent();
+            // The callback is wired in the constructor so that it is set before CCWindow can first
+            // be shown.
+            bcWindow.insertCC = insertCC;
+        }
+
+        internal void insertCC(string ccType, string ccValue)
+        {
+            System.Windows.Forms.MessageBox.Show(ccValue);
+            Document doc = richEditControl1.Document;
+            DocumentRange range = doc.Selection;
+        }
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void ccClick(object sender, RoutedEventArgs e)
+        {
+            // Show is modeless, so both windows stay usable.
+            bcWindow.Show();
+        }
+    }
+}

@@ -1,0 +1,557 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime.InteropServices;
+using ClassLibraryString;
+using DataModule;
+using NaturalReaderModel;
+using System.Text;
+using System.Windows.Forms;
+using TTSClass;
+
+namespace GALMENIX
+{
+	/// <summary>
+	/// LayoutKind.Auto lets the runtime order fields, so this class cannot be passed to native code
+	/// by layout.
+	/// </summary>
+	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+	public class ClsTTS
+	{
+		internal virtual void voiceendsub(bool isAuto)
+		{
+			// The handler is copied to a local so a concurrent unsubscribe cannot null it between
+			// the check and the call.
+			var evt2 = VoiceEnd;
+			if (evt2 != null) evt2.Invoke(isAuto);
+		}
+
+		internal virtual void voicehighlightsub(int startpos, int length)
+		{
+			var evt2 = VoiceHighLight;
+			if (evt2 == null) return ;
+			try
+			{
+				// Substring throws when the reported range falls outside newtxt, and the catch
+				// then drops this highlight without raising the event.
+				var txt = newtxt.Substring(startpos, length);
+
+				// With no replacements, engine offsets already match the original text.
+				if (pos.Count==0)
+				{
+					evt2.Invoke(startpos, length);
+				}
+				else
+				{
+					var b = false;
+					{
+						var withBlock = pos;
+						foreach (var p in withBlock)
+						{
+							// A spoken word that lies wholly inside a replacement highlights the
+							// whole source word. For example, "Dr" replaced by "Doctor" at 0 turns
+							// a highlight of (0, 6) into (0, 2).
+							if (startpos >= p.replacePos && startpos + length <= p.replacePos + p.replaceWord.Length)
+							{
+								evt2.Invoke(p.sourcePos, p.sourceWord.Length);
+								b = true;
+								break;
+							}
+						}
+					}
+					if (!b)
+					{
+						int hg = 0;
+						{
+							var withBlock1 = pos;
+							foreach (NaturalReaderModel.PEManager.ReplacePosition p in withBlock1)
+							{
+								// Every replacement that ends at or before the word shifts it by
+								// the length difference. For example, in "Dr Smith" with "Dr"
+								// replaced by "Doctor", "Smith" sits at 7 in newtxt and maps back
+								// to 7 - 4 = 3.
+								if (startpos >= p.replacePos + p.replaceWord.Length) hg += p.replaceWord.Length - p.sourceWord.Length;
+							}
+						}
+						evt2.Invoke(startpos - hg, length);
+					}
+				}
+
+
+			}
+			catch (Exception)
+			{
+			}
+
+		}
+
+		internal virtual string normolize(string sen)
+		{
+			string w = sen;
+			w = ClassLibraryString.ClsString.SharedInstance().getNormalizeStr(w);
+			// The UTF-8 round trip turns unpaired surrogates into U+FFFD.
+			byte[] uu = System.Text.Encoding.UTF8.GetBytes(w);
+			string kk = System.Text.Encoding.UTF8.GetString(uu);
+			// Each CR or LF becomes one space, so line breaks keep their length. A CRLF becomes
+			// two spaces.
+			var n = kk.Replace("\r", " ");
+			n = n.Replace("\n", " ");
+			return n;
+		}
+
+		public virtual byte[] HexStringToBytes(string hexString)
+		{
+			// With an odd length the last character is ignored. A non-hex pair makes
+			// Convert.ToByte throw FormatException.
+			var bytes = new byte[hexString.Length / 2];
+			int i =0;
+			for (; i < bytes.Length; i++)
+			{
+				string b = hexString.Substring(i * 2, 2);
+				bytes[i] = System.Convert.ToByte(b, 16);
+			}
+
+			return bytes;
+		}
+
+		internal virtual void voicestartsub()
+		{
+		}
+
+		private int qu = 0;
+
+		internal virtual int ti
+		{
+			get {
+				return qu;
+			}
+			set {
+				qu = value;
+			}
+		}
+
+		private List<TTSClass.clsTTS.VoiceItem> qv;
+
+		internal virtual List<TTSClass.clsTTS.VoiceItem> vitem
+		{
+			get {
+				return qv;
+			}
+			set {
+				qv = value;
+			}
+		}
+
+		private List<NaturalReaderModel.PEManager.ReplacePosition> qw = new List<NaturalReaderModel.PEManager.ReplacePosition>();
+
+		internal virtual List<NaturalReaderModel.PEManager.ReplacePosition> pos
+		{
+			get {
+				return qw;
+			}
+			set {
+				qw = value;
+			}
+		}
+
+		private int qx = 0;
+
+		internal virtual int posindex
+		{
+			get {
+				return qx;
+			}
+			set {
+				qx = value;
+			}
+		}
+
+		private int qy = 0;
+
+		internal virtual int g_Pianyi
+		{
+			get {
+				return qy;
+			}
+			set {
+				qy = value;
+			}
+		}
+
+		private string qz = "";
+
+		internal virtual string oldtxt
+		{
+			get {
+				return qz;
+			}
+			set {
+				qz = value;
+			}
+		}
+
+		private string ra = "";
+
+		internal virtual string newtxt
+		{
+			get {
+				return ra;
+			}
+			set {
+				ra = value;
+			}
+		}
+
+		public struct Voice
+		{
+			internal readonly string id;
+			internal readonly string description;
+			internal readonly string name;
+			internal readonly string shortshowname;
+			internal readonly string fullshowname;
+			internal readonly string showname;
+			internal readonly string vendor;
+			internal readonly string age;
+			internal readonly string gender;
+			internal readonly string language;
+			internal readonly bool? isnetvoice;
+			internal readonly int? key;
+			private SpeechLib.SpObjectToken rg;
+
+			internal SpeechLib.SpObjectToken _spToken
+			{
+				get {
+					return rg;
+				}
+				set {
+					rg = value;
+				}
+			}
+
+
+
+			public Voice(string aid, string adescription, string aname, string ashortshowname, string afullshowname, string ashowname, string avendor, string aage, string agender, string alanguage, bool? aisnetvoice, int? akey, SpeechLib.SpObjectToken a_spToken)
+			{
+				id = aid;
+				description = adescription;
+				name = aname;
+				shortshowname = ashortshowname;
+				fullshowname = afullshowname;
+				showname = ashowname;
+				vendor = avendor;
+				age = aage;
+				gender = agender;
+				language = alanguage;
+				isnetvoice = aisnetvoice;
+				key = akey;
+
+				rg = a_spToken;
+
+			}
+		}
+		public enum Status
+		{
+			Speaking=0,
+			Pausing=1,
+			Loading=2,
+			Ready=3
+		}
+
+		internal virtual Action VoiceStart 
+		{
+			get {
+				return qm;
+			}
+			set {
+				qm = value;
+			}
+		}
+		private	Action qm;
+
+		internal virtual Action<bool> VoiceEnd
+		{
+			get {
+				return qn;
+			}
+			set {
+				qn = value;
+			}
+		}
+		private	Action<bool> qn;
+
+		internal virtual Action VoiceChange
+		{
+			get {
+				return qo;
+			}
+			set {
+				qo = value;
+			}
+		}
+		private	Action qo;
+
+		internal virtual Action VoicePause
+		{
+			get {
+				return qp;
+			}
+			set {
+				qp = value;
+			}
+		}
+		private	Action qp;
+
+		internal virtual Action VoiceResume
+		{
+			get {
+				return qq;
+			}
+			set {
+				qq = value;
+			}
+		}
+		private	Action qq;
+
+		internal virtual Action<int, int> VoiceHighLight
+		{
+			get {
+				return qr;
+			}
+			set {
+				qr = value;
+			}
+		}
+		private	Action<int, int> qr;
+
+		internal virtual Action VoicePrepare
+		{
+			get {
+				return qs;
+			}
+			set {
+				qs = value;
+			}
+		}
+		private	Action qs;
+
+
+
+		internal virtual TTSClass.clsTTS oVoice
+		{
+			get {
+				return qt;
+			}
+			set {
+				qt = value;
+			}
+		}
+		private	TTSClass.clsTTS qt;
+
+		internal ClsTTS()
+		{
+			oVoice = new clsTTS();
+
+
+			// A null voice list becomes an empty list, so index lookups never see null.
+			vitem = oVoice.Voices(true, 1)?.ToList() ?? new List<clsTTS.VoiceItem>();
+			oVoice.VoiceEnd += voiceendsub;
+			oVoice.VoiceHighLight += voicehighlightsub;
+
+			oVoice.VoiceStart += voicestartsub;
+		}
+
+		/// <summary>
+		/// newtxt and pos are not updated here, so any highlights use the state from the last
+		/// three-argument BeginSpeak.
+		/// </summary>
+		internal virtual void BeginSpeak(string txt, int speaker, int rate, string filname, TTSFormatType format)
+		{
+			try
+			{
+				txt = PEManager.SharedInstance().replacePEditorWord(txt);
+				// XML markup in the text is enabled only for the PRO and GOLDBASIC versions.
+				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_PRO || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_GOLDBASIC)
+				{
+					oVoice.IsSupportXml = true;
+				}
+				else
+				{
+					oVoice.IsSupportXml = false;
+				}
+				oVoice.Voices(true);
+				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+
+			}
+			catch (Exception ex)
+			{
+				Debug.Print(ex.Message);
+			}
+		}
+
+		internal virtual void BeginSpeak(string txt, int speaker, int rate)
+		{
+			try
+			{
+				oldtxt = txt;
+				string w = txt;
+				w = PEManager.SharedInstance().replacePEditorWord(w);
+				newtxt = w;
+
+				// pos is built from the original text and newtxt from the replaced text. Highlight
+				// mapping relies on both describing the same replacements.
+				pos = PEManager.SharedInstance().replacePEditorSentence(oldtxt);
+
+
+				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_PRO || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_GOLDBASIC)
+				{
+					oVoice.IsSupportXml = true;
+				}
+				else
+				{
+					oVoice.IsSupportXml = false;
+				}
+				oVoice.Voices(true);
+				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
+				// Pumps pending window messages before speaking, so UI handlers can run at this
+				// point.
+				System.Windows.Forms.Application.DoEvents();
+				oVoice.BeginSpeak(normolize(w), key, rate, null, "SAFT22kHz16BitMono");
+
+			}
+			catch (Exception ex)
+			{
+				Debug.Print(ex.Message);
+			}
+		}
+
+		/// <summary>
+		/// The format argument is not read. The AudioFormat setting alone decides the output
+		/// format.
+		/// </summary>
+		internal virtual string convertfam(TTSFormatType format)
+		{
+			return SettingsRepository.sharedInstance.AudioFormat;
+		}
+
+		public struct TTSFormatType
+		{
+			private string rb;
+			internal string fileFormat
+			{
+				get {
+					return rb;
+				}
+				set {
+					rb = value;
+				}
+			}
+			private short? rc;
+			internal short? sample
+			{
+				get {
+					return rc;
+				}
+				set {
+					rc = value;
+				}
+			}
+			private short? rd;
+			internal short? channels
+			{
+				get {
+					return rd;
+				}
+				set {
+					rd = value;
+				}
+			}
+			private short? re;
+			internal short? bit
+			{
+				get {
+					return re;
+				}
+				set {
+					re = value;
+				}
+			}
+			private short? rf;
+			internal short? Kbps
+			{
+				get {
+					return rf;
+				}
+				set {
+					rf = value;
+				}
+			}
+
+			public TTSFormatType(string afileFormat, short? asample, short? achannels, short? abit, short? aKbps)
+			{
+				rb = afileFormat;
+				rc = asample;
+				rd = achannels;
+				re = abit;
+				rf = aKbps;
+			}
+		}
+
+		internal virtual void Speak______filname__format(string txt, int speaker, int rate, string filname, TTSFormatType format)
+		{
+			try
+			{
+				txt = PEManager.SharedInstance().replacePEditorWord(txt);
+				oVoice.Voices(true);
+				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
+				System.Windows.Forms.Application.DoEvents();
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+
+			}
+			catch (Exception ex)
+			{
+				Debug.Print(ex.Message);
+			}
+		}
+
+		internal virtual void Speak(string txt, int speaker, int rate)
+		{
+			try
+			{
+				txt = PEManager.SharedInstance().replacePEditorWord(txt);
+				oVoice.Voices(true);
+				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
+				oVoice.Speak(normolize(txt), key, rate, null, null);
+			}
+			catch (Exception ex)
+			{
+				Debug.Print(ex.Message);
+			}
+		}
+
+		internal virtual void Stop()
+		{
+			oVoice.EndSpeak();
+		}
+
+		internal virtual void Pause()
+		{
+			oVoice.PauseSpeak();
+			// VoicePause is invoked without a null check, so a handler must be assigned before
+			// Pause is called.
+			VoicePause.Invoke();
+		}
+
+		internal virtual void Resume()
+		{
+			oVoice.ResumeSpeak();
+			// VoiceResume is invoked without a null check, so a handler must be assigned before
+			// Resume is called.
+			VoiceResume.Invoke();
+
+		}
+
+	}
+}

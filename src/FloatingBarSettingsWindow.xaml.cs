@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+
+namespace GALMENIX
+{
+    /// <summary>
+    /// Interaction logic for FloatingBarSettingsWindow.xaml
+    /// </summary>
+    public partial class FloatingBarSettingsWindow : Window
+    {
+
+        public FloatingBarSettingsWindow()
+        {
+            InitializeComponent();
+
+            this.DataContext = new SettingsWindowViewModel();
+             SpeakerModeComb.Items.Add("Offline Voices");
+            SpeakerModeComb.Items.Add("Online Voices");
+        }
+
+        internal virtual void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            
+
+            if (SettingsRepository.sharedInstance.IsOffline)
+                SpeakerModeComb.SelectedIndex = 0;//offline
+            else
+                SpeakerModeComb.SelectedIndex=1;//online
+
+            if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1)
+            {
+
+                SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+                settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+
+                //offlinereader
+                try
+                {
+                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+                }
+                catch (Exception exc)
+                {
+                    SettingsRepository.sharedInstance.Reader = "0";
+                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex =0;
+                }
+                
+                floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+                floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+
+            }
+            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+        }
+
+        internal virtual void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingwindow = this;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)floatingwindow.DataContext;
+
+            FloatingBar floatingbar = (FloatingBar)floatingwindow.Owner;
+
+            MainWindow wind = (MainWindow)floatingbar.Owner;
+
+            MainWindowViewModel wview = (MainWindowViewModel)wind.DataContext;
+
+            wview.SpeakerVM.IsOfflineVoice = settingsViewModel.IsOfflineVoice;
+
+                if (settingsViewModel.IsOfflineVoice)
+                {
+                    wview.SpeakerVM.SpeakerIndex = OfflineSpeakerComb.SelectedIndex;
+                    wview.SpeakerVM.SpeakerName = OfflineSpeakerComb.SelectedItem.ToString();
+
+                    List<string> speakerlist = (List<string>)OfflineSpeakerComb.Tag;
+                    wview.SpeakerVM.SpeakerLang = speakerlist[OfflineSpeakerComb.SelectedIndex];
+                 }
+                 else
+                 {
+                        wview.SpeakerVM.SpeakerIndex = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex];
+                        wview.SpeakerVM.SpeakerName = settingsViewModel.OnlineSpeakerList[OnlineSpeakerComb.SelectedIndex];
+
+                        wview.SpeakerVM.SpeakerLang = settingsViewModel.LanguageList[OnlineLangComb.SelectedIndex];
+
+                 }
+ 
+                SettingsRepository.sharedInstance.IsOffline = settingsViewModel.IsOfflineVoice;
+                SettingsRepository.sharedInstance.Reader = OfflineSpeakerComb.SelectedIndex.ToString();//offline
+                SettingsRepository.sharedInstance.OnLineLangIndex = OnlineLangComb.SelectedIndex.ToString();
+                SettingsRepository.sharedInstance.OnLineVoiceIndex = OnlineSpeakerComb.SelectedIndex.ToString();
+
+
+
+                SettingsRepository.sharedInstance.OnLinekey = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
+
+                SettingsRepository.sharedInstance.Speed = settingsViewModel.Speed.ToString();
+                wind.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+
+            settingsViewModel.SpeakerConfirmCommand.Execute(null);
+            floatingwindow.Close();
+        }
+
+        internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+            floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+            floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+
+            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+
+            floatingBarSettingsWindow.Close();
+        }
+        internal virtual void SpeakerModeComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            if (floatingBarSettingsWindow.SpeakerModeComb.SelectedIndex == 0)//offline
+                settingsWindow.IsOfflineVoice = true;
+            else
+                settingsWindow.IsOfflineVoice = false;
+ 
+
+        }
+
+        internal virtual void OnlineLangComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+
+            settingsWindow.ChangeSpeakersWithLangIndex(floatingBarSettingsWindow.OnlineLangComb.SelectedIndex);
+            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = 0;
+        }
+
+        internal virtual void OnlineSpeakerComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+
+        }
+
+
+
+        internal virtual void SpeedComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+
+            String speedString = floatingBarSettingsWindow.SpeedComb.SelectedItem.ToString();
+
+
+
+
+            settingsWindow.Speed = Convert.ToInt32(speedString);
+
+        }
+
+        internal virtual void Grid_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
+            if (e.LeftButton == MouseButtonState.Pressed)
+                floatingBarSettingsWindow.DragMove();
+        }
+
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.CodeDom.Compiler;
+using SpeakerLib;
+using LaunchWindow;
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections;
+
+namespace GALMENIX.View
+{
+    public partial class DocumentListView
+    {
+        internal virtual void ListBoxMouseDouleClick(object sender, System.EventArgs e)
+        {
+
+            ListBoxItem item = (ListBoxItem)sender;
+            if (item.DataContext is DocumentViewModel)
+            {
+                DocumentViewModel vo = (DocumentViewModel)item.DataContext;
+                vo.OpenDocumentCommand.Execute(null);
+            } else
+            {
+                CaptureDocumentViewModel vo = (CaptureDocumentViewModel)item.DataContext;
+                vo.OpenDocumentCommand.Execute(null);
+            }
+
+
+           
+        }
+        public DocumentListView()
+        {
+            this.InitializeComponent();
+        }
+
+        internal virtual void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ListBox box = (ListBox)sender;
+            ItemCollection items = box.Items;
+            if (items != null)
+            {
+                IEnumerator enumerator = ((IEnumerable)items).GetEnumerator();
+                if (enumerator != null)
+                {
+                    try
+                    {
+                        while (enumerator.MoveNext())
+                        {
+                            object item = enumerator.Current;
+                            if( item is DocumentViewModel)
+                            {
+                                DocumentViewModel vo = (DocumentViewModel)item;
+                                if (vo.DocumentSelected == true)
+                                {
+                                    vo.DocumentSelected = false;
+                                }
+                            } else
+                            {
+                                CaptureDocumentViewModel vo = (CaptureDocumentViewModel)item;
+                                if (vo.FolderSelected == true)
+                                {
+                                    vo.FolderSelected = false;
+                                }
+                            }
+                           
+                           
+                        }
+                    }
+                    finally
+                    {
+                        System.IDisposable disposable = enumerator as System.IDisposable;
+                        if (disposable != null)
+                        {
+                            disposable.Dispose();
+                        }
+                    }
+                }
+            }
+
+            if (((ListBox)sender).SelectedItem != null)
+            {
+                if (((ListBox)sender).SelectedItem is DocumentViewModel)
+                {
+                    DocumentViewModel vo = (DocumentViewModel)((ListBox)sender).SelectedItem;
+                    vo.DocumentSelected = true;
+                }
+                else
+                {
+                    CaptureDocumentViewModel vo = (CaptureDocumentViewModel)((ListBox)sender).SelectedItem;
+                    vo.FolderSelected = true;
+                }
+
+
+
+            }
+        }
+    }
+}

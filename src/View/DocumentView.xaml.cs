@@ -1,0 +1,16 @@
+namespace GALMENIX.View
+{
+    using SpeakerLib;
+    using LaunchWindow;
+    using System.CodeDom.Compiler;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    public partial class DocumentView
+    {
+        public DocumentView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GALMENIX
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class WebRepository
+    {
+    }
+
+}
