@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TTSClass;
 using System.Windows;
+using Swift;
 
 namespace GALMENIX
 {
@@ -221,7 +222,7 @@ namespace GALMENIX
         internal void OnSpeakerConfirm(nint e)
         {
             if (SpeakerConfirmEvent != null)
-                SpeakerConfirmEvent(this, new MyEventArgs(e));
+                SpeakerConfirmEvent(this, new MyEventArgs((IntPtr)e));
         }
         public event EventHandler<MyEventArgs> SpeakerConfirmEvent;
     }

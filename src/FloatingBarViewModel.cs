@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Swift;
 
 namespace GALMENIX
 {
@@ -32,6 +33,42 @@ namespace GALMENIX
             NVoice.BufferingStart = delegateneedwait;
             NVoice.BufferingFinish = delegatestartplay;
             NVoice.PlayWithIndex = delegatestartplayindex;
+
+            // Limited Words!
+            MAXLimitedLetters = 8000;
+            // The first run allows 15000 highlighted characters before the upgrade prompt, and
+            // later runs allow 8000. The counter starts at 0.
+            FirstLimitedLetters = 15000;
+            nowLetters = 0;
+
+            // check whether first time app runs
+            // value "0" means first running and value "1" means already ran app
+            firstrun = SettingsRepository.sharedInstance.getXMLvalue("Run", "0");
+            // The stored value is read before "1" is written, so firstrun stays "0" for this whole
+            // instance on the very first launch. Swapping the two lines would end the first-run
+            // allowance at once.
+            SettingsRepository.sharedInstance.setXMLvalue("Run", "1");
+        }
+
+        internal int MAXLimitedLetters;
+        internal int FirstLimitedLetters;
+        internal string firstrun { get; set; }
+        public int nowLetters { get; set; }
+
+        /// <summary>
+        /// True once the characters read reach the cap for this run. Any firstrun value other than
+        /// "0" uses the lower cap.
+        /// </summary>
+        internal bool getLimitedResult()
+        {
+            if (firstrun == "0")
+            {
+                return nowLetters >= FirstLimitedLetters;
+            }
+            else
+            {
+                return nowLetters >= MAXLimitedLetters;
+            }
         }
 
 
@@ -85,10 +122,31 @@ namespace GALMENIX
                 IsPlayShow = true;
         }
         internal ClsTTS Tvoice { get; set; }
+        /// <summary>
+        /// Called by the engine for each highlighted span. The length is added before the check, so
+        /// the span that reaches the cap is not highlighted. For example, with the cap at 8000 and
+        /// 7995 already read, a 6-character word makes 8001. That pauses playback, shows the
+        /// ReadLimited upgrade window and resets the count.
+        /// </summary>
         internal void delegatehighlight(int startpos, int length)
         {
-            RTBExVM.StartPos = startpos;
-            RTBExVM.Length = length;
+            nowLetters = nowLetters + length;
+            if (getLimitedResult())
+            {
+                object obj = new object();
+                PauseVoice(obj);
+                // Throws if the application's main window is not a MainWindow.
+                MainWindow mainwin = (MainWindow)System.Windows.Application.Current.MainWindow;
+                mainwin.ShowConfigureWindow(ClsUtils.Upgrade.ReadLimited);
+                // Resetting the count lets reading continue for another full allowance after the
+                // prompt.
+                nowLetters = 0;
+            }
+            else
+            {
+                RTBExVM.StartPos = startpos;
+                RTBExVM.Length = length;
+            }
         }
 
         internal ClsOnline NVoice { get; set; }
@@ -196,7 +254,7 @@ namespace GALMENIX
             co.SetSimplyControl(simlycontrol);
             co.SetBackImagePath(System.Windows.Forms.Application.StartupPath + "/res/convert/");
             // Only versions 2 and 3 set the XML flag true; every other value sets it false.
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == 3 || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == 2)
+            if ((int)ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == 3 || (int)ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == 2)
                 co.SetIsSupportXml(true);
             else
                 co.SetIsSupportXml(false);

@@ -399,7 +399,7 @@ namespace GALMENIX
         void OnSpeakerConfirm(int e)
         {
             EventHandler<MyEventArgs> handler = this.SpeakerConfirmEvent;
-            if (null != handler) handler(this, new MyEventArgs(e));
+            if (null != handler) handler(this, new MyEventArgs((IntPtr)e));
         }
         public event System.EventHandler<MyEventArgs> SpeakerConfirmEvent;
     }

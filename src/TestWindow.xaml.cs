@@ -28,7 +28,7 @@ namespace GALMENIX
         internal void insertCC(string ccType, string ccValue)
         {
             System.Windows.Forms.MessageBox.Show(ccValue);
-            Document doc = richEditControl1.Document;
+            DevExpress.XtraRichEdit.API.Native.Document doc = richEditControl1.Document;
             DocumentRange range = doc.Selection;
         }
         private void btnClose_Click(object sender, RoutedEventArgs e)
