@@ -11,9 +11,10 @@ namespace eBdb.EpubReader
     {
         private readonly EpubBook book;
 
+        /// <summary>Faults of the book's structure (a missing navigation document, say) don't stop the reading.</summary>
         public Epub(string epubPath)
         {
-            book = VersOne.Epub.EpubReader.ReadBook(epubPath);
+            book = VersOne.Epub.EpubReader.ReadBook(epubPath, VersOne.Epub.Options.EpubReaderOptionsPreset.IGNORE_ALL_ERRORS);
         }
 
         /// <summary>The text of the chapters in reading order: one line a paragraph, tags dropped, entities decoded.</summary>
