@@ -8,12 +8,17 @@ namespace OpenNLP.Tools.SentenceDetect
 {
     public class MaximumEntropySentenceDetector
     {
-        /// <summary>The sentences of the text, each trimmed.</summary>
+        /// <summary>
+        /// The sentences of the text, each trimmed. A line break ends a sentence for the splitter in any case, so it
+        /// is given one line at a time: its time grows with the square of the length of what it is given.
+        /// </summary>
         public virtual string[] SentenceDetect(string input)
         {
             List<string> sentences = new List<string>();
-            foreach (string s in Segmenter.Segment(input ?? "", Language.English, false))
-                if (s.Trim() != "") sentences.Add(s.Trim());
+            foreach (string line in (input ?? "").Split('\n'))
+                if (line.Trim() != "")
+                    foreach (string s in Segmenter.Segment(line, Language.English, false))
+                        if (s.Trim() != "") sentences.Add(s.Trim());
             return sentences.ToArray();
         }
 
