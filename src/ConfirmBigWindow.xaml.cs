@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 
 namespace GALMENIX
@@ -14,6 +15,29 @@ namespace GALMENIX
         /// </summary>
         public ConfirmBigWindowViewModel()
         {
+        }
+    }
+
+    /// <summary>
+    /// Interaction logic for ConfirmBigWindow.xaml
+    /// </summary>
+    public partial class ConfirmBigWindow : Window
+    {
+        public ConfirmBigWindow()
+        {
+            InitializeComponent();
+            DataContext = new ConfirmBigWindowViewModel();
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Pressed)
+                DragMove();
         }
     }
 }
