@@ -4,9 +4,7 @@ using System.Timers;
 using System.Windows;
 
 using Swift;
-using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.DocumentViewer;
-using DevExpress.Xpf.Docking;
 
 namespace GALMENIX
 {

@@ -676,7 +676,7 @@ namespace GALMENIX.View
             // "X" around "hi" gives "<set xml=true>Xhi</volume>". Any other type only inserts the
             // opening tag and value at the caret.
             string l_CC = "<set xml=true>";
-            Document document4 = this.richEditControl1.Document;
+            DevExpress.XtraRichEdit.API.Native.Document document4 = this.richEditControl1.Document;
             DevExpress.XtraRichEdit.API.Native.DocumentRange selection = document4.Selection;
             string text = document4.GetText(selection);
             // The selection is coloured brown before any replacement.
