@@ -122,7 +122,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public class Section
     {
-        readonly SubDocument footer = new SubDocument(new FlowDocument());
+        readonly SubDocument footer = new SubDocument(new FlowDocument(new Paragraph()));
         public SubDocument BeginUpdateFooter() { return footer; }
         public void EndUpdateFooter(SubDocument footer) { }
     }
@@ -234,7 +234,7 @@ namespace DevExpress.XtraRichEdit.API.Native
             {
                 Flow.Blocks.Clear();
                 foreach (string line in (value ?? "").Replace("\r\n", "\r").Replace('\n', '\r').Split('\r'))
-                    Flow.Blocks.Add(new Paragraph(new Run(line)));
+                    Flow.Blocks.Add(new Paragraph(new Run(line)) { Margin = new Thickness(0) });
             }
         }
 
