@@ -12,8 +12,8 @@ namespace ClassLocalOCR
         public delegate void NeedActiveEventHandler();
 
         public event FinishedEventHandler Finished;
-        // Raised by an engine that is not activated; this stand-in needs no activation.
-        public event NeedActiveEventHandler NeedActive;
+        // Raised by an engine that is not activated; this stand-in needs no activation, so never.
+        public event NeedActiveEventHandler NeedActive { add { } remove { } }
 
         public ClassLocalOCR(string startupPath)
         {
