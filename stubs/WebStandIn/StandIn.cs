@@ -1,0 +1,266 @@
+// Stand-in for the maker's web services (update check, OCR page quota, OCR and QR uploads, trial voice
+// list, help-desk question), which can't be had here. A small HTTP/1.1 server on 127.0.0.1 that takes
+// both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through the default web proxy) and
+// plain ones, and computes each answer from the request. The licence server (nr2010.php) is not stood in
+// for: like every other unknown address it gets 404.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web;
+
+namespace WebStandIn
+{
+    public class StandIn
+    {
+        public const int DefaultPort = 8780;
+        public const int StartOCRPages = 50;
+
+        readonly TcpListener listener;
+        readonly Version newest;
+        readonly Dictionary<string, int> ocrPages = new Dictionary<string, int>();
+        readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+        readonly List<NameValueCollection> questions = new List<NameValueCollection>();
+        int nextId;
+
+        public StandIn(int port, string newestVersion)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            newest = new Version(newestVersion);
+        }
+
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+        public List<NameValueCollection> Questions { get { lock (questions) return questions.ToList(); } }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                try { while (true) { var c = listener.AcceptTcpClient(); ThreadPool.QueueUserWorkItem(_ => Serve(c)); } }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Stop() => listener.Stop();
+
+        void Serve(TcpClient client)
+        {
+            using (client)
+            using (var stream = client.GetStream())
+            {
+                try
+                {
+                    string[] first = ReadLine(stream).Split(' ');
+                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    for (string line; (line = ReadLine(stream)) != "";)
+                    {
+                        int colon = line.IndexOf(':');
+                        if (colon > 0) headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+                    }
+                    if (headers.TryGetValue("Expect", out string expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
+                        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                    byte[] body = new byte[headers.TryGetValue("Content-Length", out string len) ? int.Parse(len) : 0];
+                    for (int read = 0, n; read < body.Length; read += n)
+                        if ((n = stream.Read(body, read, body.Length - read)) == 0) throw new EndOfStreamException();
+
+                    // Proxy form carries the host in the target; plain form in the Host header.
+                    Uri uri = first[1].StartsWith("/")
+                        ? new Uri("http://" + (headers.TryGetValue("Host", out string host) ? host : "127.0.0.1") + first[1])
+                        : new Uri(first[1]);
+                    headers.TryGetValue("Content-Type", out string type);
+                    Reply reply = Answer(first[0], uri, type ?? "", body);
+
+                    Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + reply.Status + "\r\nContent-Type: " + reply.Type
+                        + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n"));
+                    if (first[0] != "HEAD") Write(stream, reply.Body);
+                }
+                catch (IOException) { }
+            }
+        }
+
+        class Reply
+        {
+            public string Status = "200 OK", Type = "application/json";
+            public byte[] Body;
+        }
+
+        static Reply Json(string json) => new Reply { Body = Encoding.UTF8.GetBytes(json) };
+
+        static Reply NotFound() => new Reply { Status = "404 Not Found", Type = "text/plain", Body = Encoding.ASCII.GetBytes("not found") };
+
+        static string Quote(string s) => "\"" + HttpUtility.JavaScriptStringEncode(s) + "\"";
+
+        Reply Answer(string method, Uri uri, string type, byte[] body)
+        {
+            NameValueCollection query = HttpUtility.ParseQueryString(uri.Query);
+            string path = uri.AbsolutePath.ToLowerInvariant();
+            string site = "http://" + uri.Authority;
+
+            if (path.EndsWith("/ws/wscheckupdate.php"))
+                return CheckUpdate(query, site);
+
+            if (path.EndsWith("/restore/leftocrs") || path.EndsWith("/restore/useocr"))
+            {
+                string sn = query["snkey"];
+                if (string.IsNullOrEmpty(sn)) return Json("{\"rst\":\"ERROR_SNKEY\"}");
+                lock (ocrPages)
+                {
+                    if (!ocrPages.TryGetValue(sn, out int left)) left = StartOCRPages;
+                    if (path.EndsWith("/useocr"))
+                    {
+                        if (!int.TryParse(query["num"], out int used) || used < 0 || used > left)
+                            return Json("{\"rst\":\"ERROR_NUM\",\"num\":" + Quote(left.ToString()) + "}");
+                        left -= used;
+                    }
+                    ocrPages[sn] = left;
+                    return Json("{\"rst\":\"OK\",\"num\":" + Quote(left.ToString()) + "}");
+                }
+            }
+
+            if (path.EndsWith("/files/up") && method == "POST")
+                return Upload(query["action"], type, body, site);
+
+            if (path.Contains("/files/") && method != "POST")
+            {
+                byte[] data;
+                lock (files) if (!files.TryGetValue(path.Substring(path.IndexOf("/files/") + 7), out data)) return NotFound();
+                string ext = Path.GetExtension(path);
+                return new Reply { Type = ext == ".pdf" ? "application/pdf" : ext == ".png" ? "image/png" : "application/octet-stream", Body = data };
+            }
+
+            if (path.EndsWith("/web/trialvoicelist.xml"))
+                return new Reply { Type = "text/xml", Body = Encoding.UTF8.GetBytes(TrialVoiceList()) };
+
+            if (path.EndsWith("/reply/ask") && method == "POST")
+            {
+                NameValueCollection form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+                if (string.IsNullOrEmpty(form["question"])) return Json("{\"rst\":\"ERROR_QUESTION\"}");
+                lock (questions) questions.Add(form);
+                return Json("{\"rst\":\"OK\"}");
+            }
+
+            if (path.EndsWith("/reply.php"))
+            {
+                var page = new StringBuilder("<html><body>");
+                foreach (NameValueCollection q in Questions.Where(q => q["recognkey"] == query["recognkey"]))
+                    page.Append("<p>").Append(HttpUtility.HtmlEncode(q["question"])).Append("</p><p><i>Received; an answer will follow here.</i></p>");
+                return new Reply { Type = "text/html", Body = Encoding.UTF8.GetBytes(page.Append("</body></html>").ToString()) };
+            }
+
+            return NotFound();
+        }
+
+        // op=checkupdate sends version "win<major>" and subversion "<minor>"; op=checkosupdate sends
+        // version "<major>.<minor>". A version older than the newest known gets its address.
+        Reply CheckUpdate(NameValueCollection query, string site)
+        {
+            string address = site + "/download/win" + newest.Major + "." + newest.Minor + ".exe";
+            if (query["op"] == "checkupdate")
+            {
+                Version sent;
+                if (!Version.TryParse((query["version"] ?? "").Replace("win", "") + "." + query["subversion"], out sent) || sent >= newest)
+                    return Json("{\"success\":\"false\"}");
+                return Json("{\"success\":\"true\",\"subversion\":" + Quote(newest.Minor.ToString()) + ",\"address\":" + Quote(address) + "}");
+            }
+            if (query["op"] == "checkosupdate")
+            {
+                Version sent;
+                if (!Version.TryParse(query["version"] ?? "", out sent) || sent >= newest)
+                    return Json("{\"success\":\"false\"}");
+                return Json("{\"success\":\"suggest\",\"address\":" + Quote(address) + "}");
+            }
+            return NotFound();
+        }
+
+        // action=ocr: the uploaded image comes back as a one-page PDF holding it (no text recognition);
+        // action=qr: the file is kept and a QR code PNG of the address where it can be fetched comes back.
+        Reply Upload(string action, string type, byte[] body, string site)
+        {
+            string name;
+            byte[] data = FormFile(type, body, out name);
+            if (data == null) return Json("{\"rst\":\"ERROR_FILE\"}");
+            string id = Interlocked.Increment(ref nextId).ToString();
+            string fileKey = id + "/" + Uri.EscapeDataString(Path.GetFileName(name) ?? "file").ToLowerInvariant();
+            string fileUrl = site + "/v4/files/" + fileKey;
+
+            if (action == "ocr")
+            {
+                byte[] pdf;
+                try { pdf = Documents.ImageToPdf(data); }
+                catch (Exception) { return Json("{\"rst\":\"ERROR_IMAGE\"}"); }
+                lock (files) { files[fileKey] = data; files[id + ".pdf"] = pdf; }
+                return Json("{\"rst\":\"OK\",\"fileurl\":" + Quote(fileUrl) + ",\"pdfurl\":" + Quote(site + "/v4/files/" + id + ".pdf") + "}");
+            }
+            if (action == "qr")
+            {
+                lock (files) { files[fileKey] = data; files[id + ".png"] = Documents.QrPng(fileUrl); }
+                return Json("{\"rst\":\"OK\",\"fileurl\":" + Quote(fileUrl) + ",\"qrpng\":" + Quote(site + "/v4/files/" + id + ".png") + "}");
+            }
+            return Json("{\"rst\":\"ERROR_ACTION\"}");
+        }
+
+        // The first file part of a multipart/form-data body, as WebClient.UploadFile sends it.
+        static byte[] FormFile(string type, byte[] body, out string name)
+        {
+            name = null;
+            int b = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
+            if (b < 0) return null;
+            byte[] boundary = Encoding.ASCII.GetBytes("--" + type.Substring(b + 9).Trim('"'));
+            int start = IndexOf(body, boundary, 0);
+            int headEnd = start < 0 ? -1 : IndexOf(body, Encoding.ASCII.GetBytes("\r\n\r\n"), start);
+            if (headEnd < 0) return null;
+            string head = Encoding.UTF8.GetString(body, start, headEnd - start);
+            int f = head.IndexOf("filename=\"");
+            if (f >= 0) name = head.Substring(f + 10, head.IndexOf('"', f + 10) - f - 10);
+            int end = IndexOf(body, Encoding.ASCII.GetBytes("\r\n").Concat(boundary).ToArray(), headEnd + 4);
+            if (end < 0) return null;
+            byte[] data = new byte[end - headEnd - 4];
+            Array.Copy(body, headEnd + 4, data, 0, data.Length);
+            return data;
+        }
+
+        static int IndexOf(byte[] hay, byte[] needle, int from)
+        {
+            for (int i = from; i <= hay.Length - needle.Length; i++)
+            {
+                int j = 0;
+                while (j < needle.Length && hay[i + j] == needle[j]) j++;
+                if (j == needle.Length) return i;
+            }
+            return -1;
+        }
+
+        // The trial voice list in the shape ClsUtils.Voice_EnumerateByXMLFile reads: no declaration, each
+        // voice holds its download address as text, then empty elements named by the voice name, the
+        // language key, the sex ("f_"/"m_") and its install path (three parts joined by '-').
+        static string TrialVoiceList()
+        {
+            var xml = new StringBuilder("<categories>");
+            foreach (string[] v in new[] { new[] { "Heather", "en_us", "f" }, new[] { "Lucy", "en_uk", "f" }, new[] { "Ryan", "en_us", "m" }, new[] { "Peter", "en_uk", "m" } })
+                xml.Append("<voice>https://downloads.example/voices/" + v[0] + "Trial.exe<" + v[0] + "/><" + v[1] + "/><" + v[2] + "_adult/><"
+                    + v[0] + "-" + v[1] + "-" + v[0].ToLowerInvariant() + ".dat/></voice>");
+            return xml.Append("</categories>").ToString();
+        }
+
+        static string ReadLine(Stream s)
+        {
+            var line = new StringBuilder();
+            for (int c; (c = s.ReadByte()) != '\n';)
+            {
+                if (c < 0) throw new EndOfStreamException();
+                if (c != '\r') line.Append((char)c);
+            }
+            return line.ToString();
+        }
+
+        static void Write(Stream s, byte[] bytes) => s.Write(bytes, 0, bytes.Length);
+    }
+}
