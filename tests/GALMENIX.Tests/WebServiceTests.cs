@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using GALMENIX;
+using WebStandIn;
+using Xunit;
+
+namespace GALMENIX.Tests
+{
+    // The program's web-service clients against the stand-in (stubs/WebStandIn), reached as the program
+    // reaches it: through the default web proxy, with the code's own addresses unchanged.
+    public class WebServiceTests : IDisposable
+    {
+        const string Png4x4 = "iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR42mP4z8AARwzEcQCukw/xOF6MEQAAAABJRU5ErkJggg==";
+        readonly StandIn standIn = new StandIn(0, "1.2");
+        readonly IWebProxy oldProxy = WebRequest.DefaultWebProxy;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "webstandin-" + Guid.NewGuid().ToString("N"));
+
+        public WebServiceTests()
+        {
+            standIn.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + standIn.Port, true);
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            standIn.Stop();
+            WebRequest.DefaultWebProxy = oldProxy;
+            Directory.Delete(dir, true);
+        }
+
+        // Plays the part of the program's UI thread: the code's WebClient completions are queued on this
+        // context and run here, after the call that started them has returned (as the code expects), until
+        // the one callback that the request ends in has come.
+        class Outcome : SynchronizationContext
+        {
+            readonly BlockingCollection<KeyValuePair<SendOrPostCallback, object>> queue = new BlockingCollection<KeyValuePair<SendOrPostCallback, object>>();
+            readonly ManualResetEventSlim done = new ManualResetEventSlim();
+            string result;
+            public Outcome() { SetSynchronizationContext(this); }
+            public override void Post(SendOrPostCallback d, object state) => queue.Add(new KeyValuePair<SendOrPostCallback, object>(d, state));
+            public Action<string> Named(string name) => v => { result = name + ":" + v; done.Set(); };
+            public Action Named0(string name) => () => { result = name; done.Set(); };
+            public string Wait()
+            {
+                for (DateTime end = DateTime.Now.AddSeconds(20); !done.IsSet && DateTime.Now < end;)
+                    if (queue.TryTake(out var work, 50)) work.Key(work.Value);
+                Assert.True(done.IsSet, "no callback");
+                done.Reset();
+                return result;
+            }
+        }
+
+        [Fact]
+        public void Update_check_suggests_the_newest_version_to_an_older_one_and_answers_no_update_otherwise()
+        {
+            var check = new ClsCheckService();
+            var o = new Outcome();
+            check.CheckNoUpdateCallback = o.Named0("none");
+            check.CheckUpdateSuccessCallback = (address, sub) => o.Named("update")(sub + " " + address);
+            check.CheckUpdateErrorCallback = o.Named0("error");
+            check.CheckOSNoUpdateCallback = o.Named0("osnone");
+            check.CheckOSSuggestUpdateCallback = o.Named("suggest");
+            check.CheckOSUpdateSuccessCallback = o.Named("force");
+            check.CheckOSUpdateErrorCallback = o.Named0("oserror");
+
+            check.checkUpdate("win1", "0");
+            Assert.Equal("update:2 http://api.readerservice.example/download/win1.2.exe", o.Wait());
+            check.checkUpdate("win1", "2");
+            Assert.Equal("none", o.Wait());
+
+            check.checkOSUpdate("win10.0", "1.1");
+            Assert.Equal("suggest:http://api.readerservice.example/download/win1.2.exe", o.Wait());
+            check.checkOSUpdate("win10.0", "1.2");
+            Assert.Equal("osnone", o.Wait());
+        }
+
+        [Fact]
+        public void Ocr_page_count_is_kept_per_serial_and_useocr_lowers_it_but_not_below_zero()
+        {
+            var check = new ClsCheckService();
+            var o = new Outcome();
+            check.GetOCRNumCallback = o.Named("num");
+            check.CheckErrorCallback = o.Named0("error");
+            check.setOCRNumErrorCallback = o.Named0("seterror");
+
+            check.checkOCRNum("SN-A");
+            Assert.Equal("num:50", o.Wait());
+            check.setOCRNum("1", "SN-A");
+            Assert.Equal("num:49", o.Wait());
+            check.checkOCRNum("SN-A");
+            Assert.Equal("num:49", o.Wait());
+            check.checkOCRNum("SN-B");
+            Assert.Equal("num:50", o.Wait());
+            check.setOCRNum("50", "SN-A");
+            Assert.Equal("seterror", o.Wait());
+        }
+
+        [Fact]
+        public void Ocr_upload_of_an_image_gives_a_pdf_holding_it_on_disk()
+        {
+            string image = Path.Combine(dir, "page1.png");
+            File.WriteAllBytes(image, Convert.FromBase64String(Png4x4));
+            var up = new ClsDownloadAndUpload();
+            var o = new Outcome();
+            up.convertOcrCallback = o.Named("pdf");
+
+            up.UploadImageToGetPdf(image);
+
+            string path = o.Wait().Substring(4);
+            Assert.NotEqual("", path);
+            string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(path));
+            File.Delete(path);
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("/Subtype/Image", pdf);
+            Assert.Empty(up.ocrPaths);
+        }
+
+        [Fact]
+        public void Qr_upload_of_a_file_gives_a_png()
+        {
+            string doc = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(doc, "Text for the phone.");
+            var up = new ClsDownloadAndUpload();
+            var o = new Outcome();
+            up.getQrCallback = o.Named("qr");
+
+            up.UploadFileToGetQrFile(doc);
+
+            string path = o.Wait().Substring(3);
+            Assert.NotEqual("", path);
+            byte[] png = File.ReadAllBytes(path);
+            File.Delete(path);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+        }
+
+        [Fact]
+        public void Trial_voice_list_is_read_from_the_server_xml()
+        {
+            ClsUtils.TrialVoiceListStc list = new ClsUtils().Voice_EnumerateByXMLFile();
+
+            Assert.Equal("OK", list.rst);
+            Assert.Equal(4, list.voicelist.Count);
+            ClsUtils.TrialVoiceItem first = list.voicelist[0];
+            Assert.Equal("Heather", first.vname);
+            Assert.Equal("US English", first.vc);
+            Assert.Equal("https://downloads.example/voices/HeatherTrial.exe", first.vadd);
+            Assert.Equal("Female", new ClsUtils().getsex(first.vs));
+            Assert.Equal("Heather\\en_us\\heather.dat", first.checkdir);
+        }
+
+        [Fact]
+        public void With_the_server_out_of_reach_the_page_count_ends_in_the_error_callback()
+        {
+            standIn.Stop();
+            var check = new ClsCheckService();
+            var o = new Outcome();
+            check.GetOCRNumCallback = o.Named("num");
+            check.CheckErrorCallback = o.Named0("error");
+
+            check.checkOCRNum("SN-A");
+
+            Assert.Equal("error", o.Wait());
+        }
+    }
+}
