@@ -1,11 +1,12 @@
 // Stand-in for the maker's web services (update check, OCR page quota, OCR and QR uploads, trial voice
-// list, help-desk question), which can't be had here. A small HTTP/1.1 server on 127.0.0.1 that takes
+// list, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1 server on 127.0.0.1 that takes
 // both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through the default web proxy) and
 // plain ones, and computes each answer from the request. The licence server (nr2010.php) is not stood in
 // for: like every other unknown address it gets 404.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -76,13 +77,15 @@ namespace WebStandIn
                         ? new Uri("http://" + (headers.TryGetValue("Host", out string host) ? host : "127.0.0.1") + first[1])
                         : new Uri(first[1]);
                     headers.TryGetValue("Content-Type", out string type);
-                    Reply reply = Answer(first[0], uri, type ?? "", body);
+                    Reply reply;
+                    try { reply = Answer(first[0], uri, type ?? "", body); }
+                    catch (Exception e) { reply = new Reply { Status = "500 Internal Server Error", Type = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) }; }
 
                     Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + reply.Status + "\r\nContent-Type: " + reply.Type
                         + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n"));
                     if (first[0] != "HEAD") Write(stream, reply.Body);
                 }
-                catch (IOException) { }
+                catch (Exception) { } // a request that can't be read (or CONNECT) is dropped
             }
         }
 
@@ -146,6 +149,9 @@ namespace WebStandIn
                 lock (questions) questions.Add(form);
                 return Json("{\"rst\":\"OK\"}");
             }
+
+            if (path.EndsWith("/tts") && method == "POST")
+                return Speech(HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body)));
 
             if (path.EndsWith("/reply.php"))
             {
@@ -236,6 +242,29 @@ namespace WebStandIn
                 if (j == needle.Length) return i;
             }
             return -1;
+        }
+
+        // espeak-ng voices for the online voice indexes, in the order of the program's online voice list
+        // (src/onlinevoice.xml: US female, US male, UK female, UK male, French, German, Spanish).
+        static readonly string[] OnlineVoices = { "en-us+f3", "en-us", "en-gb+f3", "en-gb", "fr-fr+f3", "de", "es+f3" };
+
+        // POST /tts with text, voice (index) and speed (-10..10, as the SAPI rate): the speech as a WAV,
+        // made by espeak-ng as the SAPI stand-in makes it.
+        static Reply Speech(NameValueCollection form)
+        {
+            if (string.IsNullOrWhiteSpace(form["text"]) || !int.TryParse(form["voice"], out int voice) || voice < 0 || voice >= OnlineVoices.Length)
+                return new Reply { Status = "400 Bad Request", Body = Encoding.UTF8.GetBytes("{\"rst\":\"ERROR_BADREQUEST\"}") };
+            int.TryParse(form["speed"], out int rate);
+            int wpm = (int)Math.Max(80, Math.Min(450, 175 * Math.Pow(3, Math.Max(-10, Math.Min(10, rate)) / 10.0)));
+            string text = Path.GetTempFileName(), wav = text + ".wav";
+            try
+            {
+                File.WriteAllText(text, form["text"], new UTF8Encoding(false));
+                using (Process p = Process.Start(new ProcessStartInfo("espeak-ng", "-v " + OnlineVoices[voice] + " -s " + wpm + " -b 1 -w \"" + wav + "\" -f \"" + text + "\"") { UseShellExecute = false, CreateNoWindow = true }))
+                    p.WaitForExit();
+                return new Reply { Type = "audio/wav", Body = File.ReadAllBytes(wav) };
+            }
+            finally { File.Delete(text); File.Delete(wav); }
         }
 
         // The trial voice list in the shape ClsUtils.Voice_EnumerateByXMLFile reads: no declaration, each
