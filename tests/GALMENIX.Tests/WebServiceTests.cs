@@ -156,6 +156,19 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
+        public void Online_voice_speech_comes_back_as_a_wav_and_an_unknown_voice_as_an_error()
+        {
+            var api = new BaseAPI();
+
+            Tuple<bool?, string, List<byte>> speech = api.API__path__data("POST", "/tts", new Dictionary<string, string> { { "text", "Hello there." }, { "voice", "2" }, { "speed", "0" } });
+
+            Assert.Equal(false, speech.Item1);
+            Assert.Equal("audio/wav", speech.Item2);
+            Assert.Equal("RIFF", Encoding.ASCII.GetString(speech.Item3.Take(4).ToArray()));
+            Assert.Equal(true, api.API__path__data("POST", "/tts", new Dictionary<string, string> { { "text", "Hello." }, { "voice", "99" } }).Item1);
+        }
+
+        [Fact]
         public void With_the_server_out_of_reach_the_page_count_ends_in_the_error_callback()
         {
             standIn.Stop();
