@@ -48,7 +48,7 @@ namespace GALMENIX
             }
             if (result == true)
             {
-                string newFilePath = Helper.ClsUtils.sharedInstance.getDocumentPath() + System.IO.Path.GetFileName(od.FileName);
+                string newFilePath = ClsUtils.sharedInstance.getDocumentPath() + System.IO.Path.GetFileName(od.FileName);
                 string newFileName = newFilePath;
                 FileInfo fi = new FileInfo(newFileName);
                 string docName = fi.Name;
@@ -67,10 +67,10 @@ namespace GALMENIX
                     DocumentRepository.sharedInstance.AddDocument(doc.Path, doc.Name);//doc.Path is newName
 
                     mainVM.DocListVM.AddDocumentVM(doc);//必须创建成功后再添加，此时doc.Path是newPath
-                    int count = ((MainViewModel)mainVM.DocListVM).ViewModels.Count;
+                    int count = ((DocumentListViewModel)mainVM.DocListVM).ViewModels.Count;
                     // Index 0 is taken to be the document just added. It is opened before it is
                     // selected in the list.
-                    DocumentViewModel vm = (DocumentViewModel)((MainViewModel)mainVM.DocListVM).ViewModels[0];
+                    DocumentViewModel vm = (DocumentViewModel)((DocumentListViewModel)mainVM.DocListVM).ViewModels[0];
                     vm.OpenDocumentCommand.Execute(null);
                     if (count > 0)
                         curWin.ucDocList.docList.SelectedIndex = 0;

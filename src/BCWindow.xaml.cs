@@ -11,7 +11,7 @@ namespace GALMENIX
 
         ObservableCollection<ConvertObject> contentData = new ObservableCollection<ConvertObject>();
 
-        private void startGetContentWithIndex(System.IntPtr index)
+        private void startGetContentWithIndex(int index)
         {
             try
             {
@@ -23,10 +23,10 @@ namespace GALMENIX
 
             }
         }
-        private void finishGetContentWithIndex(System.IntPtr index)
+        private void finishGetContentWithIndex(int index)
         {
         }
-        private void startConvertWithIndex(System.IntPtr index)
+        private void startConvertWithIndex(int index)
         {
             Dispatcher.Invoke(new System.Action(() => initContentData()), null);
         }
@@ -34,13 +34,13 @@ namespace GALMENIX
         /// Called by BatchConvertManager after each document; the list is redrawn on the UI thread
         /// through Dispatcher.Invoke.
         /// </summary>
-        private void finishConvertWithIndex(System.IntPtr index)
+        private void finishConvertWithIndex(int index)
         {
             //保证操作界面在主线程
             Dispatcher.Invoke(new System.Action(() => initContentData()), null);
             // Only the last index ends the batch: controls are re-enabled and the manager's queue
             // is emptied.
-            if(index == (System.IntPtr)(BatchConvertManager.sharedInstance.files.Count - 1))
+            if(index == (int)(BatchConvertManager.sharedInstance.files.Count - 1))
             {
                 Dispatcher.Invoke(new System.Action(() => allCovertFinished()), null);
                 BatchConvertManager.sharedInstance.files.Clear();

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Net;
 using System.Collections.Specialized;
-using ClsUtils; 
 
 namespace GALMENIX {
   #region Service相关 

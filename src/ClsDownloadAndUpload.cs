@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Net;
-using ClsUtils;
+using static GALMENIX.ClsUtils;
 using NaturalReaderModel;
 namespace GALMENIX {
   #region Download And Upload

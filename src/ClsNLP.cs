@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using OpenNLP.Tools.Parser;
-using OpenNLP.Tools.PosTagger;
 using OpenNLP.Tools.SentenceDetect;
 using System.Windows.Forms;
-using OpenNLP.Tools.Namefind;
-using OpenNLP.Tools.Chunker;
 
 namespace GALMENIX
 {

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using ClassLibraryString;
-using DataModule;
 using NaturalReaderModel;
 using System.Text;
 using System.Windows.Forms;
@@ -371,8 +370,8 @@ namespace GALMENIX
 			try
 			{
 				txt = PEManager.SharedInstance().replacePEditorWord(txt);
-				// XML markup in the text is enabled only for the PRO and GOLDBASIC versions.
-				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_PRO || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_GOLDBASIC)
+				// XML markup in the text is enabled only for the Pro and Ultimate editions.
+				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Pro || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Ultimate)
 				{
 					oVoice.IsSupportXml = true;
 				}
@@ -405,7 +404,7 @@ namespace GALMENIX
 				pos = PEManager.SharedInstance().replacePEditorSentence(oldtxt);
 
 
-				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_PRO || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == DataModule.ClsProtocal.Version.VERSION_GOLDBASIC)
+				if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Pro || ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Ultimate)
 				{
 					oVoice.IsSupportXml = true;
 				}

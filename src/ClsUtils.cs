@@ -614,7 +614,7 @@ namespace GALMENIX
 
             internal static string FromBase64(string str) => "";
 
-            internal static string BytesToString(List<byte> bs) => "";
+            internal static string BytesToString(List<byte> bs) => bs == null ? "" : Encoding.UTF8.GetString(bs.ToArray());
 
             internal static List<byte> StringToBytes(string str)
             {

@@ -4,9 +4,7 @@ using System.Timers;
 using System.Windows;
 
 using Swift;
-using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.DocumentViewer;
-using DevExpress.Xpf.Docking;
 
 namespace GALMENIX
 {
@@ -47,7 +45,7 @@ namespace GALMENIX
         void OnPrevOCRAction(int e)
         {
             EventHandler<MyEventArgs> handler = this.PrevOCREvent;
-            if (null != handler) handler(this, new MyEventArgs(e));
+            if (null != handler) handler(this, new MyEventArgs((IntPtr)e));
         }
         void NextOCRAction(object obj)
         {
@@ -56,7 +54,7 @@ namespace GALMENIX
         void OnNextOCRAction(int e)
         {
             EventHandler<MyEventArgs> handler = this.NextOCREvent;
-            if (null != handler) handler(this, new MyEventArgs(e));
+            if (null != handler) handler(this, new MyEventArgs((IntPtr)e));
         }
 
         public DelegateCommand PrevOCRCommand { get; set; }

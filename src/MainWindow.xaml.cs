@@ -10,7 +10,6 @@ using GALMENIX.View;
 using System.Diagnostics;
 using System.ComponentModel;
 using NaturalReaderModel;
-using GALMENIX.ViewModel;
 using System.Threading;
 using System.Windows.Threading;
 using NVROutput4;

@@ -13,13 +13,10 @@ using ClassLibraryDocToTxt;
 using ClassSpellingHelper;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit;
-using DevExpress.Xpf.RichEdit.Model;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using DevExpress.Mvvm.UI;
-using GALMENIX.Model;
 using Application = System.Windows.Forms.Application;
 namespace GALMENIX
 {

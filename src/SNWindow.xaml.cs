@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using ClassLibrarySN;
-using ClsUtils;
 
 namespace GALMENIX
 {
@@ -36,7 +35,7 @@ namespace GALMENIX
         {
             // The format check comes first. Only a passing serial reaches the machine-bound
             // CheckReg.
-            if (ClsUtils.ClsUtils.sharedInstance.checkSN(SNtxt.Text.Trim()))
+            if (ClsUtils.sharedInstance.checkSN(SNtxt.Text.Trim()))
             {
                 string activeCode = ClassLibrarySN.CLsSNCheck.Instance.GetMachineCode();
                 string SN = SNtxt.Text.Trim();
@@ -44,16 +43,16 @@ namespace GALMENIX
                 {
                     // CheckReg returns a string, and only "false" in any letter case rejects. The
                     // dialog closes before the serial is saved.
-                    if (ClsUtils.ClsUtils.sharedInstance.CheckReg(SNtxt.Text.Trim(), activeCode).ToLower() == "false")
+                    if (ClsUtils.sharedInstance.CheckReg(SNtxt.Text.Trim(), activeCode).ToLower() == "false")
                     {
                         this.DialogResult = false;
                         this.Close();
                         return;
                     }
                     // Only a serial whose version casts to 3 also licenses the OCR engine.
-                    if ((int)ClsUtils.ClsUtils.sharedInstance.GetVersion(SNtxt.Text.Trim()) == 3)
+                    if ((int)ClsUtils.sharedInstance.GetVersion(SNtxt.Text.Trim()) == 3)
                     {
-                        string strOCRKey = ClsUtils.ClsUtils.sharedInstance.GetOCRReg(SN);
+                        string strOCRKey = ClsUtils.sharedInstance.GetOCRReg(SN);
                         System.Windows.Forms.Application.DoEvents();
                         // The OCR key is stored under OCRSN before the activator starts, so it is
                         // kept even if activation fails.
@@ -94,7 +93,7 @@ namespace GALMENIX
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            if (ClsUtils.ClsUtils.ReEnterSnFlag == true)
+            if (ClsUtils.ReEnterSnFlag == true)
             {
                 this.DialogResult = false;
                 this.Close();

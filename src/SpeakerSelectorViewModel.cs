@@ -4,7 +4,6 @@ using System.Windows;
 using Microsoft.VisualBasic;
 using TTSClass;
 using System.Runtime.InteropServices;
-using ClassWinApi;
 using Swift;
 
 namespace GALMENIX {
@@ -252,7 +251,7 @@ namespace GALMENIX {
             // Copied to a local first, so a handler removed between the null check and the call
             // cannot leave a null delegate to invoke.
             EventHandler<MyEventArgs> handler = _speakerConfirmEvent;
-            if (handler != null) { handler(this, new MyEventArgs(e)); }
+            if (handler != null) { handler(this, new MyEventArgs((IntPtr)e)); }
         }
         #endregion
         #endregion

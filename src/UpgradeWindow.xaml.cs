@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ClsUtils;
+using static GALMENIX.ClsUtils;
 using System.Diagnostics;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit.API.Native;
@@ -155,7 +155,7 @@ namespace GALMENIX
                 MainWindow main = (MainWindow)System.Windows.Application.Current.MainWindow;
                 // The version is read from the stored serial on each click, so a serial activated
                 // while this window is open is taken into account.
-                if (ClsUtils.ClsUtils.sharedInstance.GetVersion(GALMENIX.SettingsRepository.sharedInstance.SN) == ClsUtils.VersionType.FreeVersion)
+                if (ClsUtils.sharedInstance.GetVersion(GALMENIX.SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
                     System.Diagnostics.Process.Start("http://www.speech-vendor.example/priceorder.html#product14");
                 else
                     main.PaidVersionUpgrade();
@@ -216,7 +216,7 @@ namespace GALMENIX
         private void btnOCRUpgrade_Click(object sender, RoutedEventArgs e)
         {
             MainWindow main = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.ClsUtils.sharedInstance.GetVersion(GALMENIX.SettingsRepository.sharedInstance.SN) == ClsUtils.VersionType.FreeVersion)
+            if (ClsUtils.sharedInstance.GetVersion(GALMENIX.SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
                 System.Diagnostics.Process.Start("http://www.speech-vendor.example/priceorder.html#product14");
             else
                 main.PaidVersionUpgrade();

@@ -1,7 +1,5 @@
 namespace GALMENIX.View
 {
-    using SpeakerLib ;
-    using LaunchWindow;
     using System.CodeDom.Compiler;
     using System.Windows;
     using System.Windows.Controls;

@@ -14,9 +14,7 @@ using DevExpress.Xpf.SpellChecker;
 using DevExpress.XtraSpellChecker;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
-using GALMENIX.ViewModel;
 using System.Windows.Threading;
-using GALMENIX.Model;
 using System.Collections;
 
 
@@ -573,7 +571,7 @@ namespace GALMENIX.View
         internal virtual void btnSpellingCheck_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None)
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.SpellingCheck);
                 return;
@@ -731,9 +729,9 @@ namespace GALMENIX.View
         internal virtual void btnCC_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            // Unlike the other features, V6 is also sent to the upgrade window here.
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None ||
-                ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.V6)
+            // Unlike the other features, Personal is also sent to the upgrade window here.
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free ||
+                ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Personal)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.CC);
                 return;
@@ -764,7 +762,7 @@ namespace GALMENIX.View
         internal virtual void btnPE_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None)
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.PE);
                 return;
@@ -799,7 +797,7 @@ namespace GALMENIX.View
         {
             DXRichEditorView dxviewer = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None)
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.TypingEcho);
                 return;
@@ -1251,7 +1249,7 @@ namespace GALMENIX.View
         {
             DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None)
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;
@@ -1267,7 +1265,7 @@ namespace GALMENIX.View
         {
             DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
-            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.None)
+            if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;

@@ -1,7 +1,5 @@
 using System;
 using System.CodeDom.Compiler;
-using SpeakerLib;
-using LaunchWindow;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections;

@@ -1,4 +1,4 @@
-using LaunchWindow;
+using static GALMENIX.LaunchWindow;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;

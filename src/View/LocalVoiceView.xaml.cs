@@ -1,5 +1,3 @@
-using Microsoft.Windows.Controls.Ribbon;
-using NaturalLib;
 using System.Windows;
 using System.Windows.Controls;
 

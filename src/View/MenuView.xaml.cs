@@ -1,7 +1,5 @@
 using System.CodeDom.Compiler;
 using System.Diagnostics;
-using SpeakerLib;
-using LaunchWindow;
 using System.Windows;
 using System.Windows.Controls;
 

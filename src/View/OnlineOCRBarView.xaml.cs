@@ -117,11 +117,11 @@ namespace GALMENIX.View
                 }
                 else
                 {
-                    Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
+                    ClsUtils.Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
 
-                    // Republic converts locally; other versions upload the image to the online
+                    // Ultimate converts locally; other versions upload the image to the online
                     // service.
-                    if(version==Version.Republic)
+                    if(version==ClsUtils.Version.Ultimate)
                     {
                         this.localOCR.ConvertImgtoPdf(ocrImage.Path);
                     }
@@ -154,9 +154,9 @@ namespace GALMENIX.View
             this.convertIndex=0;
             this.bIsStop=false;
             this.finalPDFPath="";
-            Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
+            ClsUtils.Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
 
-            if(version==Version.Republic)
+            if(version==ClsUtils.Version.Ultimate)
             {
                 this.localOCR=new ClassLocalOCR.ClassLocalOCR(System.Windows.Forms.Application.StartupPath);
                 this.localOCR.Finished-=new ClassLocalOCR.ClassLocalOCR.FinishedEventHandler(this.OCRFinish);

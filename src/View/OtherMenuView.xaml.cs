@@ -61,11 +61,11 @@ namespace GALMENIX.View
         }
         internal virtual void btnBC_Click(object sender,RoutedEventArgs e)
         {
-            Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
+            ClsUtils.Version version=ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN);
 
-            // Republic and Personal versions get the upgrade window instead of the batch
+            // Free and Personal versions get the upgrade window instead of the batch
             // converter.
-            if(version==Version.Republic||version==Version.Personal)
+            if(version==ClsUtils.Version.Free||version==ClsUtils.Version.Personal)
             {
                 mainWin.ShowConfigureWindow(ClsUtils.Upgrade.BatchConverter);
             }

@@ -1,5 +1,3 @@
-using GALMENIX.Model;
-using GALMENIX.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -9,7 +9,6 @@ using System.Reflection;
 
 using Swift;
 
-using TypingEchoLibrary;
 using System.Windows.Input;
 using NaturalReaderModel;
 using System.ServiceModel;
@@ -177,6 +176,20 @@ namespace GALMENIX.View
             if (webPanelVM != null)
                 webPanelVM.IsLoadingWebPage = true;
 
+        }
+
+        /// <summary>
+        /// The page has loaded: the address box shows the address reached (after any redirect), and
+        /// the view model's loading flag set in webReader_Navigating is cleared.
+        /// </summary>
+        private void webReader_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            if (e.Uri != null && e.Uri.ToString() != "about:blank")
+                this.tbAddress.Text = e.Uri.ToString();
+
+            WebPanelViewModel webPanelVM = (WebPanelViewModel)(this.DataContext);
+            if (webPanelVM != null)
+                webPanelVM.IsLoadingWebPage = false;
         }
 
         private void tbAddress_KeyDown(object sender, KeyEventArgs e)
