@@ -45,7 +45,7 @@ namespace GALMENIX
         void OnPrevOCRAction(int e)
         {
             EventHandler<MyEventArgs> handler = this.PrevOCREvent;
-            if (null != handler) handler(this, new MyEventArgs(e));
+            if (null != handler) handler(this, new MyEventArgs((IntPtr)e));
         }
         void NextOCRAction(object obj)
         {
@@ -54,7 +54,7 @@ namespace GALMENIX
         void OnNextOCRAction(int e)
         {
             EventHandler<MyEventArgs> handler = this.NextOCREvent;
-            if (null != handler) handler(this, new MyEventArgs(e));
+            if (null != handler) handler(this, new MyEventArgs((IntPtr)e));
         }
 
         public DelegateCommand PrevOCRCommand { get; set; }
