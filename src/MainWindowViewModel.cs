@@ -17,10 +17,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-<<<<<<< HEAD
-using GALMENIX.Model;
-=======
->>>>>>> names
 using Application = System.Windows.Forms.Application;
 namespace GALMENIX
 {

@@ -10,10 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using DevExpress.Pdf;
-<<<<<<< HEAD
-using NR.View;
-=======
->>>>>>> names
 using System.Windows.Threading;
 
 namespace GALMENIX.View
