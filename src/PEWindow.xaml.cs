@@ -60,7 +60,7 @@ namespace GALMENIX
                 {
                     // PEObject is a struct, so every field must be assigned before Add copies the
                     // value in.
-                    PEObject pes;
+                    PEObject pes = new PEObject();
                     pes.wordIndex = "";
                     pes.sourceWord = "";
                     pes.replaceWord = "";
