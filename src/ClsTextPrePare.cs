@@ -27,6 +27,7 @@ namespace GALMENIX
 
         private readonly List<int> starts = new List<int>();
         private readonly string text;
+        private int counted, newlines;
 
         internal ClsTextPrePare(string str)
         {
@@ -57,18 +58,18 @@ namespace GALMENIX
 
         private void Add(int start, int end)
         {
-            starts.Add(start);
+            starts.Add(start - NewLinesBefore(start));
             sentences.Add(text.Substring(start, end - start));
             sentencepos.Add(end);
-            sentencechr.Add(NewLines(end));
+            sentencechr.Add(NewLinesBefore(end));
         }
 
-        private int NewLines(int end)
+        /// <summary>The '\n's in the text before index; indices come in order, so it counts on.</summary>
+        private int NewLinesBefore(int index)
         {
-            int n = 0;
-            for (int i = 0; i < end; i++)
-                if (text[i] == '\n') n++;
-            return n;
+            for (; counted < index; counted++)
+                if (text[counted] == '\n') newlines++;
+            return newlines;
         }
 
         /// <summary>
@@ -78,8 +79,7 @@ namespace GALMENIX
         internal string getDetectSentence(int index)
         {
             if (index < 0 || index >= sentences.Count) return "";
-            int start = starts[index];
-            m_pos = start - NewLines(start);
+            m_pos = starts[index];
             m_length = sentencepos[index] - sentencechr[index] - m_pos;
             return sentences[index];
         }
