@@ -229,7 +229,7 @@ namespace SpeechLib
                     }
                 }
                 p.WaitForExit();
-                lock (gate) speaking = null;
+                lock (gate) if (speaking == p) speaking = null;
                 if (file != null && !own && !Purged(n))
                 {
                     string b = f.Groups[2].Value, c = f.Groups[3].Value == "Mono" ? "1" : "2";
