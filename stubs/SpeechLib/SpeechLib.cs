@@ -62,8 +62,6 @@ namespace SpeechLib
             this.attributes = attributes;
         }
 
-        public string Id { get { return "espeak-ng\\" + espeakVoice; } }
-
         public string GetDescription(int Locale = 0) { return description; }
 
         public string GetAttribute(string AttributeName)
@@ -77,8 +75,6 @@ namespace SpeechLib
     {
         private readonly List<SpObjectToken> tokens;
         internal ISpeechObjectTokens(List<SpObjectToken> tokens) { this.tokens = tokens; }
-        public int Count { get { return tokens.Count; } }
-        public SpObjectToken Item(int Index) { return tokens[Index]; }
         public IEnumerator<SpObjectToken> GetEnumerator() { return tokens.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return tokens.GetEnumerator(); }
     }
