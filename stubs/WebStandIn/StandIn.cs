@@ -82,7 +82,7 @@ namespace WebStandIn
                     catch (Exception e) { reply = new Reply { Status = "500 Internal Server Error", Type = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) }; }
 
                     Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + reply.Status + "\r\nContent-Type: " + reply.Type
-                        + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n"));
+                        + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n"));
                     if (first[0] != "HEAD") Write(stream, reply.Body);
                 }
                 catch (Exception) { } // a request that can't be read (or CONNECT) is dropped
