@@ -18,14 +18,14 @@ namespace GALMENIX.Tests
 {
     /// <summary>
     /// ClsUtils builds the user's data folder from USERPROFILE. Before any test runs it points at a
-    /// new temporary folder, so no test writes into the real user's folders.
+    /// folder beside the test assembly, so no test writes into the real user's folders.
     /// </summary>
     internal static class TestUserFolder
     {
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Use()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "galmenix-tests-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "userprofile");
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("USERPROFILE", folder + Path.DirectorySeparatorChar);
         }
@@ -36,7 +36,7 @@ namespace GALMENIX.Tests
     {
         static string NewFile(string name, string content)
         {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "testfiles", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, name);
             File.WriteAllText(path, content);
