@@ -107,6 +107,18 @@ namespace GALMENIX.Tests
             Assert.Equal(new object[] { 0, "Dr", 0, "Doctor" }, new object[] { pos[0].sourcePos, pos[0].sourceWord, pos[0].replacePos, pos[0].replaceWord });
             Assert.Equal(new object[] { 20, "St.", 24, "Street" }, new object[] { pos[1].sourcePos, pos[1].sourceWord, pos[1].replacePos, pos[1].replaceWord });
 
+            // ClsTTS maps the words spoken from the replaced text back onto the original text.
+            ClsTTS tts = new ClsTTS();
+            tts.newtxt = pe.replacePEditorWord(text);
+            tts.pos = pos;
+            List<int[]> highlighted = new List<int[]>();
+            tts.VoiceHighLight = (start, length) => highlighted.Add(new[] { start, length });
+            tts.voicehighlightsub(0, 6);
+            tts.voicehighlightsub(7, 3);
+            tts.voicehighlightsub(24, 6);
+            tts.voicehighlightsub(38, 5);
+            Assert.Equal(new[] { new[] { 0, 2 }, new[] { 3, 3 }, new[] { 20, 3 }, new[] { 31, 5 } }, highlighted);
+
             string export = Path.Combine(Path.GetDirectoryName(import), "out.xml");
             ClsUtils.sharedInstance.SavePEXml(export);
             XmlDocument doc = new XmlDocument();
