@@ -18,14 +18,14 @@ namespace GALMENIX.Tests
 {
     /// <summary>
     /// ClsUtils builds the user's data folder from USERPROFILE. Before any test runs it points at a
-    /// new temporary folder, so no test writes into the real user's folders.
+    /// folder beside the test assembly, so no test writes into the real user's folders.
     /// </summary>
     internal static class TestUserFolder
     {
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Use()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "galmenix-tests-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "userprofile");
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("USERPROFILE", folder + Path.DirectorySeparatorChar);
         }
@@ -36,7 +36,7 @@ namespace GALMENIX.Tests
     {
         static string NewFile(string name, string content)
         {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "testfiles", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, name);
             File.WriteAllText(path, content);
@@ -106,6 +106,18 @@ namespace GALMENIX.Tests
             Assert.Equal(2, pos.Count);
             Assert.Equal(new object[] { 0, "Dr", 0, "Doctor" }, new object[] { pos[0].sourcePos, pos[0].sourceWord, pos[0].replacePos, pos[0].replaceWord });
             Assert.Equal(new object[] { 20, "St.", 24, "Street" }, new object[] { pos[1].sourcePos, pos[1].sourceWord, pos[1].replacePos, pos[1].replaceWord });
+
+            // ClsTTS maps the words spoken from the replaced text back onto the original text.
+            ClsTTS tts = new ClsTTS();
+            tts.newtxt = pe.replacePEditorWord(text);
+            tts.pos = pos;
+            List<int[]> highlighted = new List<int[]>();
+            tts.VoiceHighLight = (start, length) => highlighted.Add(new[] { start, length });
+            tts.voicehighlightsub(0, 6);
+            tts.voicehighlightsub(7, 3);
+            tts.voicehighlightsub(24, 6);
+            tts.voicehighlightsub(38, 5);
+            Assert.Equal(new[] { new[] { 0, 2 }, new[] { 3, 3 }, new[] { 20, 3 }, new[] { 31, 5 } }, highlighted);
 
             string export = Path.Combine(Path.GetDirectoryName(import), "out.xml");
             ClsUtils.sharedInstance.SavePEXml(export);
