@@ -17,7 +17,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using GALMENIX.Model;
 using Application = System.Windows.Forms.Application;
 namespace GALMENIX
 {
@@ -928,9 +927,9 @@ namespace GALMENIX
 		}
         
         /// <summary>
-        /// Returns the first sentence whose start (sentencepos minus sentencechr) lies after pos.
-        /// Returns 0 when no sentence qualifies, so a cursor past the last start reads from the
-        /// first sentence.
+        /// Returns the first sentence whose end (sentencepos minus sentencechr) lies after pos, that
+        /// is the sentence holding pos. Returns 0 when no sentence qualifies, so a cursor past the
+        /// last sentence reads from the first sentence.
         /// </summary>
         internal virtual int getposindex(int pos)
         {

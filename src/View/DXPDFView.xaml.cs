@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using DevExpress.Pdf;
-using NR.View;
 using System.Windows.Threading;
 
 namespace GALMENIX.View
