@@ -28,7 +28,7 @@ namespace ClassLibrarySN
             return "Free";
         }
 
-        // A hash of this machine's name and its network adapters'' addresses: the same on every run.
+        // A hash of this machine's name and its network adapters' addresses: the same on every run.
         public string GetMachineCode() =>
             new DeviceIdBuilder().AddMachineName().AddMacAddress(true, true).ToString();
     }
