@@ -55,6 +55,40 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
+        public void A_higher_speed_reads_the_same_text_in_less_time()
+        {
+            string folder = NewFolder();
+            Func<int, long> speak = rate =>
+            {
+                string wav = Path.Combine(folder, "rate" + rate + ".wav");
+                var ended = new ManualResetEventSlim();
+                var tts = new ClsTTS();
+                tts.VoiceEnd = isAuto => ended.Set();
+                tts.BeginSpeak("The speed setting changes how long this sentence takes.", 0, rate, wav, default(ClsTTS.TTSFormatType));
+                Assert.True(ended.Wait(30000));
+                return new FileInfo(wav).Length;
+            };
+
+            Assert.True(speak(5) < speak(-5));
+        }
+
+        [Fact]
+        public void The_stored_reader_picks_that_voice_of_the_engine_and_one_out_of_range_the_first()
+        {
+            List<TTSClass.clsTTS.VoiceItem> voices = new ClsTTS().vitem;
+            SettingsRepository.sharedInstance.Reader = "2";
+            SpeakerListViewModel picked = new SpeakerListViewModel();
+            SettingsRepository.sharedInstance.Reader = "9999";
+            SpeakerListViewModel outOfRange = new SpeakerListViewModel();
+
+            Assert.Equal(voices.Count, picked.ViewModels.Count);
+            Assert.Equal(2, picked.SpeakerIndex);
+            Assert.Equal(voices[2].shortshowname, picked.SpeakerName);
+            Assert.Equal(0, outOfRange.SpeakerIndex);
+            Assert.Equal(voices[0].shortshowname, outOfRange.SpeakerName);
+        }
+
+        [Fact]
         public void Batch_conversion_turns_each_file_into_an_mp3_in_the_chosen_folder()
         {
             string source = NewFolder(), target = NewFolder();
