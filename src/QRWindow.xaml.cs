@@ -84,12 +84,12 @@ namespace GALMENIX
 
         internal virtual void btniOS_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start("http://www.reader-app.example/fornr12/index_mobile_android.htm");
+            Process.Start("http://www.reader-app.example/fornr12/index_mobile_ios.htm");
         }
 
         internal virtual void btnAndroid_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start("http://www.reader-app.example/fornr12/index_mobile_ios.htm");
+            Process.Start("http://www.reader-app.example/fornr12/index_mobile_android.htm");
         }
     }
 }
