@@ -115,6 +115,9 @@ namespace GALMENIX.View
             vm.SpeakerIndex = (int)idx;
             vm.SpeakerName = vm.SpeakerList[(int)idx];
             vm.SpeakerLang = vm.LangList[(int)idx];
+            // The trial voices that can be downloaded follow the installed ones. Without the list
+            // (no connection) only the installed voices are offered.
+            try { vm.GetTrialVoices(); } catch (Exception) { }
         }
 
         public virtual double? ListHeight
