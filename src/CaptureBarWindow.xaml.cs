@@ -36,7 +36,7 @@ namespace GALMENIX
         /// forward.
         /// </summary>
         internal readonly string ANYAPP = "Any";
-        internal readonly string SELFAPP = "NR15";
+        internal readonly string SELFAPP = "GALMENIX";
         
         public MainWindow mainWin { get; set; }
         public Rect RC { get; set; } = new Rect(0, 0, 0, 0);
