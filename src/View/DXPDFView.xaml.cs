@@ -41,6 +41,8 @@ namespace GALMENIX.View
                 typeof(DXPDFView),
                 new PropertyMetadata(string.Empty,
                     new PropertyChangedCallback(OnOpenDocumentPropertyChanged)));
+            // Registered here, after the page's XAML was read, so it is bound here too.
+            SetBinding(OpenDocumentProperty, new System.Windows.Data.Binding("OpenFilePath"));
             InitializeComponent();
             // 500 ticks is 0.05 ms, so the timer only pushes the bookmark step onto a later
             // dispatcher pass, after DocumentLoaded has returned.
