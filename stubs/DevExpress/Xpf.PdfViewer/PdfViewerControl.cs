@@ -90,7 +90,8 @@ namespace DevExpress.Xpf.PdfViewer
         public PdfViewerDocument Document { get; private set; }
         public ICommand CloseDocumentCommand { get; }
 
-        /// <summary>The path of the PDF to show; it opens at page 1.</summary>
+        /// <summary>The path of the PDF to show. The page shown before goes to 0; the document is loaded at page 1,
+        /// DocumentLoaded is raised, and then the page change from 0 to 1.</summary>
         public object DocumentSource
         {
             get { return documentSource; }
@@ -100,11 +101,12 @@ namespace DevExpress.Xpf.PdfViewer
                 processor.LoadDocument((string)value);
                 var pages = new List<string>();
                 for (int i = 1; i <= processor.Document.PageTexts.Count; i++) pages.Add(processor.GetPageText(i));
+                if (currentPage != 0) { Close(); CurrentPageNumberChanged?.Invoke(this, new RoutedEventArgs()); }
                 documentSource = value;
                 Document = new PdfViewerDocument(this, pages);
-                currentPage = 0;
-                CurrentPageNumber = 1;
+                if (pages.Count > 0) { currentPage = 1; View.Text = pages[0]; View.ScrollToHome(); }
                 DocumentLoaded?.Invoke(this, new RoutedEventArgs());
+                if (currentPage != 0) CurrentPageNumberChanged?.Invoke(this, new RoutedEventArgs());
             }
         }
 
