@@ -380,6 +380,7 @@ namespace GALMENIX.View
             var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
             viewModel.FontNameVal = FontComb.SelectedItem.ToString();
             SettingsRepository.sharedInstance.FontName = viewModel.FontNameVal;
+            ChangeDocFontFamily();
         }
         //改变字体大小并写入设置
         internal virtual void FontSizeSlider_ValueChanged1(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
@@ -391,6 +392,7 @@ namespace GALMENIX.View
             if (richEditControl1 == null)
                 return;
             SettingsRepository.sharedInstance.FontSize = viewModel.FontSizeVal.ToString();
+            ChangeDocFontFamily();
         }
         //字体大小调整
         internal virtual void btnFontSizeDown_Click(object sender, System.Windows.RoutedEventArgs e)
