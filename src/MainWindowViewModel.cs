@@ -673,10 +673,11 @@ namespace GALMENIX
 						DXRichEditorVM.IsVisibility = true;
 						DXPDFVM.IsVisibility = false;
                     }
-					// The open error is checked after the viewer was given the path. Unless the
+					// A PDF's open error is checked after the viewer was given the path (the flag
+					// stays set from a failed PDF until the next PDF opens). Unless the
 					// OCR view is showing, the last entry in the list is removed from both the
 					// view and the repository.
-					if (DXPDFVM.IsOpenError) {
+					if (DXPDFVM.IsOpenError && DXPDFVM.IsVisibility) {
 						VisibilityForLib = true;
 						DXPDFVM.OpenFilePath = "";
 						if (!DXPDFVM.IsOCRVisibility) {
