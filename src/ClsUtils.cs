@@ -277,6 +277,9 @@ namespace GALMENIX
             filestr = filestr.Replace(">", " ");
             filestr = filestr.Replace("\"", " ");
             filestr = filestr.Replace("*", " ");
+            filestr = filestr.Replace("\r", " ");
+            filestr = filestr.Replace("\n", " ");
+            filestr = filestr.Replace("\t", " ");
             return filestr;
         }
 
