@@ -101,7 +101,7 @@ namespace DevExpress.Xpf.PdfViewer
                 processor.LoadDocument((string)value);
                 var pages = new List<string>();
                 for (int i = 1; i <= processor.Document.PageTexts.Count; i++) pages.Add(processor.GetPageText(i));
-                if (currentPage != 0) { Close(); CurrentPageNumberChanged?.Invoke(this, new RoutedEventArgs()); }
+                Close();
                 documentSource = value;
                 Document = new PdfViewerDocument(this, pages);
                 if (pages.Count > 0) { currentPage = 1; View.Text = pages[0]; View.ScrollToHome(); }
@@ -130,12 +130,15 @@ namespace DevExpress.Xpf.PdfViewer
             set { zoom = value; View.FontSize = BaseFontSize * value; }
         }
 
+        /// <summary>The page goes to 0, and a page shown before is told as a page change.</summary>
         void Close()
         {
+            bool shown = currentPage != 0;
             documentSource = null;
             Document = new PdfViewerDocument(this, new List<string>());
             currentPage = 0;
             View.Text = "";
+            if (shown) CurrentPageNumberChanged?.Invoke(this, new RoutedEventArgs());
         }
 
         class CloseCommand : ICommand
