@@ -675,13 +675,13 @@ namespace GALMENIX
                     }
 					// A PDF's open error is checked after the viewer was given the path (the flag
 					// stays set from a failed PDF until the next PDF opens). Unless the
-					// OCR view is showing, the last entry in the list is removed from both the
-					// view and the repository.
+					// OCR view is showing, the entry of the file that failed (the viewer deleted
+					// it) is removed from both the view and the repository.
 					if (DXPDFVM.IsOpenError && DXPDFVM.IsVisibility) {
 						VisibilityForLib = true;
 						DXPDFVM.OpenFilePath = "";
-						if (!DXPDFVM.IsOCRVisibility) {
-							DocumentViewModel lastdoc = (DocumentViewModel) DocListVM.ViewModels.Last();
+						DocumentViewModel lastdoc = DocListVM.ViewModels.OfType<DocumentViewModel>().FirstOrDefault(d => d.DocumentPath == vm.OpenDocumentPath);
+						if (!DXPDFVM.IsOCRVisibility && lastdoc != null) {
 							DocListVM.ViewModels.Remove(lastdoc);
                             DocumentRepository.sharedInstance.RemoveDocument(lastdoc.DocumentPath, lastdoc.DocumentName);
 						}
