@@ -14,9 +14,6 @@ namespace DevExpress.Pdf
 {
     public class PdfTextSearchResults
     {
-        internal PdfTextSearchResults(int pageNumber) { PageNumber = pageNumber; }
-        /// <summary>The page where the text was found, 0 when it was not.</summary>
-        public int PageNumber { get; }
     }
 }
 
@@ -52,9 +49,9 @@ namespace DevExpress.Xpf.PdfViewer
                 viewer.CurrentPageNumber = page;
                 viewer.View.Select(at, parameter.Text.Length);
                 viewer.View.Focus();
-                return new PdfTextSearchResults(page);
+                return new PdfTextSearchResults();
             }
-            return new PdfTextSearchResults(0);
+            return new PdfTextSearchResults();
         }
     }
 
