@@ -13,20 +13,8 @@ namespace ClassLibrarySN
 
         public string GetVerBySN(string sn) => "ENFR";
 
-        // The edition named by a code, as ClsUtils.GetVersion and GetVersionName read them.
-        public string GetVerName(string code)
-        {
-            switch (code)
-            {
-                case "ENPR": return "Personal";
-                case "ENET": return "Professional";
-                case "ENUL": return "Ultimate";
-                case "ENEDUP": return "Educational Silver";
-                case "ENEDUE": return "Educational Gold";
-                case "ENKIDDEMO": return "Educational Platinum";
-            }
-            return "Free";
-        }
+        // Every serial is of the Free edition, so every code names it.
+        public string GetVerName(string code) => "Free";
 
         // A hash of this machine's name and its network adapters' addresses: the same on every run.
         public string GetMachineCode() =>
