@@ -2,7 +2,7 @@
 // list, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1 server on
 // 127.0.0.1 that takes both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through the
 // default web proxy) and plain ones, and computes each answer from the request. The licence server
-// (nr2010.php) is not stood in for: like every other unknown address it gets 404.
+// is not stood in for: like every other unknown address it gets 404.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
