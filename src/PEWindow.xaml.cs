@@ -58,8 +58,7 @@ namespace GALMENIX
             {
                 foreach (var item in tempPeList)
                 {
-                    // PEObject is a struct, so every field must be assigned before Add copies the
-                    // value in.
+                    // PEObject is a struct, so Add copies the value in.
                     PEObject pes = new PEObject();
                     pes.wordIndex = "";
                     pes.sourceWord = "";
