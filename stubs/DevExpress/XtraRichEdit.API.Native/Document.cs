@@ -99,24 +99,13 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public class Field
     {
-        internal Field(DocumentRange range, string code) { Range = range; Code = code; }
-        public DocumentRange Range { get; }
-        public string Code { get; }
     }
 
-    public class FieldCollection : List<Field>
+    /// <summary>The stand-in lays out no pages, so page fields have no result to show or compute.</summary>
+    public class FieldCollection
     {
-        readonly SubDocument owner;
-        internal FieldCollection(SubDocument owner) { this.owner = owner; }
+        public Field Create(DocumentPosition start, string code) => new Field();
 
-        public Field Create(DocumentPosition start, string code)
-        {
-            var f = new Field(owner.CreateRange(start, 0), code);
-            Add(f);
-            return f;
-        }
-
-        /// <summary>The stand-in lays out no pages, so page fields have no result to compute.</summary>
         public void Update() { }
     }
 
@@ -131,7 +120,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     public class SubDocument
     {
         readonly FlowDocument flow;
-        internal SubDocument(FlowDocument flow) { this.flow = flow; Fields = new FieldCollection(this); }
+        internal SubDocument(FlowDocument flow) { this.flow = flow; Fields = new FieldCollection(); }
 
         internal virtual FlowDocument Flow { get { return flow; } }
 
