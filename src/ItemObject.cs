@@ -14,8 +14,5 @@ namespace GALMENIX
 
         public string Name { get; set; }
         public string Vaule { get; set; }
-
-        /// <summary>The lists show their items as text.</summary>
-        public override string ToString() => Name;
     }
 }
