@@ -1,6 +1,9 @@
-// Stand-in for the maker's wrapper over a local OCR engine (a host not here), whose activation rules are
-// not here either. Like the licence stand-in it always refuses: the engine is never activated, so each
-// conversion raises NeedActive and none finishes.
+// Stand-in for the maker's wrapper over a local OCR engine (a host not here). It recognises no text:
+// it writes a PDF page holding the image, beside the image, and raises Finished with its path.
+using System.IO;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+
 namespace ClassLocalOCR
 {
     public class ClassLocalOCR
@@ -8,9 +11,9 @@ namespace ClassLocalOCR
         public delegate void FinishedEventHandler(string pdfPath);
         public delegate void NeedActiveEventHandler();
 
-        // Raised with the PDF of a converted image; an engine that is never activated converts none.
-        public event FinishedEventHandler Finished { add { } remove { } }
-        public event NeedActiveEventHandler NeedActive;
+        public event FinishedEventHandler Finished;
+        // Raised by an engine that is not activated; this stand-in needs no activation, so never.
+        public event NeedActiveEventHandler NeedActive { add { } remove { } }
 
         public ClassLocalOCR(string startupPath)
         {
@@ -18,7 +21,18 @@ namespace ClassLocalOCR
 
         public void ConvertImgtoPdf(string imagePath)
         {
-            NeedActive?.Invoke();
+            string pdfPath = Path.ChangeExtension(imagePath, ".pdf");
+            using (PdfDocument doc = new PdfDocument())
+            using (XImage img = XImage.FromFile(imagePath))
+            {
+                PdfPage page = doc.AddPage();
+                page.Width = XUnit.FromPoint(img.PointWidth);
+                page.Height = XUnit.FromPoint(img.PointHeight);
+                using (XGraphics g = XGraphics.FromPdfPage(page))
+                    g.DrawImage(img, 0, 0, img.PointWidth, img.PointHeight);
+                doc.Save(pdfPath);
+            }
+            Finished?.Invoke(pdfPath);
         }
     }
 }
