@@ -23,7 +23,9 @@ namespace GALMENIX
         public FloatingBar(MainWindow win)
         {
             mainWin = win;
-            DataContext = new FloatingBarViewModel();
+            // One view model serves every bar of a run, so the reading cap counts the whole run and
+            // the first run's allowance is not used up by the hidden bar that MainWindow makes at start.
+            DataContext = win.floatWindow != null ? win.floatWindow.DataContext : new FloatingBarViewModel();
             InitializeComponent();
         }
 
