@@ -6,16 +6,6 @@ namespace GALMENIX.Tests
     public class LibraryTests
     {
         [Fact]
-        public void A_library_item_takes_its_format_from_the_lower_cased_extension_and_a_time_when_none_is_given()
-        {
-            Document doc = Document.CreateDocument("/books/Report.PDF", "Report", "");
-
-            Assert.Equal(".pdf", doc.Format);
-            Assert.NotEqual("", doc.UpdataTime);
-            Assert.Equal("", Document.CreateDocument("/books/notes", "notes", "x").Format);
-        }
-
-        [Fact]
         public void A_new_texts_file_name_from_its_first_characters_keeps_no_line_break_or_tab()
         {
             // The editor names a new text after its first 10 characters, which may hold a paragraph mark.

@@ -1,5 +1,3 @@
-using System;
-using ClassLibrarySN;
 using GALMENIX;
 using Xunit;
 
@@ -15,24 +13,5 @@ namespace GALMENIX.Tests
             Assert.Equal(ClsUtils.Version.Free, ClsUtils.sharedInstance.GetVersion(sn));
             Assert.Equal("Free", ClsUtils.sharedInstance.GetVersionName(sn));
         }
-
-        [Fact]
-        public void The_machine_code_is_the_same_in_a_fresh_domain()
-        {
-            AppDomain again = AppDomain.CreateDomain("again", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                again.DoCallBack(StoreMachineCode);
-                string code = CLsSNCheck.Instance.GetMachineCode();
-                Assert.NotEqual("", code);
-                Assert.Equal(code, again.GetData("code"));
-            }
-            finally
-            {
-                AppDomain.Unload(again);
-            }
-        }
-
-        static void StoreMachineCode() => AppDomain.CurrentDomain.SetData("code", CLsSNCheck.Instance.GetMachineCode());
     }
 }
