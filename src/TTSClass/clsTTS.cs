@@ -32,13 +32,18 @@ namespace TTSClass
         private List<SpObjectToken> tokens = new List<SpObjectToken>();
         private List<VoiceItem> items = new List<VoiceItem>();
         private int lastStream, stoppedUpTo;
+        /// <summary>The empty streams that EndSpeak speaks to stop; stopping is set while one is spoken, as its
+        /// events may come before Speak returns.</summary>
+        private readonly HashSet<int> stopStreams = new HashSet<int>();
+        private bool stopping;
 
         public clsTTS()
         {
-            voice.StartStream += (n, p) => VoiceStart?.Invoke();
+            voice.StartStream += (n, p) => { if (!IsStopStream(n)) VoiceStart?.Invoke(); };
             voice.Word += (n, p, pos, len) => VoiceHighLight?.Invoke(pos, len);
             voice.EndStream += (n, p) =>
             {
+                if (IsStopStream(n)) return;
                 if (n == lastStream) voice.AudioOutputStream?.Close();
                 VoiceEnd?.Invoke(n <= stoppedUpTo);
             };
@@ -96,8 +101,19 @@ namespace TTSClass
 
         public void EndSpeak()
         {
-            stoppedUpTo = lastStream;
-            voice.Speak("", SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak);
+            lock (stopStreams)
+            {
+                stoppedUpTo = lastStream;
+                stopping = true;
+                try { stopStreams.Add(voice.Speak("", SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak)); }
+                finally { stopping = false; }
+            }
+        }
+
+        /// <summary>The empty stream that stops the speaking starts and ends no reading.</summary>
+        private bool IsStopStream(int n)
+        {
+            lock (stopStreams) return stopping || stopStreams.Contains(n);
         }
 
         private void Start(string text, int voiceKey, int rate, string fileName, string format, SpeechVoiceSpeakFlags flags)

@@ -147,13 +147,15 @@ namespace SpeechLib
                 };
                 list.Add(new SpObjectToken(f[1], name, attributes));
             }
-            return list;
+            // English voices first, as an English Windows lists its own voices first; the rest keep their order.
+            return list.OrderBy(t => t.espeakVoice.StartsWith("en") ? 0 : 1).ToList();
         }
 
         public int Speak(string Text, SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault)
         {
             if ((Flags & SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak) != 0) Purge();
-            if (string.IsNullOrEmpty(Text)) return 0;
+            // An empty text is a stream too: it starts and ends (into a file, a WAV of no speech).
+            Text = Text ?? "";
             int n = Interlocked.Increment(ref streams);
             // Tags are not spoken; blanking them keeps every word at its place in Text.
             string spoken = (Flags & SpeechVoiceSpeakFlags.SVSFIsXML) != 0 ? Regex.Replace(Text, "<[^>]*>", m => new string(' ', m.Length)) : Text;

@@ -1,5 +1,5 @@
 // Stand-in for the maker's web services (update check, OCR page quota, OCR and QR uploads, trial voice
-// list, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1 server on
+// list and downloads, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1 server on
 // 127.0.0.1 that takes both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through the
 // default web proxy) and plain ones, and computes each answer from the request. The licence server
 // is not stood in for: like every other unknown address it gets 404.
@@ -12,6 +12,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 
@@ -139,6 +140,10 @@ namespace WebStandIn
                 return new Reply { Type = ext == ".pdf" ? "application/pdf" : ext == ".png" ? "image/png" : "application/octet-stream", Body = data };
             }
 
+            Match trial = Regex.Match(uri.AbsolutePath, @"^/voices/(\w+)Trial\.exe$", RegexOptions.IgnoreCase);
+            if (trial.Success && method == "GET")
+                return new Reply { Type = "application/octet-stream", Body = TrialInstaller(trial.Groups[1].Value) };
+
             if (path.EndsWith("/web/trialvoicelist.xml"))
                 return new Reply { Type = "text/xml", Body = Encoding.UTF8.GetBytes(TrialVoiceList()) };
 
@@ -165,7 +170,8 @@ namespace WebStandIn
         }
 
         // op=checkupdate sends version "win<major>" and subversion "<minor>"; op=checkosupdate sends
-        // version "<major>.<minor>". A version older than the newest known gets its address.
+        // version "<major>.<minor>". A version older than the newest known gets its address; for
+        // checkosupdate an older major version must update ("true"), an older minor one may ("suggest").
         Reply CheckUpdate(NameValueCollection query, string site)
         {
             string address = site + "/download/win" + newest.Major + "." + newest.Minor + ".exe";
@@ -181,7 +187,7 @@ namespace WebStandIn
                 Version sent;
                 if (!Version.TryParse(query["version"] ?? "", out sent) || sent >= newest)
                     return Json("{\"success\":\"false\"}");
-                return Json("{\"success\":\"suggest\",\"address\":" + Quote(address) + "}");
+                return Json("{\"success\":" + Quote(sent.Major < newest.Major ? "true" : "suggest") + ",\"address\":" + Quote(address) + "}");
             }
             return NotFound();
         }
@@ -274,9 +280,19 @@ namespace WebStandIn
         {
             var xml = new StringBuilder("<categories>");
             foreach (string[] v in new[] { new[] { "Heather", "en_us", "f" }, new[] { "Lucy", "en_uk", "f" }, new[] { "Ryan", "en_us", "m" }, new[] { "Peter", "en_uk", "m" } })
-                xml.Append("<voice>https://downloads.example/voices/" + v[0] + "Trial.exe<" + v[0] + "/><" + v[1] + "/><" + v[2] + "_adult/><"
+                xml.Append("<voice>http://downloads.example/voices/" + v[0] + "Trial.exe<" + v[0] + "/><" + v[1] + "/><" + v[2] + "_adult/><"
                     + v[0] + "-" + v[1] + "-" + v[0].ToLowerInvariant() + ".dat/></voice>");
             return xml.Append("</categories>").ToString();
+        }
+
+        // GET /voices/<Name>Trial.exe: the voice's installer is a Windows program that can't be had; in its
+        // place comes a file of about 256 KB (so that a download shows its progress) naming the voice.
+        static byte[] TrialInstaller(string voice)
+        {
+            var text = new StringBuilder();
+            while (text.Length < 256 * 1024)
+                text.Append("Stand-in for the installer of the trial voice " + voice + ".\r\n");
+            return Encoding.UTF8.GetBytes(text.ToString());
         }
 
         static string ReadLine(Stream s)

@@ -55,6 +55,25 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
+        public void Stopping_ends_the_reading_once_as_stopped_and_starts_nothing_new()
+        {
+            var tts = new ClsTTS();
+            int starts = 0;
+            var ends = new List<bool>();
+            var started = new ManualResetEventSlim();
+            tts.oVoice.VoiceStart += () => { starts++; started.Set(); };
+            tts.VoiceEnd = isAuto => { lock (ends) ends.Add(isAuto); };
+            tts.BeginSpeak(string.Concat(Enumerable.Repeat("This sentence is read again and again. ", 300)), 0, 0, Path.Combine(NewFolder(), "long.wav"), default(ClsTTS.TTSFormatType));
+            Assert.True(started.Wait(30000));
+
+            tts.Stop();
+            Thread.Sleep(1000);
+
+            Assert.Equal(1, starts);
+            lock (ends) Assert.Equal(new[] { true }, ends);
+        }
+
+        [Fact]
         public void A_higher_speed_reads_the_same_text_in_less_time()
         {
             string folder = NewFolder();
@@ -73,9 +92,10 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
-        public void The_stored_reader_picks_that_voice_of_the_engine_and_one_out_of_range_the_first()
+        public void The_stored_reader_picks_that_voice_of_the_engine_and_one_out_of_range_the_first_an_english_one()
         {
             List<TTSClass.clsTTS.VoiceItem> voices = new ClsTTS().vitem;
+            Assert.StartsWith("English", voices[0].language);
             SettingsRepository.sharedInstance.Reader = "2";
             SpeakerListViewModel picked = new SpeakerListViewModel();
             SettingsRepository.sharedInstance.Reader = "9999";
@@ -89,24 +109,26 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
-        public void Batch_conversion_turns_each_file_into_an_mp3_in_the_chosen_folder()
+        public void Batch_conversion_turns_each_file_into_an_mp3_in_the_chosen_folder_and_goes_past_an_empty_one()
         {
             string source = NewFolder(), target = NewFolder();
             File.WriteAllText(Path.Combine(source, "notes.txt"), "Buy milk. Call the office.");
+            File.WriteAllText(Path.Combine(source, "empty.txt"), "");
             File.WriteAllText(Path.Combine(source, "story.txt"), "Once upon a time there was a reader.");
             BatchConvertManager manager = BatchConvertManager.sharedInstance;
             var finished = new List<int>();
             var done = new ManualResetEventSlim();
-            manager.finishConvertWithIndex = i => { finished.Add(i); if (i == 1) done.Set(); };
+            manager.finishConvertWithIndex = i => { finished.Add(i); if (i == 2) done.Set(); };
             manager.folderPath = target;
             manager.appendFiles(new List<string> { Path.Combine(source, "notes.txt") });
-            manager.appendFiles(new List<string> { Path.Combine(source, "story.txt") });
+            // An empty file ends at once and the batch goes on.
+            manager.appendFiles(new List<string> { Path.Combine(source, "empty.txt"), Path.Combine(source, "story.txt") });
             manager.currentIndex = -1;
 
             manager.startConvert();
 
             Assert.True(done.Wait(60000));
-            Assert.Equal(new[] { 0, 1 }, finished);
+            Assert.Equal(new[] { 0, 1, 2 }, finished);
             Assert.True(IsMp3(target + "\\notes.mp3"));
             Assert.True(IsMp3(target + "\\story.mp3"));
             manager.StopConvert();

@@ -58,7 +58,7 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
-        public void Update_check_suggests_the_newest_version_to_an_older_one_and_answers_no_update_otherwise()
+        public void Update_check_suggests_the_newest_version_to_an_older_one_forces_it_on_an_older_major_and_answers_no_update_otherwise()
         {
             var check = new ClsCheckService();
             var o = new Outcome();
@@ -77,6 +77,8 @@ namespace GALMENIX.Tests
 
             check.checkOSUpdate("win10.0", "1.1");
             Assert.Equal("suggest:http://api.readerservice.example/download/win1.2.exe", o.Wait());
+            check.checkOSUpdate("win10.0", "0.9");
+            Assert.Equal("force:http://api.readerservice.example/download/win1.2.exe", o.Wait());
             check.checkOSUpdate("win10.0", "1.2");
             Assert.Equal("osnone", o.Wait());
         }
@@ -141,7 +143,7 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
-        public void Trial_voice_list_is_read_from_the_server_xml()
+        public void Trial_voice_list_is_read_from_the_server_xml_and_its_first_voice_downloads()
         {
             ClsUtils.TrialVoiceListStc list = new ClsUtils().Voice_EnumerateByXMLFile();
 
@@ -150,9 +152,20 @@ namespace GALMENIX.Tests
             ClsUtils.TrialVoiceItem first = list.voicelist[0];
             Assert.Equal("Heather", first.vname);
             Assert.Equal("US English", first.vc);
-            Assert.Equal("https://downloads.example/voices/HeatherTrial.exe", first.vadd);
+            Assert.Equal("http://downloads.example/voices/HeatherTrial.exe", first.vadd);
             Assert.Equal("Female", new ClsUtils().getsex(first.vs));
             Assert.Equal("Heather\\en_us\\heather.dat", first.checkdir);
+
+            // As the download bar fetches it, with its progress.
+            string installer = Path.Combine(dir, first.vname + ".exe");
+            var progress = new List<int>();
+            using (var web = new WebClient())
+            {
+                web.DownloadProgressChanged += (s, e) => progress.Add(e.ProgressPercentage);
+                web.DownloadFileTaskAsync(new Uri(first.vadd), installer).Wait(20000);
+            }
+            Assert.Contains("Heather", File.ReadAllText(installer));
+            Assert.Contains(100, progress);
         }
 
         [Fact]
