@@ -338,7 +338,7 @@ namespace GALMENIX
         }
         public event EventHandler<MyEventArgs> DeleteDocumentEvent;
 
-        internal double _fontSize = 16;
+        internal double _fontSize = Convert.ToDouble(SettingsRepository.sharedInstance.FontSize);
         public double FontSizeVal
         {
             get
@@ -352,7 +352,7 @@ namespace GALMENIX
             }
         }
 
-        internal string _fontName = "Times New Roman";
+        internal string _fontName = SettingsRepository.sharedInstance.FontName;
         public string FontNameVal
         {
             get

@@ -12,5 +12,17 @@ namespace GALMENIX.Tests
             Assert.Equal("Dear Ann  Hi", ClsUtils.sharedInstance.getValidefilename("Dear Ann\r\nHi"));
             Assert.Equal("a b c", ClsUtils.sharedInstance.getValidefilename("a\tb\rc"));
         }
+
+        [Fact]
+        public void The_editor_starts_from_the_stored_font_and_size()
+        {
+            SettingsRepository.sharedInstance.FontName = "Arial";
+            SettingsRepository.sharedInstance.FontSize = "22";
+
+            DXRichEditorViewModel editor = new DXRichEditorViewModel();
+
+            Assert.Equal("Arial", editor.FontNameVal);
+            Assert.Equal(22, editor.FontSizeVal);
+        }
     }
 }
