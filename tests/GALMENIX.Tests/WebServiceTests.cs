@@ -159,10 +159,13 @@ namespace GALMENIX.Tests
             // As the download bar fetches it, with its progress.
             string installer = Path.Combine(dir, first.vname + ".exe");
             var progress = new List<int>();
+            var o = new Outcome();
             using (var web = new WebClient())
             {
                 web.DownloadProgressChanged += (s, e) => progress.Add(e.ProgressPercentage);
-                web.DownloadFileTaskAsync(new Uri(first.vadd), installer).Wait(20000);
+                web.DownloadFileCompleted += (s, e) => o.Named0("done")();
+                web.DownloadFileAsync(new Uri(first.vadd), installer);
+                Assert.Equal("done", o.Wait());
             }
             Assert.Contains("Heather", File.ReadAllText(installer));
             Assert.Contains(100, progress);
