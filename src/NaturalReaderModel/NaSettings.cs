@@ -29,6 +29,8 @@ namespace NaturalReaderModel
 
         internal NaSettings()
         {
+            // Under the lock that a write holds, so the file is never read half written.
+            lock (sync)
             try
             {
                 string path = ModelFile.PathOf(FileName);
