@@ -1,7 +1,7 @@
 // Stand-in for the maker's web services (update check, OCR page quota, OCR and QR uploads, trial voice
-// list and downloads, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1 server on
-// 127.0.0.1 that takes both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through the
-// default web proxy) and plain ones, and computes each answer from the request. The licence server
+// list and downloads, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1
+// server on 127.0.0.1 that takes both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through
+// the default web proxy) and plain ones, and computes each answer from the request. The licence server
 // is not stood in for: like every other unknown address it gets 404.
 using System;
 using System.Collections.Generic;
