@@ -33,7 +33,7 @@ namespace TTSClass
         private List<VoiceItem> items = new List<VoiceItem>();
         private int lastStream, stoppedUpTo;
         /// <summary>The empty streams that EndSpeak speaks to stop; stopping is set while one is spoken, as its
-        /// events may come before Speak returns.</summary>
+        /// events may come before Speak returns: then a stream numbered after the stopped ones is its own.</summary>
         private readonly HashSet<int> stopStreams = new HashSet<int>();
         private bool stopping;
 
@@ -113,7 +113,7 @@ namespace TTSClass
         /// <summary>The empty stream that stops the speaking starts and ends no reading.</summary>
         private bool IsStopStream(int n)
         {
-            lock (stopStreams) return stopping || stopStreams.Contains(n);
+            lock (stopStreams) return stopping && n > stoppedUpTo || stopStreams.Contains(n);
         }
 
         private void Start(string text, int voiceKey, int rate, string fileName, string format, SpeechVoiceSpeakFlags flags)

@@ -61,13 +61,16 @@ namespace GALMENIX.Tests
             int starts = 0;
             var ends = new List<bool>();
             var started = new ManualResetEventSlim();
+            var ended = new ManualResetEventSlim();
             tts.oVoice.VoiceStart += () => { starts++; started.Set(); };
-            tts.VoiceEnd = isAuto => { lock (ends) ends.Add(isAuto); };
+            tts.VoiceEnd = isAuto => { lock (ends) ends.Add(isAuto); ended.Set(); };
             tts.BeginSpeak(string.Concat(Enumerable.Repeat("This sentence is read again and again. ", 300)), 0, 0, Path.Combine(NewFolder(), "long.wav"), default(ClsTTS.TTSFormatType));
             Assert.True(started.Wait(30000));
 
             tts.Stop();
-            Thread.Sleep(1000);
+
+            Assert.True(ended.Wait(30000));
+            Thread.Sleep(300);
 
             Assert.Equal(1, starts);
             lock (ends) Assert.Equal(new[] { true }, ends);
