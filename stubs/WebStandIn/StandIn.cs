@@ -1,7 +1,9 @@
 // Stand-in for the maker's web services (update check, OCR page quota, OCR and QR uploads, trial voice
 // list and downloads, help-desk question, online voice speech), which can't be had here. A small HTTP/1.1
 // server on 127.0.0.1 that takes both proxy-form requests ("GET http://host/path HTTP/1.1", as sent through
-// the default web proxy) and plain ones, and computes each answer from the request. The licence server
+// the default web proxy) and plain ones, and computes each answer from the request. Given a certificate,
+// it also answers a CONNECT to the maker's hosts (*.example, an https address through the proxy) over TLS
+// and serves the request inside it as any other; without one a CONNECT is dropped. The licence server
 // is not stood in for: like every other unknown address it gets 404.
 using System;
 using System.Collections.Generic;
@@ -10,7 +12,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -25,15 +29,17 @@ namespace WebStandIn
 
         readonly TcpListener listener;
         readonly Version newest;
+        readonly X509Certificate2 certificate;
         readonly Dictionary<string, int> ocrPages = new Dictionary<string, int>();
         readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
         readonly List<NameValueCollection> questions = new List<NameValueCollection>();
         int nextId;
 
-        public StandIn(int port, string newestVersion)
+        public StandIn(int port, string newestVersion, X509Certificate2 certificate = null)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
             newest = new Version(newestVersion);
+            this.certificate = certificate;
         }
 
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -58,36 +64,50 @@ namespace WebStandIn
             using (client)
             using (var stream = client.GetStream())
             {
-                try
-                {
-                    string[] first = ReadLine(stream).Split(' ');
-                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    for (string line; (line = ReadLine(stream)) != "";)
-                    {
-                        int colon = line.IndexOf(':');
-                        if (colon > 0) headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
-                    }
-                    if (headers.TryGetValue("Expect", out string expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-                        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-                    byte[] body = new byte[headers.TryGetValue("Content-Length", out string len) ? int.Parse(len) : 0];
-                    for (int read = 0, n; read < body.Length; read += n)
-                        if ((n = stream.Read(body, read, body.Length - read)) == 0) throw new EndOfStreamException();
-
-                    // Proxy form carries the host in the target; plain form in the Host header.
-                    Uri uri = first[1].StartsWith("/")
-                        ? new Uri("http://" + (headers.TryGetValue("Host", out string host) ? host : "127.0.0.1") + first[1])
-                        : new Uri(first[1]);
-                    headers.TryGetValue("Content-Type", out string type);
-                    Reply reply;
-                    try { reply = Answer(first[0], uri, type ?? "", body); }
-                    catch (Exception e) { reply = new Reply { Status = "500 Internal Server Error", Type = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) }; }
-
-                    Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + reply.Status + "\r\nContent-Type: " + reply.Type
-                        + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n"));
-                    if (first[0] != "HEAD") Write(stream, reply.Body);
-                }
-                catch (Exception) { } // a request that can't be read (or CONNECT) is dropped
+                try { Serve(stream, "http"); }
+                catch (Exception) { } // a request that can't be read (or a CONNECT that isn't taken) is dropped
             }
+        }
+
+        void Serve(Stream stream, string scheme)
+        {
+            string[] first = ReadLine(stream).Split(' ');
+            var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            for (string line; (line = ReadLine(stream)) != "";)
+            {
+                int colon = line.IndexOf(':');
+                if (colon > 0) headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+            }
+            if (first[0] == "CONNECT")
+            {
+                if (certificate == null || !first[1].Split(':')[0].EndsWith(".example", StringComparison.OrdinalIgnoreCase))
+                    throw new NotSupportedException();
+                Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
+                using (var tls = new SslStream(stream, true))
+                {
+                    tls.AuthenticateAsServer(certificate);
+                    Serve(tls, "https");
+                }
+                return;
+            }
+            if (headers.TryGetValue("Expect", out string expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
+                Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+            byte[] body = new byte[headers.TryGetValue("Content-Length", out string len) ? int.Parse(len) : 0];
+            for (int read = 0, n; read < body.Length; read += n)
+                if ((n = stream.Read(body, read, body.Length - read)) == 0) throw new EndOfStreamException();
+
+            // Proxy form carries the host in the target; plain form in the Host header.
+            Uri uri = first[1].StartsWith("/")
+                ? new Uri(scheme + "://" + (headers.TryGetValue("Host", out string host) ? host : "127.0.0.1") + first[1])
+                : new Uri(first[1]);
+            headers.TryGetValue("Content-Type", out string type);
+            Reply reply;
+            try { reply = Answer(first[0], uri, type ?? "", body); }
+            catch (Exception e) { reply = new Reply { Status = "500 Internal Server Error", Type = "text/plain", Body = Encoding.UTF8.GetBytes(e.Message) }; }
+
+            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + reply.Status + "\r\nContent-Type: " + reply.Type
+                + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n"));
+            if (first[0] != "HEAD") Write(stream, reply.Body);
         }
 
         class Reply
