@@ -101,10 +101,8 @@ namespace GALMENIX
 
             xml = new XmlDocument();
             xml.XmlResolver = null;
+            // The file must exist and parse; its other keys are saved back with this one.
             xml.Load(cfgFileName);
-            // This replaces everything just loaded, so the saved file holds an empty Xml root plus
-            // this one key. The file must still exist and parse for Load to succeed.
-            xml.InnerXml = "<Xml></Xml>";
 
             rootNode = xml.ChildNodes.Item(0);
             if (rootNode == null) return false;
@@ -140,7 +138,6 @@ namespace GALMENIX
             xml = new XmlDocument();
             xml.XmlResolver = null;
             xml.Load(cfgFileName);
-            xml.InnerXml = "<Xml></Xml>";
 
             rootNode = xml.ChildNodes.Item(0);
             if (rootNode == null) return false;
@@ -176,7 +173,6 @@ namespace GALMENIX
             xml = new XmlDocument();
             xml.XmlResolver = null;
             xml.Load(cfgFileName);
-            xml.InnerXml = "<Xml></Xml>";
 
             rootNode = xml.ChildNodes.Item(0);
             if (rootNode == null) return false;

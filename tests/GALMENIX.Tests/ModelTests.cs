@@ -67,6 +67,17 @@ namespace GALMENIX.Tests
         }
 
         [Fact]
+        public void Writing_a_config_key_of_each_kind_keeps_the_keys_already_in_the_file()
+        {
+            string path = NewFile("config.xml", "<Xml><Voice><Rate>3</Rate></Voice></Xml>");
+            ClsConfigBase.Write(path, "Voice.Name", "Anna");
+            ClsConfigBase.Write(path, "Font.Bold", true);
+            ClsConfigBase.Write(path, "Font.Size", 12);
+            Assert.Equal(new object[] { "3", "Anna", true, 12 }, new object[] { ClsConfigBase.Read__key__(path, "Voice.Rate"),
+                ClsConfigBase.Read__key__(path, "Voice.Name"), ClsConfigBase.Read(path, "Font.Bold", false), ClsConfigBase.Read(path, "Font.Size", 0) });
+        }
+
+        [Fact]
         public void An_ocr_books_images_keep_their_order_after_a_swap_and_a_delete_across_a_reload()
         {
             ImageRepository images = ImageRepository.sharedInstance;
