@@ -290,7 +290,7 @@ namespace GALMENIX
              } 
             set
             {
-                NaSettings.SharedInstance().IsOnline = value;
+                NaSettings.SharedInstance().IsOnline = !value;
             }
         }
 

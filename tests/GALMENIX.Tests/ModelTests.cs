@@ -52,6 +52,8 @@ namespace GALMENIX.Tests
             Assert.Equal("1.5", reread.GetEverything("pdfzoom", "1"));
             Assert.Equal("3", reread.Speed);
             Assert.Equal("d", SettingsRepository.sharedInstance.getXMLvalue("never written", "d"));
+            SettingsRepository.sharedInstance.IsOffline = true;
+            Assert.Equal("False", new NaSettings().GetEverything("IsOnline", ""));
 
             string path = NewFile("story.txt", "Once.");
             DocumentRepository.sharedInstance.AddDocument(path, "story");
