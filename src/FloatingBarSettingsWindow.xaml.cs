@@ -93,7 +93,8 @@ namespace GALMENIX
 
 
 
-                SettingsRepository.sharedInstance.OnLinekey = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
+                if (OnlineSpeakerComb.SelectedIndex >= 0)
+                    SettingsRepository.sharedInstance.OnLinekey = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
 
                 SettingsRepository.sharedInstance.Speed = settingsViewModel.Speed.ToString();
                 wind.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;

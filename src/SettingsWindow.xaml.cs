@@ -522,8 +522,9 @@ namespace GALMENIX
             SettingsRepository.sharedInstance.OnLineLangIndex = OnlineLangComb.SelectedIndex.ToString();
             SettingsRepository.sharedInstance.OnLineVoiceIndex = OnlineSpeakerComb.SelectedIndex.ToString();
             // Example: with OnlineSpeakerComb at position 2, OnLinekey stores
-            // OnlineSpeakerIndexList[2], not 2.
-            SettingsRepository.sharedInstance.OnLinekey = vm.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
+            // OnlineSpeakerIndexList[2], not 2. With no online voice chosen the stored key stays.
+            if (OnlineSpeakerComb.SelectedIndex >= 0)
+                SettingsRepository.sharedInstance.OnLinekey = vm.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
             SettingsRepository.sharedInstance.Speed = vm.Speed.ToString();
 
             // The window's Owner must be a MainWindow, because its speed combo and editor font are

@@ -157,13 +157,14 @@ namespace GALMENIX.View
             }
 
             // All selections are saved whichever mode is active, so switching mode later restores
-            // both sides. OnLinekey is read from the online speaker combo even in offline mode, so
-            // that combo needs a valid selection here.
+            // both sides. OnLinekey is read from the online speaker combo even in offline mode; with
+            // no online voice chosen the stored key stays.
             SettingsRepository.sharedInstance.IsOffline = model.IsOfflineVoice;
             SettingsRepository.sharedInstance.Reader = SpeakerComb.SelectedIndex.ToString();
             SettingsRepository.sharedInstance.OnLineLangIndex = this.OnlineLangCombo.SelectedIndex.ToString();
             SettingsRepository.sharedInstance.OnLineVoiceIndex = this.OnlineSpeakerCombo.SelectedIndex.ToString();
-            SettingsRepository.sharedInstance.OnLinekey = model.OnlineSpeakerIndexList[OnlineSpeakerCombo.SelectedIndex].ToString();
+            if (OnlineSpeakerCombo.SelectedIndex >= 0)
+                SettingsRepository.sharedInstance.OnLinekey = model.OnlineSpeakerIndexList[OnlineSpeakerCombo.SelectedIndex].ToString();
             // Runs only after the new settings have been written.
             model.SpeakerConfirmCommand.Execute(null);
         }
