@@ -153,10 +153,10 @@ namespace GALMENIX
                 SettingsRepository.sharedInstance.OptionControl = "1";
 
             // Positions and the format name are saved as strings, matching how SetTextToMp3 reads
-            // them back.
+            // them back. With no format selected the stored one stays.
             SettingsRepository.sharedInstance.SimplyControl = simpleComb.SelectedIndex.ToString();
 
-            SettingsRepository.sharedInstance.AudioFormat = advancedComb.SelectedItem.ToString();
+            SettingsRepository.sharedInstance.AudioFormat = advancedComb.SelectedItem?.ToString() ?? SettingsRepository.sharedInstance.AudioFormat;
 
             SettingsRepository.sharedInstance.MP3Ogg = qualityComb.SelectedIndex.ToString();
         }
@@ -286,14 +286,21 @@ namespace GALMENIX
         void SaveHotKey()
         {
             // IsChecked is bool?, and comparing it with true turns an indeterminate box into
-            // false. All seven commands are written on every save.
-            SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, (string)HKPlayComb.SelectedItem.ToString(), "play");
-            SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, (string)HKMP3Comb.SelectedItem.ToString(), "mp3");
-            SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, (string)HKMiniboardComb.SelectedItem.ToString(), "miniboard");
-            SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, (string)HKPauseComb.SelectedItem.ToString(), "pause");
-            SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, (string)HKSpeedUpComb.SelectedItem.ToString(), "speedup");
-            SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, (string)HKSlowDownComb.SelectedItem.ToString(), "slowdown");
-            SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, (string)HKSpeakerComb.SelectedItem.ToString(), "speaker");
+            // false. A command whose key combo has no selection keeps its stored key.
+            if (HKPlayComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, (string)HKPlayComb.SelectedItem.ToString(), "play");
+            if (HKMP3Comb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, (string)HKMP3Comb.SelectedItem.ToString(), "mp3");
+            if (HKMiniboardComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, (string)HKMiniboardComb.SelectedItem.ToString(), "miniboard");
+            if (HKPauseComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, (string)HKPauseComb.SelectedItem.ToString(), "pause");
+            if (HKSpeedUpComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, (string)HKSpeedUpComb.SelectedItem.ToString(), "speedup");
+            if (HKSlowDownComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, (string)HKSlowDownComb.SelectedItem.ToString(), "slowdown");
+            if (HKSpeakerComb.SelectedItem != null)
+                SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, (string)HKSpeakerComb.SelectedItem.ToString(), "speaker");
         }
 
         /// <summary>
