@@ -76,6 +76,7 @@ namespace GALMENIX
             {
                 this.FontComb.Items.Add(font.Name);
             }
+            installedFontCollection.Dispose();
         }
 
         void InitTextToMp3()
