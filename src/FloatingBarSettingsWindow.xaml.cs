@@ -42,6 +42,8 @@ namespace GALMENIX
                 try
                 {
                     floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+                    // An index outside the list is not taken and throws nothing, so it is thrown here.
+                    if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1) throw new ArgumentOutOfRangeException("Reader");
                 }
                 catch (Exception exc)
                 {

@@ -53,10 +53,12 @@ namespace GALMENIX {
                 readerno = 0;
             }
             this.SpeakerIndex = readerno;
-            // At least one installed voice is needed here, because index 0 is read without a
-            // guard.
-            this.SpeakerName = this.SpeakerList[readerno];
-            this.SpeakerLang = this.LangList[readerno];
+            // With no installed voice the starting name and language stay.
+            if (this.SpeakerList.Count > 0)
+            {
+                this.SpeakerName = this.SpeakerList[readerno];
+                this.SpeakerLang = this.LangList[readerno];
+            }
         }
         internal virtual void GetLocalVoices()
         {

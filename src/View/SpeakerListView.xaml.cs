@@ -103,6 +103,8 @@ namespace GALMENIX.View
             try
             {
                 speakerList.SelectedIndex = (int)idx;
+                // Selecting past the list throws nothing, so reading the name here probes the index.
+                vm.SpeakerName = vm.SpeakerList[(int)idx];
             }
             catch (Exception)
             {
@@ -111,10 +113,13 @@ namespace GALMENIX.View
                 speakerList.SelectedIndex = 0;
             }
             // SpeakerList and LangList are indexed together, so they must have the same count and
-            // order as the list items.
+            // order as the list items. With no installed voice the starting name and language stay.
             vm.SpeakerIndex = (int)idx;
-            vm.SpeakerName = vm.SpeakerList[(int)idx];
-            vm.SpeakerLang = vm.LangList[(int)idx];
+            if (vm.SpeakerList.Count > 0)
+            {
+                vm.SpeakerName = vm.SpeakerList[(int)idx];
+                vm.SpeakerLang = vm.LangList[(int)idx];
+            }
             // The trial voices that can be downloaded follow the installed ones. Without the list
             // (no connection) only the installed voices are offered.
             try { vm.GetTrialVoices(); } catch (Exception) { }
