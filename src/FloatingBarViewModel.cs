@@ -104,8 +104,8 @@ namespace GALMENIX
             if (_bconvertmp3)
             {
                 // The extension check ignores case. Any extension other than .mp3 or .ogg gets the
-                // WAV copied unchanged. File.Copy without overwrite throws IOException if
-                // _saveFilePath exists.
+                // WAV copied unchanged. Like the converters, the copy replaces a file that already
+                // has the chosen name.
                 if (_extension.ToLower() == ".mp3")
                     PcAudioPlayer.NaAudioConvert.ConvertWavStreamToMp3File(System.Windows.Forms.Application.StartupPath + "\\wavtmp.wav", _saveFilePath);
                 else if (_extension.ToLower() == ".ogg")
@@ -113,7 +113,7 @@ namespace GALMENIX
                         "\\sox\\sox.exe", System.Windows.Forms.Application.StartupPath + 
                         "\\wavtmp.wav" , _saveFilePath);
                 else 
-                    System.IO.File.Copy(System.Windows.Forms.Application.StartupPath + "\\wavtmp.wav", _saveFilePath);
+                    System.IO.File.Copy(System.Windows.Forms.Application.StartupPath + "\\wavtmp.wav", _saveFilePath, true);
                 // Cleared after the write, so the next end of speech restores the play button
                 // instead of exporting again.
                 _bconvertmp3 = false;

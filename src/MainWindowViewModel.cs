@@ -1163,13 +1163,13 @@ namespace GALMENIX
             
             // Saving to an audio file: the offline engine wrote wavtmp.wav beside the executable.
             // .mp3 and .ogg are converted, and .ogg goes through sox.exe from the sox folder. Any
-            // other extension gets the raw wav copied. File.Copy without overwrite throws if the
-            // target exists.
+            // other extension gets the raw wav copied, replacing a file of that name as the
+            // converters do.
             if (_bconvertmp3)
             {
                 if(_extension.ToLower()==".mp3") NaAudioConvert.ConvertWavStreamToMp3File(Application.StartupPath + "\\wavtmp.wav", _saveFilePath);
                 else if(_extension.ToLower()==".ogg") NaAudioConvert.AudioToOgg(Application.StartupPath+"\\sox\\sox.exe",Application.StartupPath +"\\wavtmp.wav" ,_saveFilePath);
-                else  File.Copy(Application.StartupPath + "\\wavtmp.wav",_saveFilePath);;
+                else  File.Copy(Application.StartupPath + "\\wavtmp.wav",_saveFilePath, true);;
                 _bconvertmp3 = false;
                 System.Windows.MessageBox.Show("Audio Completed!");
                 return;
