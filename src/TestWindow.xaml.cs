@@ -13,7 +13,7 @@ namespace GALMENIX
     {
         /// <summary>
         /// One CCWindow instance is created with this window and reused by every click on the
-        /// button.
+        /// button until it is closed; a closed one is replaced.
         /// </summary>
         internal CCWindow bcWindow = new CCWindow();
 
@@ -38,8 +38,18 @@ namespace GALMENIX
 
         private void ccClick(object sender, RoutedEventArgs e)
         {
-            // Show is modeless, so both windows stay usable.
-            bcWindow.Show();
+            // Show is modeless, so both windows stay usable. A closed WPF window cannot be shown
+            // again, so a failed Show builds a new CCWindow and wires it the same way.
+            try
+            {
+                bcWindow.Show();
+            }
+            catch (System.InvalidOperationException)
+            {
+                bcWindow = new CCWindow();
+                bcWindow.insertCC = insertCC;
+                bcWindow.Show();
+            }
         }
     }
 }
