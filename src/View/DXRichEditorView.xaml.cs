@@ -160,6 +160,10 @@ namespace GALMENIX.View
                     // name falls back to "Input-" plus a new GUID.
                     if (name == "" || name == ".txt") name = "Input-" + Guid.NewGuid() + ".txt";
                     string path = ClsUtils.sharedInstance.getDocumentPath() + name;
+                    // An earlier file of that name is kept: this one takes the first free
+                    // "name (2).txt", "name (3).txt" and so on.
+                    for (int n = 2; File.Exists(path); n++)
+                        path = ClsUtils.sharedInstance.getDocumentPath() + Path.GetFileNameWithoutExtension(name) + " (" + n + ").txt";
                     // A new document is always written as plain text, so its formatting is not
                     // kept in the file.
                     richEditControl1.SaveDocument(path, DevExpress.XtraRichEdit.DocumentFormat.PlainText);
@@ -174,7 +178,8 @@ namespace GALMENIX.View
             }
             catch (Exception ex)
             {
-                return;
+                // Nothing was saved: the user is told why.
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
         //实现颜色的跳转
@@ -617,7 +622,7 @@ namespace GALMENIX.View
                 // Backspace trims the last prefix character and hands focus back; the key itself
                 // is not marked handled here.
                 if (sbLastWords.Length >= 1)
-                    sbLastWords.Remove(sbLastWords.Length - 1, 1);
+                    sbLastWords = sbLastWords.Remove(sbLastWords.Length - 1, 1);
                 this.richEditControl1.Focus();
                 this.richEditControl1.ShowCaret();
             }
@@ -1100,7 +1105,8 @@ namespace GALMENIX.View
             var rect1 = (System.Drawing.Rectangle)DevExpress.Office.Utils.Units.DocumentsToPixels(rect, richEditControl1.DpiX, richEditControl1.DpiY);
             var point = new System.Drawing.Point(rect1.Right, rect1.Bottom);
 
-            var p = isp.TranslatePoint(new System.Windows.Point((double)point.X, (double)point.Y), richEditControl1);
+            // The caret is in the editor's pixels; the list's margin is taken in its parent's.
+            var p = richEditControl1.TranslatePoint(new System.Windows.Point((double)point.X, (double)point.Y), (UIElement)AssistListBox.Parent);
             // The caret's bottom-right corner is used. Each coordinate is held to at least 20, and
             // top gets 20 more when it is already 20 or more, so the list sits below the line.
             // Example: corner (150, 40) gives left 150 and top 60; then the padding is subtracted
