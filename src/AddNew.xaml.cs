@@ -54,9 +54,8 @@ namespace GALMENIX
                 string docName = fi.Name;
                 string extension = fi.Extension;
 
-                // Replace removes every occurrence of the extension, not only the last one:
-                // "a.txt.b.txt" becomes "a.b".
-                docName = docName.Replace(extension, "");//-.txt
+                // Only the last extension goes: "a.txt.b.txt" becomes "a.txt.b".
+                docName = System.IO.Path.GetFileNameWithoutExtension(docName);//-.txt
 
                 MainWindow curWin = (MainWindow)System.Windows.Application.Current.MainWindow;
                 try

@@ -237,12 +237,14 @@ namespace GALMENIX
             else if (Path.GetExtension(filePath).ToLower() == ".txt")
             {
                 // FileShare.ReadWrite lets a file that is still open in another program be read.
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                StreamReader sr = new StreamReader(fs);
-                sr.BaseStream.Seek(0, SeekOrigin.Begin);
+                using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (StreamReader sr = new StreamReader(fs))
+                {
+                    sr.BaseStream.Seek(0, SeekOrigin.Begin);
 
-                string AllContent = sr.ReadToEnd();
-                return AllContent;
+                    string AllContent = sr.ReadToEnd();
+                    return AllContent;
+                }
             }
             
             return "";

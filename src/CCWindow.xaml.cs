@@ -112,8 +112,8 @@ namespace GALMENIX
     internal virtual void speakerClick(Object sender, RoutedEventArgs e)
     {
       // The dialog never edits text itself. The owner must set insertCC, or every insert button
-      // does nothing.
-      if (this.insertCC != null)
+      // does nothing. With no voices installed the speaker list is empty and nothing is inserted.
+      if (this.insertCC != null && this.speakerList.SelectedItem != null)
       {
         ItemObject io = (ItemObject)this.speakerList.SelectedItem;
 
@@ -162,7 +162,7 @@ namespace GALMENIX
       if (this.insertCC != null)
       {
         ItemObject io = (ItemObject)this.volumeList.SelectedItem;
-        String sCmd = "<volume level=\" " + io.Name + "\">";
+        String sCmd = "<volume level=\"" + io.Name + "\">";
         
         this.insertCC("volume", sCmd);
       }

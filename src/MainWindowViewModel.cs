@@ -693,7 +693,7 @@ namespace GALMENIX
 						if (iindex == -1) iindex = 0;
 						DocumentViewModel selectDoc = (DocumentViewModel) vm.ViewModels[iindex];
 						TopBarTitle = selectDoc.DocumentName;
-					} else TopBarTitle = fileInfo.Name.Replace(fileInfo.Extension, "");
+					} else TopBarTitle = Path.GetFileNameWithoutExtension(fileInfo.Name);
 				} else {
 					foreach (var item in vm.ViewModels) {
 						if (item is DocumentViewModel) {
