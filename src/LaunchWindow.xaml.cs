@@ -154,8 +154,10 @@ namespace GALMENIX
 
             client.DownloadFileCompleted += delegate(object senderInner, AsyncCompletedEventArgs eInner)
             {
-                if (!isCancel)
+                if (!isCancel && eInner.Error == null)
                     finishDownload(sourcePath);
+                else if (!isCancel)
+                    MessageBox.Show(eInner.Error.Message);
             };
         }
 

@@ -61,8 +61,13 @@ namespace GALMENIX.View
 
             webClient.DownloadFileCompleted += (object senderInner, AsyncCompletedEventArgs eInner) =>
             {
-                if (!isCancel)
+                if (!isCancel && eInner.Error == null)
                      finishDownload(sourcePath);
+                else if (!isCancel)
+                {
+                    System.Windows.MessageBox.Show(eInner.Error.Message);
+                    closeView();
+                }
             };
         }
 
