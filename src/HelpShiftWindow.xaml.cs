@@ -54,6 +54,11 @@ namespace GALMENIX
         {
             try
             {
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
                 WB.Navigate("http://www.reader-vendor.example/reply.php?recognkey=" + machinecode);
                 txtBox.Text = "";
 
