@@ -138,13 +138,14 @@ namespace GALMENIX.View
                 info.Verb = "runas";
                 process.StartInfo = info;
                 process.EnableRaisingEvents = true;
-                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.UseShellExecute = true;
                 process.Exited += pp;
                 process.Start();
             }
             catch (Exception ex)
             {
-
+                System.Windows.MessageBox.Show(ex.Message);
+                closeView();
             }
 
         }
@@ -163,6 +164,12 @@ namespace GALMENIX.View
                 _this.Dispatcher.Invoke((Action)(() =>
                 {
                     MainWindow mainWin = (MainWindow)System.Windows.Application.Current.MainWindow;
+                    if (((Process)sender).ExitCode != 0)
+                    {
+                        mainWin.ShowConfirmWindow("", "The voice has not been installed, please try it again.", "", true);
+                        actionTimer.Start();
+                        return;
+                    }
                     mainWin.ShowConfirmWindow("", "The voice has been installed successfully, but you have to restart the software to load the new voices.", "restart",true);
                     SettingsRepository.sharedInstance.setXMLvalue("trialreader", _voicename);
                     actionTimer.Start();
