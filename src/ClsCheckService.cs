@@ -143,9 +143,9 @@ namespace GALMENIX {
         if (webClient.IsBusy)
           webClient.CancelAsync();
         
-        webClient.UploadValuesAsync(new Uri(url), "POST", new NameValueCollection());
         webClient.UploadValuesCompleted += (sender, e) =>
         {
+          webClient.Dispose();
           try {
             Byte[] jsonStrParam = e.Result; //得到返回的字符串,字符串为Json写成  
             if (jsonStrParam == null) {
@@ -188,6 +188,7 @@ namespace GALMENIX {
             }
           }
         };
+        webClient.UploadValuesAsync(new Uri(url), "POST", new NameValueCollection());
       } catch (Exception) {
         if (CheckOSUpdateErrorCallback != null)
           CheckOSUpdateErrorCallback();
@@ -207,9 +208,9 @@ namespace GALMENIX {
         if (webClient.IsBusy)
           webClient.CancelAsync();
 
-        webClient.UploadValuesAsync(new Uri(url), "POST", new NameValueCollection());
         webClient.UploadValuesCompleted += (sender, e) =>
         {
+          webClient.Dispose();
           try {  
             Byte[] jsonStrParam = e.Result; //得到返回的字符串,字符串为Json写成  
             if (jsonStrParam == null) {
@@ -246,6 +247,7 @@ namespace GALMENIX {
             }
           }
         };
+        webClient.UploadValuesAsync(new Uri(url), "POST", new NameValueCollection());
       } catch (Exception) { 
         if (CheckUpdateErrorCallback != null)
           CheckUpdateErrorCallback();

@@ -154,6 +154,7 @@ namespace GALMENIX
 
             client.DownloadFileCompleted += delegate(object senderInner, AsyncCompletedEventArgs eInner)
             {
+                client.Dispose();
                 if (!isCancel && eInner.Error == null)
                     finishDownload(sourcePath);
                 else if (!isCancel)

@@ -26,7 +26,7 @@ namespace GALMENIX.View
         {
             InitializeComponent();
             webs = new List<webObject>();
-            actionTimer.Interval = new TimeSpan(500);
+            actionTimer.Interval = TimeSpan.FromMilliseconds(500);
             actionTimer.Tick += new EventHandler(timer1);
         }
 
@@ -61,6 +61,7 @@ namespace GALMENIX.View
 
             webClient.DownloadFileCompleted += (object senderInner, AsyncCompletedEventArgs eInner) =>
             {
+                webClient.Dispose();
                 if (!isCancel && eInner.Error == null)
                      finishDownload(sourcePath);
                 else if (!isCancel)
