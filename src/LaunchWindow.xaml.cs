@@ -154,8 +154,11 @@ namespace GALMENIX
 
             client.DownloadFileCompleted += delegate(object senderInner, AsyncCompletedEventArgs eInner)
             {
-                if (!isCancel)
+                client.Dispose();
+                if (!isCancel && eInner.Error == null)
                     finishDownload(sourcePath);
+                else if (!isCancel)
+                    MessageBox.Show(eInner.Error.Message);
             };
         }
 

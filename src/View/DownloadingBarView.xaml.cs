@@ -26,7 +26,7 @@ namespace GALMENIX.View
         {
             InitializeComponent();
             webs = new List<webObject>();
-            actionTimer.Interval = new TimeSpan(500);
+            actionTimer.Interval = TimeSpan.FromMilliseconds(500);
             actionTimer.Tick += new EventHandler(timer1);
         }
 
@@ -61,8 +61,14 @@ namespace GALMENIX.View
 
             webClient.DownloadFileCompleted += (object senderInner, AsyncCompletedEventArgs eInner) =>
             {
-                if (!isCancel)
+                webClient.Dispose();
+                if (!isCancel && eInner.Error == null)
                      finishDownload(sourcePath);
+                else if (!isCancel)
+                {
+                    System.Windows.MessageBox.Show(eInner.Error.Message);
+                    closeView();
+                }
             };
         }
 
@@ -133,13 +139,14 @@ namespace GALMENIX.View
                 info.Verb = "runas";
                 process.StartInfo = info;
                 process.EnableRaisingEvents = true;
-                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.UseShellExecute = true;
                 process.Exited += pp;
                 process.Start();
             }
             catch (Exception ex)
             {
-
+                System.Windows.MessageBox.Show(ex.Message);
+                closeView();
             }
 
         }
@@ -158,6 +165,12 @@ namespace GALMENIX.View
                 _this.Dispatcher.Invoke((Action)(() =>
                 {
                     MainWindow mainWin = (MainWindow)System.Windows.Application.Current.MainWindow;
+                    if (((Process)sender).ExitCode != 0)
+                    {
+                        mainWin.ShowConfirmWindow("", "The voice has not been installed, please try it again.", "", true);
+                        actionTimer.Start();
+                        return;
+                    }
                     mainWin.ShowConfirmWindow("", "The voice has been installed successfully, but you have to restart the software to load the new voices.", "restart",true);
                     SettingsRepository.sharedInstance.setXMLvalue("trialreader", _voicename);
                     actionTimer.Start();
