@@ -584,7 +584,7 @@ namespace GALMENIX
         //read pdf txt from path with passwd
         public virtual string getTextFromPdf__passWord(string pdfPath, string passWord = "")
         {
-            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(pdfPath);
+            iTextSharp.text.pdf.PdfReader reader;
 
             if (passWord == "")
                 reader = new iTextSharp.text.pdf.PdfReader(pdfPath);

@@ -29,6 +29,16 @@ namespace GALMENIX.Tests
             string text = new ClsUtils().getTextFromPdf__passWord(path, "");
 
             Assert.Equal("First page here.Second page.", text.Replace("\n", "").Replace("\r", ""));
+
+            // The same file protected by a password reads with that password.
+            PdfSharp.Pdf.PdfDocument locked = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
+            locked.SecuritySettings.UserPassword = "secret";
+            string lockedPath = TempFile(".pdf");
+            locked.Save(lockedPath);
+
+            text = new ClsUtils().getTextFromPdf__passWord(lockedPath, "secret");
+
+            Assert.Equal("First page here.Second page.", text.Replace("\n", "").Replace("\r", ""));
         }
 
         [Fact]
