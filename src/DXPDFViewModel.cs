@@ -79,6 +79,9 @@ namespace GALMENIX
             set
             {
                 _openFilePath = value;
+                // Another document starts with empty page texts, also when it has as many pages as
+                // the last one and the page count does not change.
+                AllPages = _allPages;
                 RaisePropertyChanged("OpenFilePath");
             }
         }
@@ -106,7 +109,7 @@ namespace GALMENIX
             {
                 _fileContent = value;
 
-                string tmpStr = FileContents[CurPage];
+                string tmpStr = FileContents[CurPage == 0 && value != "" ? 1 : CurPage];
                 if (tmpStr == "")
                 {
                     if (CurPage == 0 && value != "")

@@ -24,5 +24,27 @@ namespace GALMENIX.Tests
             Assert.Equal("Arial", editor.FontNameVal);
             Assert.Equal(22, editor.FontSizeVal);
         }
+
+        [Fact]
+        public void A_pdf_page_keeps_the_first_text_told_for_it_until_another_document_opens()
+        {
+            DXPDFViewModel pdf = new DXPDFViewModel();
+            pdf.OpenFilePath = "a.pdf";
+            pdf.AllPages = 2;
+            // The viewer tells page 1's text while the page number is still 0.
+            pdf.FileContent = "A one.";
+            pdf.FileContent = "Later text.";
+            pdf.CurPage = 2;
+            pdf.FileContent = "A two.";
+            Assert.Equal("A one.", pdf.FileContents[1]);
+
+            // A document with as many pages leaves the page count as it was.
+            pdf.OpenFilePath = "b.pdf";
+            pdf.CurPage = 0;
+            pdf.FileContent = "B one.";
+            pdf.CurPage = 2;
+            pdf.FileContent = "B two.";
+            Assert.Equal(new[] { "", "B one.", "B two." }, pdf.FileContents);
+        }
     }
 }
