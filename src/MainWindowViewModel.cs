@@ -675,8 +675,8 @@ namespace GALMENIX
                     }
 					// A PDF's open error is checked after the viewer was given the path (the flag
 					// stays set from a failed PDF until the next PDF opens). Unless the
-					// OCR view is showing, the entry of the file that failed (the viewer deleted
-					// it) is removed from both the view and the repository.
+					// OCR view is showing, the entry of the file that failed (the file stays on
+					// disk) is removed from both the view and the repository.
 					if (DXPDFVM.IsOpenError && DXPDFVM.IsVisibility) {
 						VisibilityForLib = true;
 						DXPDFVM.OpenFilePath = "";

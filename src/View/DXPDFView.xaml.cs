@@ -130,11 +130,9 @@ namespace GALMENIX.View
             }
             catch (System.Exception)
             {
-                // A file that fails to load is deleted from disk and flagged through IsOpenError.
+                // A file that fails to load stays on disk and is flagged through IsOpenError.
                 // pdfReader keeps whatever DocumentSource it had.
                 pdfProcessor.CloseDocument();
-                if (System.IO.File.Exists(OpenDocument))
-                    System.IO.File.Delete(OpenDocument);
                 dataContext.IsOpenError = true;
                 return;
             }
