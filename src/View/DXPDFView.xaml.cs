@@ -37,11 +37,12 @@ namespace GALMENIX.View
         {
             pdfProcessor = new PdfDocumentProcessor();
             actionTimer = new System.Windows.Threading.DispatcherTimer();
-            OpenDocumentProperty = DependencyProperty.Register(OpenDocumentPropertyName, typeof(string),
+            if (OpenDocumentProperty == null)
+                OpenDocumentProperty = DependencyProperty.Register(OpenDocumentPropertyName, typeof(string),
                 typeof(DXPDFView),
                 new PropertyMetadata(string.Empty,
                     new PropertyChangedCallback(OnOpenDocumentPropertyChanged)));
-            // Registered here, after the page's XAML was read, so it is bound here too.
+            // Registered once, by the first view, after the page's XAML was read, so each view binds it here.
             SetBinding(OpenDocumentProperty, new System.Windows.Data.Binding("OpenFilePath"));
             InitializeComponent();
             // 500 ticks is 0.05 ms, so the timer only pushes the bookmark step onto a later
@@ -58,7 +59,7 @@ namespace GALMENIX.View
             set { SetValue(OpenDocumentProperty, value); }
         }
 
-        public DependencyProperty OpenDocumentProperty { get; set; }
+        public static DependencyProperty OpenDocumentProperty { get; set; }
 
         public static readonly DependencyProperty PageContentProperty =
             DependencyProperty.Register(PageContentPropertyName, typeof(string),
