@@ -275,7 +275,7 @@ namespace GALMENIX.View
         /// </summary>
         public virtual void OnCurrentPagePropertyChanged(DependencyPropertyChangedEventArgs e)
         {
-            if (CurrentPage < 0 || CurrentPage > TotalPages || pdfReader.CurrentPageNumber == CurrentPage)
+            if (CurrentPage < 1 || CurrentPage > TotalPages || pdfReader.CurrentPageNumber == CurrentPage)
             {
                 return;
             }
