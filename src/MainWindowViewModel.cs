@@ -1273,7 +1273,7 @@ namespace GALMENIX
                     string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
                     tt = dictxt;
                     nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
-                    str = nlp.getDetectSentence(index);
+                    str = nlp.getDetectSentence(psindex);
                 }
                 DXPDFVM.FindContent = str;
             }
