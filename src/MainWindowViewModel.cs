@@ -1549,6 +1549,7 @@ namespace GALMENIX
             }
             else
             {
+                nActionNum++;
                 actionTimer.Enabled = true;
             }
         }
