@@ -263,6 +263,8 @@ namespace GALMENIX
             viewModel.DeleteDocumentEvent += DeleteDocumentVM;
 
             ViewModels.Insert(0, viewModel);
+            // Read again, so the count label includes the new entry.
+            Swift.__Global.println(ViewModels.Count.ToString());
         }
 
         public void DeleteDocumentVM(object sender, MyEventArgs e)
