@@ -382,9 +382,12 @@ namespace GALMENIX
         {
             RegistryKey HKLM = Registry.LocalMachine.OpenSubKey("SOFTWARE", false);
             RegistryKey naturalreaders = HKLM.OpenSubKey("Naturalreader10", false);
+            HKLM.Close();
             if (naturalreaders is null) return Application.StartupPath + "/";
 
-            return naturalreaders.GetValue("apppath").ToString();
+            string apppath = naturalreaders.GetValue("apppath", Application.StartupPath + "/").ToString();
+            naturalreaders.Close();
+            return apppath;
         }
 
         public virtual bool checkSN(string SN)
