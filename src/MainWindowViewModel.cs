@@ -675,8 +675,8 @@ namespace GALMENIX
                     }
 					// A PDF's open error is checked after the viewer was given the path (the flag
 					// stays set from a failed PDF until the next PDF opens). Unless the
-					// OCR view is showing, the entry of the file that failed (the viewer deleted
-					// it) is removed from both the view and the repository.
+					// OCR view is showing, the entry of the file that failed (the file stays on
+					// disk) is removed from both the view and the repository.
 					if (DXPDFVM.IsOpenError && DXPDFVM.IsVisibility) {
 						VisibilityForLib = true;
 						DXPDFVM.OpenFilePath = "";
@@ -1273,7 +1273,7 @@ namespace GALMENIX
                     string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
                     tt = dictxt;
                     nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
-                    str = nlp.getDetectSentence(index);
+                    str = nlp.getDetectSentence(psindex);
                 }
                 DXPDFVM.FindContent = str;
             }
@@ -1549,6 +1549,7 @@ namespace GALMENIX
             }
             else
             {
+                nActionNum++;
                 actionTimer.Enabled = true;
             }
         }
