@@ -159,6 +159,8 @@ namespace GALMENIX {
 
           webClient2.DownloadFileCompleted += (senderInner, eInner) =>
           {
+            downloadWebs.Remove(webClient2);
+            pdfPaths.Remove(downloadPath);
             if (ocrPaths != null)
               foreach (var cachePath in ocrPaths) {
                 if (cachePath == imagePath) {
@@ -176,23 +178,31 @@ namespace GALMENIX {
                 HttpWebRequest webRequest1 = (HttpWebRequest)HttpWebRequest.Create(resultStr.pdfurl);
                 webRequest1.BeginGetResponse(lengResult =>
                 {
-                  HttpWebRequest request = (HttpWebRequest)lengResult.AsyncState;
-                  HttpWebResponse response2 = (HttpWebResponse)request.EndGetResponse(lengResult);
-                  long len = response2.ContentLength;
-                  FileInfo downFile = new FileInfo(downloadPath);
-                  if (downFile.Length == len)
-                    convertOcrCallback(downloadPath);
-                  else {
-                    File.Delete(downloadPath);
-                    convertOcrCallback("");
+                  try {
+                    HttpWebRequest request = (HttpWebRequest)lengResult.AsyncState;
+                    HttpWebResponse response2 = (HttpWebResponse)request.EndGetResponse(lengResult);
+                    long len = response2.ContentLength;
+                    FileInfo downFile = new FileInfo(downloadPath);
+                    if (downFile.Length == len)
+                      convertOcrCallback(downloadPath);
+                    else {
+                      File.Delete(downloadPath);
+                      convertOcrCallback("");
+                    }
+                    response2.Close();
                   }
-                  response2.Close();
+                  catch (Exception) {
+                    if (convertOcrCallback != null)
+                      convertOcrCallback("");
+                  }
                 }, webRequest1);
               }
           };
         }
         catch (Exception) {
-          convertOcrCallback("");
+          ocrPaths.Remove(imagePath);
+          if (convertOcrCallback != null)
+            convertOcrCallback("");
         }
       };
 
@@ -255,7 +265,8 @@ namespace GALMENIX {
           };
         }
         catch (Exception) {
-          getQrCallback("");
+          if (getQrCallback != null)
+            getQrCallback("");
         }
       };
 

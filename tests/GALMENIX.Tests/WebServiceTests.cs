@@ -55,6 +55,11 @@ namespace GALMENIX.Tests
                 done.Reset();
                 return result;
             }
+            public void RunUntil(Func<bool> until, int seconds)
+            {
+                for (DateTime end = DateTime.Now.AddSeconds(seconds); !until() && DateTime.Now < end;)
+                    if (queue.TryTake(out var work, 50)) work.Key(work.Value);
+            }
         }
 
         [Fact]
@@ -117,10 +122,41 @@ namespace GALMENIX.Tests
 
             string path = o.Wait().Substring(4);
             Assert.NotEqual("", path);
+            up.cancelDownloadPdf(); // no download is running: the finished PDF stays
             string pdf = Encoding.ASCII.GetString(File.ReadAllBytes(path));
             File.Delete(path);
             Assert.StartsWith("%PDF", pdf);
             Assert.Contains("/Subtype/Image", pdf);
+            Assert.Empty(up.ocrPaths);
+        }
+
+        [Fact]
+        public void Failed_uploads_end_in_an_empty_result_or_quietly_with_no_callback_and_free_the_image_for_another_try()
+        {
+            string image = Path.Combine(dir, "page1.png");
+            File.WriteAllText(image, "not an image");
+            var up = new ClsDownloadAndUpload();
+            var o = new Outcome();
+            up.convertOcrCallback = o.Named("pdf");
+
+            // The service can't read the image: its answer has no PDF address.
+            up.UploadImageToGetPdf(image);
+            Assert.Equal("pdf:", o.Wait());
+            Assert.Empty(up.ocrPaths);
+
+            // The server goes away once the PDF is downloaded, so its length can't be checked.
+            File.WriteAllBytes(image, Convert.FromBase64String(Png4x4));
+            up.downloadProgressCallback = p => { if (p == 100) standIn.Stop(); };
+            up.UploadImageToGetPdf(image);
+            Assert.Equal("pdf:", o.Wait());
+            File.Delete(Path.GetDirectoryName(image) + "\\page1.pdf");
+
+            // With no callback assigned, failed uploads end quietly.
+            up.convertOcrCallback = null;
+            up.UploadImageToGetPdf(image);
+            up.UploadFileToGetQrFile(image);
+            o.RunUntil(() => up.ocrPaths.Count == 0, 20);
+            o.RunUntil(() => false, 2);
             Assert.Empty(up.ocrPaths);
         }
 
