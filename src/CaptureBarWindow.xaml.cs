@@ -83,7 +83,8 @@ namespace GALMENIX
             }
             // A new timer per click keeps handlers from earlier clicks off this one; the
             // one-second delay lets the window order settle before SelectRect takes the
-            // screenshot.
+            // screenshot. The earlier click's timer is stopped, as its tick stops only the newest.
+            actionTimer.Stop();
             actionTimer = new DispatcherTimer();
             actionTimer.Interval = new TimeSpan(0, 0, 1);
             actionTimer.Tick += this.CaptureInvoke;
