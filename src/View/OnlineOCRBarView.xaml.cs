@@ -158,8 +158,10 @@ namespace GALMENIX.View
 
             if(version==ClsUtils.Version.Ultimate)
             {
+                // An earlier run's engine may still finish a page; its result is kept from this run.
+                if(this.localOCR!=null)
+                    this.localOCR.Finished-=new ClassLocalOCR.ClassLocalOCR.FinishedEventHandler(this.OCRFinish);
                 this.localOCR=new ClassLocalOCR.ClassLocalOCR(System.Windows.Forms.Application.StartupPath);
-                this.localOCR.Finished-=new ClassLocalOCR.ClassLocalOCR.FinishedEventHandler(this.OCRFinish);
                 this.localOCR.Finished+=new ClassLocalOCR.ClassLocalOCR.FinishedEventHandler(this.OCRFinish);
                 this.localOCR.NeedActive+=new ClassLocalOCR.ClassLocalOCR.NeedActiveEventHandler(this.OCRNeedActive);
             }
@@ -300,6 +302,7 @@ namespace GALMENIX.View
                 }
             }//for
 
+            files=Directory.GetFiles(this._ocrFolder.FolderPath);
             #endregion
 
             dataContext.IsOCRing=true;
