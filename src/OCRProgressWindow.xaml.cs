@@ -34,8 +34,9 @@ namespace GALMENIX
             convertIndex = 0;
 
             InitializeComponent();
-            // This assignment replaces any callback set earlier on the shared instance.
-            ClsDownloadAndUpload.sharedInstance.getQrCallback = OCRFinish;
+            // This assignment replaces any callback set earlier on the shared instance. Results may
+            // come on another thread, so they are handed to this window's thread.
+            ClsDownloadAndUpload.sharedInstance.convertOcrCallback = p => Dispatcher.BeginInvoke(new Action(() => OCRFinish(p)));
         }
 
         public virtual NaturalReaderModel.Ocr _ocrFolder
@@ -96,7 +97,7 @@ namespace GALMENIX
         {
 
             // The percent is integer division taken before the bounds check: image 3 of 8 gives
-            // 37, and the final call gives 100. Zero images throws DivideByZeroException.
+            // 37, and the final call gives 100. Window_Loaded closes the window on zero images.
             int nPercent = (nIndex * 100) / nImgNumber;
             this.ocrProgress.Value = nPercent;
             progressString.Content = nPercent.ToString();
@@ -185,6 +186,11 @@ namespace GALMENIX
         {
             // _ocrFolder must be set before the window loads, or this line throws.
             nImgNumber = ocrFolder.Images.Count();
+            if (nImgNumber == 0)
+            {
+                this.Close();
+                return;
+            }
             System.IO.FileInfo dirFileName = new System.IO.FileInfo(ocrFolder.FolderPath);
             folderName = dirFileName.Name;
 
@@ -201,7 +207,11 @@ namespace GALMENIX
             MainWindow wd = (MainWindow)Application.Current.MainWindow;
 
             if (wd.ShowConfirmWindow("", "Are you sure you wish to cancel the conversion?", "", false))
+            {
+                // Results still on their way no longer reach this window.
+                ClsDownloadAndUpload.sharedInstance.convertOcrCallback = null;
                 this.Close();
+            }
         }
     }
 }
