@@ -185,7 +185,7 @@ namespace GALMENIX
             procedure.StartInfo = info;
             procedure.EnableRaisingEvents = true;
 
-            procedure.StartInfo.UseShellExecute = false;
+            procedure.StartInfo.UseShellExecute = true;
             procedure.Exited += new EventHandler(delegate(object sender, EventArgs e)
             {
                 System.Windows.MessageBoxResult mresult = MessageBox.Show("是否重新启动软件？", "提示", MessageBoxButton.OKCancel);

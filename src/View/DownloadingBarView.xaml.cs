@@ -52,6 +52,9 @@ namespace GALMENIX.View
             isCancel = false;
             if (webClient.IsBusy)
                 webClient.CancelAsync();
+            // The first download makes the download folder; a folder that can't be made fails the
+            // download, which then tells its error.
+            try { Directory.CreateDirectory(Path.GetDirectoryName(DownloadPath)); } catch (Exception) { }
             webClient.DownloadFileAsync(new Uri(sourcePath), DownloadPath);
 
             webClient.DownloadProgressChanged += (object senderD, DownloadProgressChangedEventArgs eD) =>
