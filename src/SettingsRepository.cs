@@ -25,10 +25,11 @@ namespace GALMENIX
         }
 
         /// <summary>
-        /// Forwards straight to the HotKey singleton; key and cmd are not checked here.
+        /// Forwards straight to the HotKey singleton; no key keeps the stored one, and cmd is not checked here.
         /// </summary>
         public virtual void addHotkey(bool isCtl, bool isShift, bool isAlt, string key, string cmd)
         {
+            if (key == null) return;
             HotKey.SharedInstance().AddHotKey(isCtl, isShift, isAlt, key, cmd);
         }
 

@@ -287,21 +287,14 @@ namespace GALMENIX
         void SaveHotKey()
         {
             // IsChecked is bool?, and comparing it with true turns an indeterminate box into
-            // false. A command whose key combo has no selection keeps its stored key.
-            if (HKPlayComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, (string)HKPlayComb.SelectedItem.ToString(), "play");
-            if (HKMP3Comb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, (string)HKMP3Comb.SelectedItem.ToString(), "mp3");
-            if (HKMiniboardComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, (string)HKMiniboardComb.SelectedItem.ToString(), "miniboard");
-            if (HKPauseComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, (string)HKPauseComb.SelectedItem.ToString(), "pause");
-            if (HKSpeedUpComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, (string)HKSpeedUpComb.SelectedItem.ToString(), "speedup");
-            if (HKSlowDownComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, (string)HKSlowDownComb.SelectedItem.ToString(), "slowdown");
-            if (HKSpeakerComb.SelectedItem != null)
-                SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, (string)HKSpeakerComb.SelectedItem.ToString(), "speaker");
+            // false. A command whose key combo has no selection passes no key and keeps its stored one.
+            SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, (string)HKPlayComb.SelectedItem?.ToString(), "play");
+            SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, (string)HKMP3Comb.SelectedItem?.ToString(), "mp3");
+            SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, (string)HKMiniboardComb.SelectedItem?.ToString(), "miniboard");
+            SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, (string)HKPauseComb.SelectedItem?.ToString(), "pause");
+            SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, (string)HKSpeedUpComb.SelectedItem?.ToString(), "speedup");
+            SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, (string)HKSlowDownComb.SelectedItem?.ToString(), "slowdown");
+            SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, (string)HKSpeakerComb.SelectedItem?.ToString(), "speaker");
         }
 
         /// <summary>

@@ -1096,8 +1096,6 @@ namespace GALMENIX.View
         }
         internal virtual void ResetAssistListBoxLocation()
         {
-            var isp = this;
-
             var documentPos = richEditControl1.Document.CaretPosition;
             // Caret bounds come back in document units and are converted to pixels with the
             // editor's DPI before use.
