@@ -165,8 +165,8 @@ namespace GALMENIX
         /// </summary>
         public void deletefile(string dir) 
         {
-            string[] rnfile = Directory.GetFiles(dir);
-            foreach (string file in rnfile)
+            string[] files = Directory.GetFiles(dir);
+            foreach (string file in files)
             {
                 try
                 {
@@ -179,10 +179,9 @@ namespace GALMENIX
         public NaturalReaderModel.Ocr AddFolderVM(string folderName)
         {
             NaturalReaderModel.Ocr newOCR = new NaturalReaderModel.Ocr();
-            string subFolderName = folderName;
             System.Collections.Generic.List<string> tmpSingleFileName = new System.Collections.Generic.List<string>(); ;
 
-            newOCR = ImageRepository.sharedInstance.CreateFolderWithImageList(subFolderName, tmpSingleFileName);
+            newOCR = ImageRepository.sharedInstance.CreateFolderWithImageList(folderName, tmpSingleFileName);
 
             return newOCR;
         }
@@ -434,7 +433,7 @@ namespace GALMENIX
             MainWindowViewModel mainVM = (MainWindowViewModel)this.DataContext;
 
             string strSpeed = SpeedComb.SelectedItem.ToString();
-            mainVM.Speed = (int)(strSpeed.toInt() ?? 0);
+            mainVM.Speed = strSpeed.toInt() ?? 0;
             SettingsRepository.sharedInstance.Speed = strSpeed;
         }
 
@@ -472,7 +471,7 @@ namespace GALMENIX
         private void btnFloatingBar_Click(object sender, RoutedEventArgs e)
         {
             floatWindow = new FloatingBar(this);
-            floatWindow.Owner = (Window)this;
+            floatWindow.Owner = this;
             Hide();
             floatWindow.Show();
         }
@@ -857,7 +856,7 @@ namespace GALMENIX
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             int count = tmpVM.SpeakerVM.SpeakerList.Count;
-                            int i = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
+                            int i = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
                             if (i < count - 1)
                                 i++;
                             else
@@ -878,7 +877,7 @@ namespace GALMENIX
 
         }
 
-        IntPtr sourceHook__msg__wParam__lParam__handled(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) //hotkey
+        IntPtr sourceHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) //hotkey
         {
             return IntPtr.Zero;
         }
@@ -979,9 +978,9 @@ namespace GALMENIX
 
             int nVoiceIndex = mainVM.SpeakerVM.SpeakerIndex;
             int nVoiceRate = mainVM.Speed;
-            int Optioncontrol = (int)((SettingsRepository.sharedInstance.OptionControl).toInt() ?? 0);
-            int Simplycontrol = (int)((SettingsRepository.sharedInstance.SimplyControl).toInt() ?? 0);
-            int mp3OGG = (int)((SettingsRepository.sharedInstance.MP3Ogg).toInt() ?? 0);
+            int Optioncontrol = SettingsRepository.sharedInstance.OptionControl.toInt() ?? 0;
+            int Simplycontrol = SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0;
+            int mp3OGG = SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0;
 
             clsVoice.SetVoice(nVoiceIndex);
             clsVoice.SetRate(nVoiceRate);
@@ -1012,7 +1011,7 @@ namespace GALMENIX
          
             if (mainVM.DXRichEditorVM.IsVisibility)
             {
-                string str = ((DevExpress.XtraRichEdit.API.Native.SubDocument)dxRichView.richEditControl1.Document).GetText(dxRichView.richEditControl1.Document.Selection);
+                string str = dxRichView.richEditControl1.Document.GetText(dxRichView.richEditControl1.Document.Selection);
                 str = str.Trim();
                 if (str.Length > 0)
                     strText = str;
