@@ -1054,8 +1054,7 @@ namespace GALMENIX
                     speakPDFPageNum = splitnum;
                     int bookmark = DocumentRepository.sharedInstance.getcurrentSentence(DXPDFVM.OpenFilePath);
                     psindex = bookmark;
-                    string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-                    strtem = dictxt;
+                    strtem = DXPDFVM.FileContents[speakPDFPageNum];
                     // An empty page leaves the previous nlp and FindContent as they were.
                     if (strtem != "")
                     {
@@ -1114,8 +1113,7 @@ namespace GALMENIX
                 // sentence.
                 if (speakPDFPageNum != DXPDFVM.CurPage) psindex = 0;
                 speakPDFPageNum = DXPDFVM.CurPage;
-                string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-                strtem = dictxt;
+                strtem = DXPDFVM.FileContents[speakPDFPageNum];
                 nlp = new ClsTextPrePare(strtem.Replace("-\r\n", ""));
 
                 string str = nlp.getDetectSentence(psindex);
@@ -1223,8 +1221,7 @@ namespace GALMENIX
 	            	DXPDFVM.CurPage = speakPDFPageNum;
                 	Application.DoEvents();
 	            	psindex = 0;
-                    string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-	            	tt = dictxt;
+	            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 	           		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
 	           		str = nlp.getDetectSentence(psindex);
 				}
@@ -1270,8 +1267,7 @@ namespace GALMENIX
                     DXPDFVM.CurPage = speakPDFPageNum;
                     Application.DoEvents();
                     psindex = 0;
-                    string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-                    tt = dictxt;
+                    tt = DXPDFVM.FileContents[speakPDFPageNum];
                     nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
                     str = nlp.getDetectSentence(psindex);
                 }
@@ -1314,8 +1310,7 @@ namespace GALMENIX
             	DXPDFVM.CurPage = speakPDFPageNum;
                 Application.DoEvents();
             	psindex = 0;
-                string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-                string tt = dictxt;
+                string tt = DXPDFVM.FileContents[speakPDFPageNum];
            		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
            		string str = nlp.getDetectSentence(psindex);
                 DXPDFVM.FindContent = str;
@@ -1379,8 +1374,7 @@ namespace GALMENIX
 	            		DXPDFVM.CurPage = speakPDFPageNum;
                     	Application.DoEvents();
 						psindex = 0;
-                        string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-		            	tt = dictxt;
+		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
 					}
 				}
@@ -1399,8 +1393,7 @@ namespace GALMENIX
 					DXPDFVM.CurPage = speakPDFPageNum;
 					Application.DoEvents();
 					psindex = 0;
-                    string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-					tt = dictxt;
+					tt = DXPDFVM.FileContents[speakPDFPageNum];
 					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
             		str = nlp.getDetectSentence(psindex);
 					if (!SpeakerVM.IsOfflineVoice)
@@ -1463,8 +1456,7 @@ namespace GALMENIX
 						speakPDFPageNum --;
 			            DXPDFVM.CurPage = speakPDFPageNum;
                     	Application.DoEvents();
-                        string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-		            	tt = dictxt;
+		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
 		            	psindex = nlp.sentencelength-1;
 					}
@@ -1482,8 +1474,7 @@ namespace GALMENIX
 					speakPDFPageNum--;
 					DXPDFVM.CurPage = speakPDFPageNum;
 					Application.DoEvents();
-                    string dictxt = DXPDFVM.FileContents[speakPDFPageNum];
-					tt = dictxt;
+					tt = DXPDFVM.FileContents[speakPDFPageNum];
 					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
 					psindex = nlp.sentencelength - 1;
 					str = nlp.getDetectSentence(psindex);
