@@ -451,13 +451,13 @@ namespace GALMENIX
         private bool ismanulstop = false;
         private ClsTTS Tvoice = null;
         private ClsOnline NVoice = null;
-        int sindex =0;
-        int psindex =0;
+        int sentenceIndex =0;
+        int pdfSentenceIndex =0;
         string oldtxt = "";
         ClsTextPrePare nlp = null;
         private int indexMAX =0;
         private int speakPDFPageNum = 0;
-        private bool lagflag = false;
+        private bool isJumping = false;
         private int sd =0;
         private bool nflag=false;
         bool nextAct = false;
@@ -644,8 +644,8 @@ namespace GALMENIX
         		// readers.
         		if(vm.OpenDocumentPath=="NRDELETE"){
         			StopCommand.Execute(null);
-        			sindex =0;
-        			psindex =0;
+        			sentenceIndex =0;
+        			pdfSentenceIndex =0;
         			DXRichEditorVM.IsVisibility=false;
         			DXPDFVM.IsVisibility=false;
         			return;
@@ -659,7 +659,7 @@ namespace GALMENIX
 						if (vm.OpenDocumentPath != DXPDFVM.OpenFilePath) {
 							DXPDFVM.OpenFilePath = vm.OpenDocumentPath;
 							StopCommand.Execute(null);
-							psindex = 0;
+							pdfSentenceIndex = 0;
 						}
 						DXPDFVM.IsOCRVisibility = false;
 						DXPDFVM.IsVisibility = true;
@@ -668,7 +668,7 @@ namespace GALMENIX
 						if (vm.OpenDocumentPath != DXRichEditorVM.OpenFilePath) {
 							DXRichEditorVM.OpenFilePath = vm.OpenDocumentPath;
 							StopCommand.Execute(null);
-                            sindex = DocumentRepository.sharedInstance.getcurrentSentence(DXRichEditorVM.OpenFilePath);
+                            sentenceIndex = DocumentRepository.sharedInstance.getcurrentSentence(DXRichEditorVM.OpenFilePath);
 						}
 						DXRichEditorVM.IsVisibility = true;
 						DXPDFVM.IsVisibility = false;
@@ -945,14 +945,14 @@ namespace GALMENIX
         }
      
         /// <summary>
-        /// lagflag marks a user jump. Both engines are stopped first so the old sentence does not
+        /// isJumping marks a user jump. Both engines are stopped first so the old sentence does not
         /// keep playing. An empty sentence means the end of the text, so the highlight is cleared
         /// and play is shown again.
         /// </summary>
         internal virtual void HighLightAndSpeakByRichEditor()
 		{
-			string tt = nlp.getDetectSentence(sindex);				
-			if(lagflag)
+			string tt = nlp.getDetectSentence(sentenceIndex);				
+			if(isJumping)
 			{
 				Tvoice.Stop();
                 Application.DoEvents();
@@ -978,8 +978,8 @@ namespace GALMENIX
             DXRichEditorVM.Length =0;
 
             // For a jump, the online path waits for actionVoice to start speaking, while the
-            // offline path speaks at once and clears lagflag here.
-            if (lagflag)
+            // offline path speaks at once and clears isJumping here.
+            if (isJumping)
             {
                 senActionSen = tt;
                 if (!SpeakerVM.IsOfflineVoice)
@@ -992,7 +992,7 @@ namespace GALMENIX
                     Tvoice.BeginSpeak(senActionSen, SpeakerVM.SpeakerIndex, Speed);
                     Application.DoEvents();
                     IsPause = true;
-                    lagflag = false;
+                    isJumping = false;
                 }
                 
             }
@@ -1008,13 +1008,13 @@ namespace GALMENIX
                 {	
                 	
                    	// Index 0 hands the whole sentence list to the online player. Any other index
-                   	// loads the list first and then starts from sindex.
-                   	if(sindex == 0)
+                   	// loads the list first and then starts from sentenceIndex.
+                   	if(sentenceIndex == 0)
                     	NVoice.PlayWithSentences(nlp.sentences);
                    	else
                    	{
                    		NVoice.sentences = nlp.sentences;
-                   		NVoice.PlayTwoOnlineSentence(sindex);	
+                   		NVoice.PlayTwoOnlineSentence(sentenceIndex);	
                    	} 
                 }          
             }
@@ -1053,7 +1053,7 @@ namespace GALMENIX
                     Application.DoEvents();
                     speakPDFPageNum = splitnum;
                     int bookmark = DocumentRepository.sharedInstance.getcurrentSentence(DXPDFVM.OpenFilePath);
-                    psindex = bookmark;
+                    pdfSentenceIndex = bookmark;
                     strtem = DXPDFVM.FileContents[speakPDFPageNum];
                     // An empty page leaves the previous nlp and FindContent as they were.
                     if (strtem != "")
@@ -1093,7 +1093,7 @@ namespace GALMENIX
                 if (strtem == oldtxt)
                 {
                     nlp = new ClsTextPrePare(strtem);
-                    sindex = getposindex(DXRichEditorVM.CursorPos);
+                    sentenceIndex = getposindex(DXRichEditorVM.CursorPos);
 
                     HighLightAndSpeakByRichEditor();
                 }
@@ -1101,7 +1101,7 @@ namespace GALMENIX
                 {
                     oldtxt = strtem;
                     nlp = new ClsTextPrePare(strtem);
-                    sindex = getposindex(DXRichEditorVM.CursorPos);
+                    sentenceIndex = getposindex(DXRichEditorVM.CursorPos);
 
                     HighLightAndSpeakByRichEditor();
                 }   
@@ -1111,12 +1111,12 @@ namespace GALMENIX
                 string strtem = "";
                 // A page changed by the user since the last reading starts again from its first
                 // sentence.
-                if (speakPDFPageNum != DXPDFVM.CurPage) psindex = 0;
+                if (speakPDFPageNum != DXPDFVM.CurPage) pdfSentenceIndex = 0;
                 speakPDFPageNum = DXPDFVM.CurPage;
                 strtem = DXPDFVM.FileContents[speakPDFPageNum];
                 nlp = new ClsTextPrePare(strtem.Replace("-\r\n", ""));
 
-                string str = nlp.getDetectSentence(psindex);
+                string str = nlp.getDetectSentence(pdfSentenceIndex);
                 // A page with no sentence does not start reading, and play is re-enabled.
                 if (str == "")
                 {
@@ -1148,16 +1148,16 @@ namespace GALMENIX
             if (_istypingecho) return;
             if (DXRichEditorVM.IsVisibility)
             {
-                DocumentRepository.sharedInstance.saveBookMark(DXRichEditorVM.OpenFilePath, 0, sindex);
+                DocumentRepository.sharedInstance.saveBookMark(DXRichEditorVM.OpenFilePath, 0, sentenceIndex);
             }
             else
             {
-                DocumentRepository.sharedInstance.saveBookMark(DXPDFVM.OpenFilePath, speakPDFPageNum, psindex);
+                DocumentRepository.sharedInstance.saveBookMark(DXPDFVM.OpenFilePath, speakPDFPageNum, pdfSentenceIndex);
             }
 
             // During a jump, the jump handler has already chosen the next sentence, so
             // auto-advance must not move it again.
-            if (lagflag) return;
+            if (isJumping) return;
             
             // Saving to an audio file: the offline engine wrote wavtmp.wav beside the executable.
             // .mp3 and .ogg are converted, and .ogg goes through sox.exe from the sox folder. Any
@@ -1187,7 +1187,7 @@ namespace GALMENIX
 	            tt = DXRichEditorVM.FileContent;
 	            // Advance one sentence. Text is re-split only when the editor content differs from
 	            // oldtxt.
-	            ++sindex;
+	            ++sentenceIndex;
 	            if(tt == oldtxt)
 	            {
 	                HighLightAndSpeakByRichEditor();
@@ -1206,24 +1206,24 @@ namespace GALMENIX
 			{
 				tt  = "";
 				// Past the last sentence of a page, reading moves to the next page at sentence 0.
-				// On the last page it stops and resets psindex.
-				++psindex;
-	            string str = nlp.getDetectSentence(psindex);
+				// On the last page it stops and resets pdfSentenceIndex.
+				++pdfSentenceIndex;
+	            string str = nlp.getDetectSentence(pdfSentenceIndex);
 	            if(str == "")
 	            {
 	            	if(speakPDFPageNum==DXPDFVM.AllPages)
 	            	{
-	            		psindex = 0;
+	            		pdfSentenceIndex = 0;
                     	IsPlayShow = true;
 	            		return;
 	            	}
 	            	speakPDFPageNum ++;
 	            	DXPDFVM.CurPage = speakPDFPageNum;
                 	Application.DoEvents();
-	            	psindex = 0;
+	            	pdfSentenceIndex = 0;
 	            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 	           		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
-	           		str = nlp.getDetectSentence(psindex);
+	           		str = nlp.getDetectSentence(pdfSentenceIndex);
 				}
 	            Application.DoEvents();
 	            senActionSen = str;
@@ -1236,7 +1236,7 @@ namespace GALMENIX
         /// </summary>
         internal virtual void delegatestartplayindex(short index)
         {
-            sindex = index;
+            sentenceIndex = index;
             string tt;
             if (DXRichEditorVM.IsVisibility)
             {
@@ -1260,16 +1260,16 @@ namespace GALMENIX
                     if (speakPDFPageNum == DXPDFVM.AllPages)
                     {
                         IsPlayShow = true;
-                        psindex = 0;
+                        pdfSentenceIndex = 0;
                         return;
                     }
                     speakPDFPageNum++;
                     DXPDFVM.CurPage = speakPDFPageNum;
                     Application.DoEvents();
-                    psindex = 0;
+                    pdfSentenceIndex = 0;
                     tt = DXPDFVM.FileContents[speakPDFPageNum];
                     nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
-                    str = nlp.getDetectSentence(psindex);
+                    str = nlp.getDetectSentence(pdfSentenceIndex);
                 }
                 DXPDFVM.FindContent = str;
             }
@@ -1302,17 +1302,17 @@ namespace GALMENIX
             {
                 if(speakPDFPageNum==DXPDFVM.AllPages)
             	{
-            		psindex = 0;
+            		pdfSentenceIndex = 0;
                     IsPlayShow = true;
             		return;
             	}
             	speakPDFPageNum ++;
             	DXPDFVM.CurPage = speakPDFPageNum;
                 Application.DoEvents();
-            	psindex = 0;
+            	pdfSentenceIndex = 0;
                 string tt = DXPDFVM.FileContents[speakPDFPageNum];
            		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
-           		string str = nlp.getDetectSentence(psindex);
+           		string str = nlp.getDetectSentence(pdfSentenceIndex);
                 DXPDFVM.FindContent = str;
            		NVoice.PlayWithSentences(nlp.sentences);
            		IsPlayShow = false;
@@ -1325,7 +1325,7 @@ namespace GALMENIX
         internal virtual void Nextsentence(object obj)
         {
             _istypingecho = false;
-            lagflag = true;
+            isJumping = true;
             Tvoice.Stop();
             NVoice.Stop();
             Application.DoEvents();
@@ -1334,9 +1334,9 @@ namespace GALMENIX
             {
 	            tt = "";
 	            tt = DXRichEditorVM.FileContent;
-                sindex += (getSenCount(nlp.sentences.Count));
+                sentenceIndex += (getSenCount(nlp.sentences.Count));
 	            // Clamp to the last sentence so a jump near the end still reads something.
-	            if (sindex > nlp.sentences.Count - 1) sindex = nlp.sentences.Count - 1;
+	            if (sentenceIndex > nlp.sentences.Count - 1) sentenceIndex = nlp.sentences.Count - 1;
 	            
 	            if(tt == oldtxt)
 	            {
@@ -1356,29 +1356,29 @@ namespace GALMENIX
 			else
 			{
 				tt = "";
-                psindex += (getSenCount(nlp.sentences.Count));
+                pdfSentenceIndex += (getSenCount(nlp.sentences.Count));
 	            
 	            string str;
 	            
 	            // Overflowing the page moves to sentence 0 of the next page. On the last page it
 	            // clamps to the final sentence.
-	            if(psindex > nlp.sentences.Count-1)
+	            if(pdfSentenceIndex > nlp.sentences.Count-1)
 	            {
 	            	if(speakPDFPageNum == DXPDFVM.AllPages)
 					{
-						psindex = nlp.sentences.Count-1;
+						pdfSentenceIndex = nlp.sentences.Count-1;
 					}
 					else
 					{
 						speakPDFPageNum ++;
 	            		DXPDFVM.CurPage = speakPDFPageNum;
                     	Application.DoEvents();
-						psindex = 0;
+						pdfSentenceIndex = 0;
 		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
 					}
 				}
-        		str = nlp.getDetectSentence(psindex);
+        		str = nlp.getDetectSentence(pdfSentenceIndex);
 				// If the target is still empty, the next page is tried, and reading stops on the
 				// last page. The online player gets the new list so its indices match this page.
 				if (str == "")
@@ -1386,16 +1386,16 @@ namespace GALMENIX
 					if (speakPDFPageNum == DXPDFVM.AllPages)
 					{
 						IsPlayShow = true;
-						psindex = 0;
+						pdfSentenceIndex = 0;
 						return;
 					}
 					speakPDFPageNum++;
 					DXPDFVM.CurPage = speakPDFPageNum;
 					Application.DoEvents();
-					psindex = 0;
+					pdfSentenceIndex = 0;
 					tt = DXPDFVM.FileContents[speakPDFPageNum];
 					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
-            		str = nlp.getDetectSentence(psindex);
+            		str = nlp.getDetectSentence(pdfSentenceIndex);
 					if (!SpeakerVM.IsOfflineVoice)
 						NVoice.sentences = nlp.sentences;
 				}
@@ -1408,7 +1408,7 @@ namespace GALMENIX
         internal virtual void Lastsentence(object obj)
         {
             _istypingecho = false;
-            lagflag = true;
+            isJumping = true;
         	// Only the active engine is stopped here.
         	if(SpeakerVM.IsOfflineVoice)
         		Tvoice.Stop();
@@ -1420,9 +1420,9 @@ namespace GALMENIX
             {
 	            tt = "";
 	            tt = DXRichEditorVM.FileContent;
-                sindex -= (getSenCount(nlp.sentences.Count));
+                sentenceIndex -= (getSenCount(nlp.sentences.Count));
 	            // Jumping back clamps at the first sentence.
-	            if(sindex<0) sindex = 0;
+	            if(sentenceIndex<0) sentenceIndex = 0;
 	            
 	            if (tt == oldtxt)
                 {
@@ -1436,20 +1436,20 @@ namespace GALMENIX
 	            }
                 Application.DoEvents();
 	            // Cleared after the call so that later end callbacks advance again.
-	            lagflag = false;
+	            isJumping = false;
 			}  
 			else
 			{
 				tt = "";
-                psindex -= (getSenCount(nlp.sentences.Count));
+                pdfSentenceIndex -= (getSenCount(nlp.sentences.Count));
 				
 				// Going before the first sentence moves to the previous page and lands on its last
 				// sentence (sentencelength - 1). On page 1 it clamps to sentence 0.
-				if(psindex < 0)
+				if(pdfSentenceIndex < 0)
 	            {
 	            	if(speakPDFPageNum == 1)
 					{
-						psindex = 0;
+						pdfSentenceIndex = 0;
 					}
 					else
 					{
@@ -1458,17 +1458,17 @@ namespace GALMENIX
                     	Application.DoEvents();
 		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
 		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
-		            	psindex = nlp.sentencelength-1;
+		            	pdfSentenceIndex = nlp.sentencelength-1;
 					}
 				}
         		
-	            string str = nlp.getDetectSentence(psindex);
+	            string str = nlp.getDetectSentence(pdfSentenceIndex);
 				if (str == "")
 				{
 					if (speakPDFPageNum == 1)
 					{
 						IsPlayShow = true;
-						psindex = 0;
+						pdfSentenceIndex = 0;
 						return;
 					}
 					speakPDFPageNum--;
@@ -1476,8 +1476,8 @@ namespace GALMENIX
 					Application.DoEvents();
 					tt = DXPDFVM.FileContents[speakPDFPageNum];
 					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
-					psindex = nlp.sentencelength - 1;
-					str = nlp.getDetectSentence(psindex);
+					pdfSentenceIndex = nlp.sentencelength - 1;
+					str = nlp.getDetectSentence(pdfSentenceIndex);
 					if (!SpeakerVM.IsOfflineVoice)
 						NVoice.sentences = nlp.sentences;
 				}
@@ -1494,7 +1494,7 @@ namespace GALMENIX
             Tvoice.BeginSpeak(senActionSen, SpeakerVM.SpeakerIndex, Speed);
             Application.DoEvents();
             IsPause = true;
-            lagflag = false;
+            isJumping = false;
         }
 
 
@@ -1533,10 +1533,10 @@ namespace GALMENIX
                 {
                 	NVoice.Stop();
                     Application.DoEvents();
-                	if(sindex==0) NVoice.PlayWithSentences(nlp.sentences);
-                	else NVoice.PlayTwoOnlineSentence(sindex);
+                	if(sentenceIndex==0) NVoice.PlayWithSentences(nlp.sentences);
+                	else NVoice.PlayTwoOnlineSentence(sentenceIndex);
                 }
-                lagflag =false;
+                isJumping =false;
             }
             else
             {
