@@ -49,8 +49,7 @@ namespace GALMENIX
             if (result == true)
             {
                 string newFilePath = ClsUtils.sharedInstance.getDocumentPath() + System.IO.Path.GetFileName(od.FileName);
-                string newFileName = newFilePath;
-                FileInfo fi = new FileInfo(newFileName);
+                FileInfo fi = new FileInfo(newFilePath);
                 string docName = fi.Name;
                 string extension = fi.Extension;
 
@@ -62,14 +61,14 @@ namespace GALMENIX
                 {
                     File.Copy(od.FileName, newFilePath, true);//大小写不同，但windows下还是认为是同一个文件，会导致覆盖，而不添加新列表
 
-                    Document doc = Document.CreateDocument(newFileName, docName, "");
+                    Document doc = Document.CreateDocument(newFilePath, docName, "");
                     DocumentRepository.sharedInstance.AddDocument(doc.Path, doc.Name);//doc.Path is newName
 
                     mainVM.DocListVM.AddDocumentVM(doc);//必须创建成功后再添加，此时doc.Path是newPath
-                    int count = ((DocumentListViewModel)mainVM.DocListVM).ViewModels.Count;
+                    int count = mainVM.DocListVM.ViewModels.Count;
                     // Index 0 is taken to be the document just added. It is opened before it is
                     // selected in the list.
-                    DocumentViewModel vm = (DocumentViewModel)((DocumentListViewModel)mainVM.DocListVM).ViewModels[0];
+                    DocumentViewModel vm = (DocumentViewModel)mainVM.DocListVM.ViewModels[0];
                     vm.OpenDocumentCommand.Execute(null);
                     if (count > 0)
                         curWin.ucDocList.docList.SelectedIndex = 0;

@@ -242,8 +242,7 @@ namespace GALMENIX
                         }
                     }
                 }
-                int x = ViewModels.Count;
-                Swift.__Global.println(x.ToString());
+                Swift.__Global.println(ViewModels.Count.ToString());
             }
             catch (Exception ex)
             {
