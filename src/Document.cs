@@ -14,7 +14,7 @@ namespace GALMENIX
         {
             Path = path;
             Name = name;
-            UpdataTime = updatetime;
+            UpdateTime = updatetime;
             // FileInfo keeps the leading dot, so "C:\docs\a.TXT" gives ".TXT" before lowercasing;
             // a path without an extension gives an empty Format.
             FileInfo file = new FileInfo(path);
@@ -25,7 +25,7 @@ namespace GALMENIX
         {
             Path = "";
             Name = "";
-            UpdataTime = "";
+            UpdateTime = "";
             Format = "";
         }
         public static Document CreateDocument(string path, string name, string updatetime)
@@ -41,6 +41,6 @@ namespace GALMENIX
         public virtual int? startpos { get; set; }
         public virtual int? length { get; set; }
         public virtual string Format { get; set; }
-        public virtual string UpdataTime { get; set; }
+        public virtual string UpdateTime { get; set; }
     }
 }

@@ -174,7 +174,7 @@ namespace GALMENIX
 
                 for (int i = 0; i < _docs.Count; i++)
                 {
-                    DocumentViewModel docviewmodel = new DocumentViewModel(@_docs[i].Path, @_docs[i].Name, @_docs[i].UpdataTime);
+                    DocumentViewModel docviewmodel = new DocumentViewModel(@_docs[i].Path, @_docs[i].Name, @_docs[i].UpdateTime);
                     docviewmodel.PropertyChanged += viewModel_PropertyChanged;
                     docviewmodel.DeleteDocumentEvent += DeleteDocumentVM;
                     vms.Add(docviewmodel);
@@ -210,7 +210,7 @@ namespace GALMENIX
                         else
                         {
                             DocumentViewModel dvm = (DocumentViewModel)vms[i];
-                            d1 = DateTime.Parse(dvm.Document.UpdataTime);
+                            d1 = DateTime.Parse(dvm.Document.UpdateTime);
                         }
 
                         bool mark = false;
@@ -227,7 +227,7 @@ namespace GALMENIX
                             else
                             {
                                 DocumentViewModel dvm = (DocumentViewModel)ViewModels[j];
-                                d2 = DateTime.Parse(dvm.Document.UpdataTime);
+                                d2 = DateTime.Parse(dvm.Document.UpdateTime);
                             }
                             if (DateTime.Compare(d1, d2) > 0)
                             {
@@ -256,7 +256,7 @@ namespace GALMENIX
         /// </summary>
         public void AddDocumentVM(Document tmpDocument)
         {
-            DocumentViewModel viewModel = new DocumentViewModel(tmpDocument.Path, tmpDocument.Name, tmpDocument.UpdataTime);
+            DocumentViewModel viewModel = new DocumentViewModel(tmpDocument.Path, tmpDocument.Name, tmpDocument.UpdateTime);
 
             viewModel.PropertyChanged += viewModel_PropertyChanged;
             viewModel.DeleteDocumentEvent += DeleteDocumentVM;

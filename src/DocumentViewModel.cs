@@ -110,12 +110,12 @@ namespace GALMENIX
 
         public virtual string DocumentDate
         {
-            // UpdataTime must parse with DateTime.Parse under the current culture, or this getter
+            // UpdateTime must parse with DateTime.Parse under the current culture, or this getter
             // throws FormatException. Only the date part is shown.
-            get { return DateTime.Parse(Document.UpdataTime).ToLongDateString(); }
+            get { return DateTime.Parse(Document.UpdateTime).ToLongDateString(); }
             set
             {
-                Document.UpdataTime = value;
+                Document.UpdateTime = value;
                 this.RaisePropertyChanged("DocumentDate");
             }
         }
