@@ -171,7 +171,6 @@ namespace GALMENIX
 
             XmlDocument doc = new XmlDocument();
             XmlNode root;
-            doc = new XmlDocument();
             doc.XmlResolver = null;
 
             doc.LoadXml(downloadtrialvoicexml());
@@ -231,7 +230,6 @@ namespace GALMENIX
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc = new XmlDocument();
                 XmlElement rt = doc.CreateElement("Xml");
                 for (int i = 0; i < PEManager.SharedInstance().PeList.Count; i++)
                 {
@@ -515,8 +513,7 @@ namespace GALMENIX
             string str1 = "";
             for (i = 0; i < data.Length; i++)
             {
-                string str = str1 + Convert.ToString(data[i], 16).PadLeft(2, '0');
-                str1 = str;
+                str1 += Convert.ToString(data[i], 16).PadLeft(2, '0');
             }
             return str1.PadLeft(32, '0');
         }
@@ -599,8 +596,7 @@ namespace GALMENIX
             for (int i = 1; i != maxpage + 1; i++)
             {
                 iTextSharp.text.pdf.parser.SimpleTextExtractionStrategy strategy = new iTextSharp.text.pdf.parser.SimpleTextExtractionStrategy();
-                string tempStr = text + iTextSharp.text.pdf.parser.PdfTextExtractor.GetTextFromPage(reader, i, strategy);
-                text = tempStr;
+                text += iTextSharp.text.pdf.parser.PdfTextExtractor.GetTextFromPage(reader, i, strategy);
             }
             reader.Close();
             return text;
@@ -660,9 +656,9 @@ namespace GALMENIX
             /// </summary>
             internal static string JsonSerializer<T>(T nt)
             {
-                System.Runtime.Serialization.Json.DataContractJsonSerializer setting = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
+                System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
                 MemoryStream ms = new MemoryStream();
-                setting.WriteObject(ms, nt);
+                serializer.WriteObject(ms, nt);
                 string jsonString = Encoding.UTF8.GetString(ms.ToArray());
                 ms.Close();
                 return jsonString;
@@ -673,9 +669,9 @@ namespace GALMENIX
             /// </summary>
             internal static T JsonDeserialize<T>(string jsonString)
             {
-                System.Runtime.Serialization.Json.DataContractJsonSerializer setting = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
+                System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
                 MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
-                return (T)setting.ReadObject(ms);
+                return (T)serializer.ReadObject(ms);
             }
         }
 
