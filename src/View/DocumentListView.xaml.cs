@@ -8,7 +8,7 @@ namespace GALMENIX.View
 {
     public partial class DocumentListView
     {
-        internal virtual void ListBoxMouseDouleClick(object sender, System.EventArgs e)
+        internal virtual void ListBoxMouseDoubleClick(object sender, System.EventArgs e)
         {
 
             ListBoxItem item = (ListBoxItem)sender;
