@@ -74,16 +74,16 @@ namespace GALMENIX.View
                 }
             }
 
-            if (((ListBox)sender).SelectedItem != null)
+            if (box.SelectedItem != null)
             {
-                if (((ListBox)sender).SelectedItem is DocumentViewModel)
+                if (box.SelectedItem is DocumentViewModel)
                 {
-                    DocumentViewModel vo = (DocumentViewModel)((ListBox)sender).SelectedItem;
+                    DocumentViewModel vo = (DocumentViewModel)box.SelectedItem;
                     vo.DocumentSelected = true;
                 }
                 else
                 {
-                    CaptureDocumentViewModel vo = (CaptureDocumentViewModel)((ListBox)sender).SelectedItem;
+                    CaptureDocumentViewModel vo = (CaptureDocumentViewModel)box.SelectedItem;
                     vo.FolderSelected = true;
                 }
 
