@@ -174,7 +174,7 @@ namespace GALMENIX
 
                 for (int i = 0; i < _docs.Count; i++)
                 {
-                    DocumentViewModel docviewmodel = new DocumentViewModel(@_docs[i].Path, @_docs[i].Name, @_docs[i].UpdateTime);
+                    DocumentViewModel docviewmodel = new DocumentViewModel(_docs[i].Path, _docs[i].Name, _docs[i].UpdateTime);
                     docviewmodel.PropertyChanged += viewModel_PropertyChanged;
                     docviewmodel.DeleteDocumentEvent += DeleteDocumentVM;
                     vms.Add(docviewmodel);

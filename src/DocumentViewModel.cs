@@ -70,7 +70,6 @@ namespace GALMENIX
                 // raises no notification.
                 if (_doc == null)
                 {
-                    _doc = new Document();
                     _doc = value;
                     this.RaisePropertyChanged("Document");
                 }

@@ -178,7 +178,7 @@ namespace GALMENIX
         }
         public NaturalReaderModel.Ocr AddFolderVM(string folderName)
         {
-            NaturalReaderModel.Ocr newOCR = new NaturalReaderModel.Ocr();
+            NaturalReaderModel.Ocr newOCR;
             System.Collections.Generic.List<string> tmpSingleFileName = new System.Collections.Generic.List<string>(); ;
 
             newOCR = ImageRepository.sharedInstance.CreateFolderWithImageList(folderName, tmpSingleFileName);
