@@ -951,7 +951,7 @@ namespace GALMENIX
         /// </summary>
         internal virtual void HighLightAndSpeakByRichEditor()
 		{
-			string tt = nlp.getDetectSentence(sentenceIndex);				
+			string sentence = nlp.getDetectSentence(sentenceIndex);				
 			if(isJumping)
 			{
 				Tvoice.Stop();
@@ -962,11 +962,11 @@ namespace GALMENIX
 			int dpos = nlp.m_pos;
             int dlen = nlp.m_length;
               
-            if (tt == "")
+            if (sentence == "")
             {
                 DXRichEditorVM.ColorLength = 0;
            		DXRichEditorVM.Length = 0;
-           		senActionSen = tt;
+           		senActionSen = sentence;
                 nActionNum = 0;
                 actionTimer.Enabled = false;
                 IsPlayShow = true;
@@ -981,7 +981,7 @@ namespace GALMENIX
             // offline path speaks at once and clears isJumping here.
             if (isJumping)
             {
-                senActionSen = tt;
+                senActionSen = sentence;
                 if (!SpeakerVM.IsOfflineVoice)
                 {
                     nActionNum = 0;
@@ -1000,7 +1000,7 @@ namespace GALMENIX
             {
                 if (SpeakerVM.IsOfflineVoice) 
                 {
-                    Tvoice.BeginSpeak(tt, SpeakerVM.SpeakerIndex, Speed);
+                    Tvoice.BeginSpeak(sentence, SpeakerVM.SpeakerIndex, Speed);
                     Application.DoEvents();
                     IsPause = true;
                 }
@@ -1027,12 +1027,12 @@ namespace GALMENIX
         {
             try
             {
-                string strtem = "";
+                string text = "";
                 if (DXRichEditorVM.IsVisibility)
                 {
-                    strtem = "";
-                    strtem = DXRichEditorVM.FileContent;
-                    nlp = new ClsTextPrePare(strtem);
+                    text = "";
+                    text = DXRichEditorVM.FileContent;
+                    nlp = new ClsTextPrePare(text);
                     int bookmark = DocumentRepository.sharedInstance.getcurrentSentence(DXRichEditorVM.OpenFilePath);
                     
                     string str = nlp.getDetectSentence(bookmark);
@@ -1044,7 +1044,7 @@ namespace GALMENIX
                 }
                 else
                 {
-                    strtem = "";
+                    text = "";
                     int splitnum = DocumentRepository.sharedInstance.getcurrentPage(DXPDFVM.OpenFilePath);
                     // A stored page outside 1..AllPages falls back to page 1.
                     if (splitnum > DXPDFVM.AllPages || splitnum < 1) splitnum = 1;
@@ -1054,13 +1054,13 @@ namespace GALMENIX
                     speakPDFPageNum = splitnum;
                     int bookmark = DocumentRepository.sharedInstance.getcurrentSentence(DXPDFVM.OpenFilePath);
                     pdfSentenceIndex = bookmark;
-                    strtem = DXPDFVM.FileContents[speakPDFPageNum];
+                    text = DXPDFVM.FileContents[speakPDFPageNum];
                     // An empty page leaves the previous nlp and FindContent as they were.
-                    if (strtem != "")
+                    if (text != "")
                     {
                         // "-\r\n" is removed so that words hyphenated across PDF lines are
                         // rejoined, for example "read-\r\ning" becomes "reading".
-                        nlp = new ClsTextPrePare(strtem.Replace("-\r\n", ""));
+                        nlp = new ClsTextPrePare(text.Replace("-\r\n", ""));
                         
                         string str = nlp.getDetectSentence(bookmark);
                         DXPDFVM.FindContent = str;
@@ -1087,20 +1087,20 @@ namespace GALMENIX
             
             if (DXRichEditorVM.IsVisibility)
             {
-                string strtem = "";
-                strtem = DXRichEditorVM.FileContent;
+                string text = "";
+                text = DXRichEditorVM.FileContent;
 
-                if (strtem == oldtxt)
+                if (text == oldtxt)
                 {
-                    nlp = new ClsTextPrePare(strtem);
+                    nlp = new ClsTextPrePare(text);
                     sentenceIndex = getposindex(DXRichEditorVM.CursorPos);
 
                     HighLightAndSpeakByRichEditor();
                 }
                 else
                 {
-                    oldtxt = strtem;
-                    nlp = new ClsTextPrePare(strtem);
+                    oldtxt = text;
+                    nlp = new ClsTextPrePare(text);
                     sentenceIndex = getposindex(DXRichEditorVM.CursorPos);
 
                     HighLightAndSpeakByRichEditor();
@@ -1108,13 +1108,13 @@ namespace GALMENIX
             }
             else
             {
-                string strtem = "";
+                string text = "";
                 // A page changed by the user since the last reading starts again from its first
                 // sentence.
                 if (speakPDFPageNum != DXPDFVM.CurPage) pdfSentenceIndex = 0;
                 speakPDFPageNum = DXPDFVM.CurPage;
-                strtem = DXPDFVM.FileContents[speakPDFPageNum];
-                nlp = new ClsTextPrePare(strtem.Replace("-\r\n", ""));
+                text = DXPDFVM.FileContents[speakPDFPageNum];
+                nlp = new ClsTextPrePare(text.Replace("-\r\n", ""));
 
                 string str = nlp.getDetectSentence(pdfSentenceIndex);
                 // A page with no sentence does not start reading, and play is re-enabled.
@@ -1180,23 +1180,23 @@ namespace GALMENIX
             // isAuto ends reading here instead of moving to the next sentence.
             if (isAuto) return;
 
-            string tt;
+            string text;
 			if(DXRichEditorVM.IsVisibility)
             {
-	            tt  = "";
-	            tt = DXRichEditorVM.FileContent;
+	            text  = "";
+	            text = DXRichEditorVM.FileContent;
 	            // Advance one sentence. Text is re-split only when the editor content differs from
 	            // oldtxt.
 	            ++sentenceIndex;
-	            if(tt == oldtxt)
+	            if(text == oldtxt)
 	            {
 	                HighLightAndSpeakByRichEditor();
                 	Application.DoEvents();
 	            }
 	            else
 	            {
-	            	oldtxt = tt;
-	                nlp = new ClsTextPrePare(tt );
+	            	oldtxt = text;
+	                nlp = new ClsTextPrePare(text );
                     
 	                HighLightAndSpeakByRichEditor();
                 	Application.DoEvents();
@@ -1204,7 +1204,7 @@ namespace GALMENIX
 			}
 			else
 			{
-				tt  = "";
+				text  = "";
 				// Past the last sentence of a page, reading moves to the next page at sentence 0.
 				// On the last page it stops and resets pdfSentenceIndex.
 				++pdfSentenceIndex;
@@ -1221,8 +1221,8 @@ namespace GALMENIX
 	            	DXPDFVM.CurPage = speakPDFPageNum;
                 	Application.DoEvents();
 	            	pdfSentenceIndex = 0;
-	            	tt = DXPDFVM.FileContents[speakPDFPageNum];
-	           		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
+	            	text = DXPDFVM.FileContents[speakPDFPageNum];
+	           		nlp = new ClsTextPrePare(text.Replace("-\r\n",""));
 	           		str = nlp.getDetectSentence(pdfSentenceIndex);
 				}
 	            Application.DoEvents();
@@ -1237,11 +1237,11 @@ namespace GALMENIX
         internal virtual void delegatestartplayindex(short index)
         {
             sentenceIndex = index;
-            string tt;
+            string text;
             if (DXRichEditorVM.IsVisibility)
             {
-                tt = "";
-                tt = DXRichEditorVM.FileContent;
+                text = "";
+                text = DXRichEditorVM.FileContent;
 
                 string str = nlp.getDetectSentence(index);
                 int dpos = nlp.m_pos;
@@ -1252,7 +1252,7 @@ namespace GALMENIX
             }
             else
             {
-                tt = "";
+                text = "";
                 string str = nlp.getDetectSentence(index);
 
                 if (str == "")
@@ -1267,8 +1267,8 @@ namespace GALMENIX
                     DXPDFVM.CurPage = speakPDFPageNum;
                     Application.DoEvents();
                     pdfSentenceIndex = 0;
-                    tt = DXPDFVM.FileContents[speakPDFPageNum];
-                    nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
+                    text = DXPDFVM.FileContents[speakPDFPageNum];
+                    nlp = new ClsTextPrePare(text.Replace("-\r\n", ""));
                     str = nlp.getDetectSentence(pdfSentenceIndex);
                 }
                 DXPDFVM.FindContent = str;
@@ -1310,8 +1310,8 @@ namespace GALMENIX
             	DXPDFVM.CurPage = speakPDFPageNum;
                 Application.DoEvents();
             	pdfSentenceIndex = 0;
-                string tt = DXPDFVM.FileContents[speakPDFPageNum];
-           		nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
+                string text = DXPDFVM.FileContents[speakPDFPageNum];
+           		nlp = new ClsTextPrePare(text.Replace("-\r\n",""));
            		string str = nlp.getDetectSentence(pdfSentenceIndex);
                 DXPDFVM.FindContent = str;
            		NVoice.PlayWithSentences(nlp.sentences);
@@ -1329,24 +1329,24 @@ namespace GALMENIX
             Tvoice.Stop();
             NVoice.Stop();
             Application.DoEvents();
-        	string tt;
+        	string text;
 			if(DXRichEditorVM.IsVisibility)
             {
-	            tt = "";
-	            tt = DXRichEditorVM.FileContent;
+	            text = "";
+	            text = DXRichEditorVM.FileContent;
                 sentenceIndex += (getSenCount(nlp.sentences.Count));
 	            // Clamp to the last sentence so a jump near the end still reads something.
 	            if (sentenceIndex > nlp.sentences.Count - 1) sentenceIndex = nlp.sentences.Count - 1;
 	            
-	            if(tt == oldtxt)
+	            if(text == oldtxt)
 	            {
                 	Application.DoEvents();
 	                HighLightAndSpeakByRichEditor();
 	            }
 	            else
 	            {
-	            	oldtxt = tt;
-	                nlp = new ClsTextPrePare(tt);
+	            	oldtxt = text;
+	                nlp = new ClsTextPrePare(text);
                 	Application.DoEvents();
 	                HighLightAndSpeakByRichEditor();
                 	Application.DoEvents();
@@ -1355,7 +1355,7 @@ namespace GALMENIX
 			}  
 			else
 			{
-				tt = "";
+				text = "";
                 pdfSentenceIndex += (getSenCount(nlp.sentences.Count));
 	            
 	            string str;
@@ -1374,8 +1374,8 @@ namespace GALMENIX
 	            		DXPDFVM.CurPage = speakPDFPageNum;
                     	Application.DoEvents();
 						pdfSentenceIndex = 0;
-		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
-		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
+		            	text = DXPDFVM.FileContents[speakPDFPageNum];
+		            	nlp = new ClsTextPrePare(text.Replace("-\r\n",""));
 					}
 				}
         		str = nlp.getDetectSentence(pdfSentenceIndex);
@@ -1393,8 +1393,8 @@ namespace GALMENIX
 					DXPDFVM.CurPage = speakPDFPageNum;
 					Application.DoEvents();
 					pdfSentenceIndex = 0;
-					tt = DXPDFVM.FileContents[speakPDFPageNum];
-					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
+					text = DXPDFVM.FileContents[speakPDFPageNum];
+					nlp = new ClsTextPrePare(text.Replace("-\r\n", ""));
             		str = nlp.getDetectSentence(pdfSentenceIndex);
 					if (!SpeakerVM.IsOfflineVoice)
 						NVoice.sentences = nlp.sentences;
@@ -1415,23 +1415,23 @@ namespace GALMENIX
         	else
         		NVoice.Stop();
             Application.DoEvents();
-        	string tt;
+        	string text;
 			if(DXRichEditorVM.IsVisibility)
             {
-	            tt = "";
-	            tt = DXRichEditorVM.FileContent;
+	            text = "";
+	            text = DXRichEditorVM.FileContent;
                 sentenceIndex -= (getSenCount(nlp.sentences.Count));
 	            // Jumping back clamps at the first sentence.
 	            if(sentenceIndex<0) sentenceIndex = 0;
 	            
-	            if (tt == oldtxt)
+	            if (text == oldtxt)
                 {
 	                HighLightAndSpeakByRichEditor();
                 }
 	            else
 	            {
-	            	oldtxt = tt;
-	                nlp = new ClsTextPrePare(tt);
+	            	oldtxt = text;
+	                nlp = new ClsTextPrePare(text);
 	                HighLightAndSpeakByRichEditor();
 	            }
                 Application.DoEvents();
@@ -1440,7 +1440,7 @@ namespace GALMENIX
 			}  
 			else
 			{
-				tt = "";
+				text = "";
                 pdfSentenceIndex -= (getSenCount(nlp.sentences.Count));
 				
 				// Going before the first sentence moves to the previous page and lands on its last
@@ -1456,8 +1456,8 @@ namespace GALMENIX
 						speakPDFPageNum --;
 			            DXPDFVM.CurPage = speakPDFPageNum;
                     	Application.DoEvents();
-		            	tt = DXPDFVM.FileContents[speakPDFPageNum];
-		            	nlp = new ClsTextPrePare(tt.Replace("-\r\n",""));
+		            	text = DXPDFVM.FileContents[speakPDFPageNum];
+		            	nlp = new ClsTextPrePare(text.Replace("-\r\n",""));
 		            	pdfSentenceIndex = nlp.sentencelength-1;
 					}
 				}
@@ -1474,8 +1474,8 @@ namespace GALMENIX
 					speakPDFPageNum--;
 					DXPDFVM.CurPage = speakPDFPageNum;
 					Application.DoEvents();
-					tt = DXPDFVM.FileContents[speakPDFPageNum];
-					nlp = new ClsTextPrePare(tt.Replace("-\r\n", ""));
+					text = DXPDFVM.FileContents[speakPDFPageNum];
+					nlp = new ClsTextPrePare(text.Replace("-\r\n", ""));
 					pdfSentenceIndex = nlp.sentencelength - 1;
 					str = nlp.getDetectSentence(pdfSentenceIndex);
 					if (!SpeakerVM.IsOfflineVoice)
