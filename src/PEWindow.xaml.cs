@@ -15,7 +15,7 @@ namespace GALMENIX
     /// </summary>
     public partial class PEWindow : Window
     {
-        ObservableCollection<PEObject> wn;
+        ObservableCollection<PEObject> wordRows;
 
         public PEWindow()
         {
@@ -38,11 +38,11 @@ namespace GALMENIX
         {
             get
             {
-                return wn;
+                return wordRows;
             }
             set
             {
-                wn = value;
+                wordRows = value;
             }
         }
         /// <summary>
@@ -88,8 +88,8 @@ namespace GALMENIX
 
         private void addClick(object sender, RoutedEventArgs e)
         {
-            string sourceStr = sourceFiled.Text.Trim();
-            string replaceStr = replaceFiled.Text.Trim();
+            string sourceStr = sourceField.Text.Trim();
+            string replaceStr = replaceField.Text.Trim();
 
 
             // Input that is blank after trimming is ignored without any message.
@@ -122,8 +122,8 @@ namespace GALMENIX
                 NaturalReaderModel.PEManager.SharedInstance().addPEditor(sourceStr, replaceStr);
                 initContentData();
 
-                sourceFiled.Text = "";
-                replaceFiled.Text = "";
+                sourceField.Text = "";
+                replaceField.Text = "";
                 
             }
         }
@@ -137,24 +137,24 @@ namespace GALMENIX
                 int cIndex = wordsList.SelectedIndex;
                 NaturalReaderModel.PEditor cPeditor = NaturalReaderModel.PEManager.SharedInstance().PeList[cIndex];
 
-                string sourceStr = sourceFiled.Text.Trim();
-                string replaceStr = replaceFiled.Text.Trim();
+                string sourceStr = sourceField.Text.Trim();
+                string replaceStr = replaceField.Text.Trim();
 
                 if (sourceStr.ToLower() == replaceStr.ToLower())
                     return;
 
-                NaturalReaderModel.PEManager.SharedInstance().updtePEditor(sourceStr, replaceStr, cPeditor);
+                NaturalReaderModel.PEManager.SharedInstance().updatePEditor(sourceStr, replaceStr, cPeditor);
 
                 initContentData();
 
-                sourceFiled.Text = "";
-                replaceFiled.Text = "";
+                sourceField.Text = "";
+                replaceField.Text = "";
 
             }
             catch (Exception)
             {
-                sourceFiled.Text = "";
-                replaceFiled.Text = "";
+                sourceField.Text = "";
+                replaceField.Text = "";
             }
 
         }
@@ -202,8 +202,8 @@ namespace GALMENIX
                     NaturalReaderModel.PEManager.SharedInstance().PeList.Clear();
                     NaturalReaderModel.PEManager.SharedInstance().save();
                     initContentData();
-                    sourceFiled.Text = "";
-                    replaceFiled.Text = "";
+                    sourceField.Text = "";
+                    replaceField.Text = "";
                 }
             }
             catch (Exception)
@@ -220,16 +220,16 @@ namespace GALMENIX
             if (cIndexHome < 0)
             {
 
-                sourceFiled.Text = "";
-                replaceFiled.Text = "";
+                sourceField.Text = "";
+                replaceField.Text = "";
 
                 return;
             }
 
             NaturalReaderModel.PEditor cPeditorHome = NaturalReaderModel.PEManager.SharedInstance().PeList[cIndexHome];
 
-            sourceFiled.Text = cPeditorHome.SourceWord;
-            replaceFiled.Text = cPeditorHome.ReplaceWord;
+            sourceField.Text = cPeditorHome.SourceWord;
+            replaceField.Text = cPeditorHome.ReplaceWord;
            
         }
 
@@ -255,7 +255,7 @@ namespace GALMENIX
             int.TryParse(SettingsRepository.sharedInstance.Speed, out nSpeed);
 
             // The preview speaks the replacement text, not the source word.
-            tSpeakManager.BeginSpeak(replaceFiled.Text, nVType, nSpeed);
+            tSpeakManager.BeginSpeak(replaceField.Text, nVType, nSpeed);
         }
 
         private void importbtn_Click(object sender, RoutedEventArgs e)

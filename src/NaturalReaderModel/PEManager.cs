@@ -65,7 +65,7 @@ namespace NaturalReaderModel
             save();
         }
 
-        public void updtePEditor(string sourceWord, string replaceWord, PEditor editor)
+        public void updatePEditor(string sourceWord, string replaceWord, PEditor editor)
         {
             editor.SourceWord = sourceWord;
             editor.ReplaceWord = replaceWord;
