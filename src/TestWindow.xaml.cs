@@ -15,14 +15,14 @@ namespace GALMENIX
         /// One CCWindow instance is created with this window and reused by every click on the
         /// button until it is closed; a closed one is replaced.
         /// </summary>
-        internal CCWindow bcWindow = new CCWindow();
+        internal CCWindow ccWindow = new CCWindow();
 
         public TestWindow()
         {
             InitializeComponent();
             // The callback is wired in the constructor so that it is set before CCWindow can first
             // be shown.
-            bcWindow.insertCC = insertCC;
+            ccWindow.insertCC = insertCC;
         }
 
         internal void insertCC(string ccType, string ccValue)
@@ -42,13 +42,13 @@ namespace GALMENIX
             // again, so a failed Show builds a new CCWindow and wires it the same way.
             try
             {
-                bcWindow.Show();
+                ccWindow.Show();
             }
             catch (System.InvalidOperationException)
             {
-                bcWindow = new CCWindow();
-                bcWindow.insertCC = insertCC;
-                bcWindow.Show();
+                ccWindow = new CCWindow();
+                ccWindow.insertCC = insertCC;
+                ccWindow.Show();
             }
         }
     }
