@@ -36,7 +36,7 @@ namespace GALMENIX
         }
 
         // detect now sentence
-        internal static System.Tuple<string, int, int> DetectCurrentPosSentence__pos(string str, int pos)
+        internal static System.Tuple<string, int, int> DetectCurrentPosSentence(string str, int pos)
         {
             return new Tuple<string, int, int>("", 0, 0);
         }
