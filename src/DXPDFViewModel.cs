@@ -24,7 +24,7 @@ namespace GALMENIX
             _fileContent = string.Empty;
             _allPages = 0;
             _curPage = 0;
-            _allOCPages = 0;
+            _allOCRPages = 0;
             _curOCRPage = 0;
             _bIsOCRVisibility = false;
             _bIsWaitingVisibility = false;
@@ -170,7 +170,7 @@ namespace GALMENIX
             }
         }
 
-        int _allOCPages = 0;
+        int _allOCRPages = 0;
 
         /// <summary>
         /// Shares FileContents with AllPages, so setting either count wipes the text stored under
@@ -178,13 +178,13 @@ namespace GALMENIX
         /// </summary>
         public int AllOCRPages
         {
-            get { return _allOCPages; }
+            get { return _allOCRPages; }
             set
             {
-                _allOCPages = value;
+                _allOCRPages = value;
 
                 FileContents = new List<string> { "" };
-                for (int i = 0; i < _allOCPages; ++i)
+                for (int i = 0; i < _allOCRPages; ++i)
                 {
                     FileContents.Add("");
                 }

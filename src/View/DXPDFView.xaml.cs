@@ -155,8 +155,8 @@ namespace GALMENIX.View
             System.Windows.Forms.Application.DoEvents();
             // The zoom is stored with ToString and read back with Convert.ToSingle, both under the
             // current culture. A missing entry gives a factor of 1.
-            float bookFontSize = Convert.ToSingle(SettingsRepository.sharedInstance.getXMLvalue("pdfzoom", "1"));
-            pdfReader.ZoomFactor = bookFontSize;
+            float zoom = Convert.ToSingle(SettingsRepository.sharedInstance.getXMLvalue("pdfzoom", "1"));
+            pdfReader.ZoomFactor = zoom;
             actionTimer.Start();
     
         }
