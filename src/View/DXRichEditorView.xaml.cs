@@ -123,14 +123,14 @@ namespace GALMENIX.View
 
         }
         //保存修改的文档内容
-        internal static void OnModifiedChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
+        internal static void OnSaveDocumentPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             DXRichEditorView r = (DXRichEditorView)dependencyObject;
             r.OnPropertyChanged("SaveDocument");
-            r.OnModifiedChanged(e);
+            r.OnSaveDocumentPropertyChanged(e);
 
         }
-        internal virtual void OnModifiedChanged(DependencyPropertyChangedEventArgs e)
+        internal virtual void OnSaveDocumentPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             // Setting SaveDocument to true saves the file and then sets the property back to
             // false. That reset calls back again, but with false nothing is saved, so one true
@@ -388,7 +388,7 @@ namespace GALMENIX.View
             ChangeDocFontFamily();
         }
         //改变字体大小并写入设置
-        internal virtual void FontSizeSlider_ValueChanged1(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
+        internal virtual void FontSizeSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
             DXRichEditorView d1 = this;
             var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
@@ -681,40 +681,40 @@ namespace GALMENIX.View
             // "X" around "hi" gives "<set xml=true>Xhi</volume>". Any other type only inserts the
             // opening tag and value at the caret.
             string l_CC = "<set xml=true>";
-            DevExpress.XtraRichEdit.API.Native.Document document4 = this.richEditControl1.Document;
-            DevExpress.XtraRichEdit.API.Native.DocumentRange selection = document4.Selection;
-            string text = document4.GetText(selection);
+            DevExpress.XtraRichEdit.API.Native.Document document = this.richEditControl1.Document;
+            DevExpress.XtraRichEdit.API.Native.DocumentRange selection = document.Selection;
+            string text = document.GetText(selection);
             // The selection is coloured brown before any replacement.
             CharacterProperties beginUpdateCharacters = this.richEditControl1.Document.BeginUpdateCharacters(selection);
             beginUpdateCharacters.ForeColor = Color.Brown;
             this.richEditControl1.Document.EndUpdateCharacters(beginUpdateCharacters);
             if (ccType == "volume")
             {
-                document4.BeginUpdate();
+                document.BeginUpdate();
                 try
                 {
-                    document4.Replace(selection, l_CC + ccValue+text + "</volume>");
-                    document4.Selection = selection;
+                    document.Replace(selection, l_CC + ccValue+text + "</volume>");
+                    document.Selection = selection;
                 }
                 finally
                 {
-                    document4.EndUpdate();
+                    document.EndUpdate();
                 }
              
                 
             }
             else if (ccType == "spell")
             {
-                document4.BeginUpdate();
+                document.BeginUpdate();
                 try
                 {
-                    document4.Replace(selection, l_CC + ccValue + text + "</spell>");
-                    document4.Selection = selection;
+                    document.Replace(selection, l_CC + ccValue + text + "</spell>");
+                    document.Selection = selection;
                     
                 }
                 finally
                 {
-                    document4.EndUpdate();
+                    document.EndUpdate();
                 }
                 
             }
@@ -1047,7 +1047,7 @@ namespace GALMENIX.View
                     e.Handled = true;
             }
         }
-        internal virtual void test__b(string str, ref bool b)
+        internal virtual void MatchesLastWords(string str, ref bool b)
         {
             b = str.ToUpper().StartsWith(sbLastWords.ToString().ToUpper());
         }
@@ -1065,21 +1065,21 @@ namespace GALMENIX.View
             }
             // The first source gives up to 10 words from offset page * 10, and page is always 0
             // here.
-            var list_ = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAdBs, ClassSpellingHelper.SpellingHelper.Instance.g_WordNBas, sbLastWords.ToString(), page * 10, 10, 1);
-            string newword = "";
-            int berelatenum = Swift.__Global.split(list_.Trim(), " ").Count();
-            total_num = 10 - berelatenum - 1;
+            var basicWords = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAdBs, ClassSpellingHelper.SpellingHelper.Instance.g_WordNBas, sbLastWords.ToString(), page * 10, 10, 1);
+            string otherWords = "";
+            int basicCount = Swift.__Global.split(basicWords.Trim(), " ").Count();
+            total_num = 10 - basicCount - 1;
             // When the first source gave fewer than 9 words, the second fills in 10 - n - 1 more,
             // so 9 at most in that case. Example: 4 from the first leave room for 5. With 9 or
             // more, only the first source is shown.
-            if (berelatenum < 9)
+            if (basicCount < 9)
             {
-                newword = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAd, ClassSpellingHelper.SpellingHelper.Instance.g_WordN, sbLastWords.ToString(), page * 10, total_num, 2);
+                otherWords = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAd, ClassSpellingHelper.SpellingHelper.Instance.g_WordN, sbLastWords.ToString(), page * 10, total_num, 2);
             }
             else
-                newword = "";
+                otherWords = "";
             // Both lists are joined with one space and split again into items.
-            string result = list_.Trim() + " " + newword.Trim();
+            string result = basicWords.Trim() + " " + otherWords.Trim();
             if (result.Trim() != "")
             {
                 string s2 = result.Trim();
@@ -1120,7 +1120,7 @@ namespace GALMENIX.View
         //按设置朗读输入的字母、单词或句子
         internal virtual void richEditControl1_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            string m_strKeyword = "";
+            string keyword = "";
             if (richEditControl1.ReadOnly)
                 return;
             // With all three echo settings at "0", nothing is read aloud, but a pending UNDO of 2
@@ -1164,36 +1164,36 @@ namespace GALMENIX.View
                     break;
                 case 3:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + getWord();
-                    // m_strKeyword is local and starts empty on each key. Here the letter and, at
+                        keyword = keyword + getWord();
+                    // keyword is local and starts empty on each key. Here the letter and, at
                     // a word end, the finished word are joined into one entry.
-                    m_strFeedBack = m_strFeedBack + ", " + m_strKeyword;
+                    m_strFeedBack = m_strFeedBack + ", " + keyword;
                     break;
                 case 4:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + " " + getWord();
+                        keyword = keyword + " " + getWord();
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
                 case 5:
-                    m_strKeyword = "";
+                    keyword = "";
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + " " + getWord();
+                        keyword = keyword + " " + getWord();
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
                 case 6:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
             }
             // Feedback that is empty or a lone comma after trimming is not spoken. Spoken feedback
@@ -1571,7 +1571,7 @@ namespace GALMENIX.View
             _startPosProperty = DependencyProperty.Register("StartPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCaptionPropertyChanged));
             _lengthProperty = DependencyProperty.Register("Length", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCaptionPropertyChanged));
             _caretPosProperty = DependencyProperty.Register("CaretPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCursorPosPropertyChanged));
-            _saveDocumentProperty = DependencyProperty.Register("SaveDocument", typeof(bool), typeof(DXRichEditorView), new PropertyMetadata(false, OnModifiedChanged));
+            _saveDocumentProperty = DependencyProperty.Register("SaveDocument", typeof(bool), typeof(DXRichEditorView), new PropertyMetadata(false, OnSaveDocumentPropertyChanged));
             _startColorPosProperty = DependencyProperty.Register("StartColorPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnColorPropertyChanged));
             _lengthColorProperty = DependencyProperty.Register("LengthColor", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnColorPropertyChanged));
             // The default "" means the first real path is always a change and always opens.
