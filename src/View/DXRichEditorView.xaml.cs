@@ -231,8 +231,7 @@ namespace GALMENIX.View
             {
                 return;
             }
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // "NEWDOC" is a reserved value, not a path. It starts an empty document, and SaveFile
             // later builds that document's file name from its text.
             if (OpenDocument == "NEWDOC")
@@ -259,10 +258,9 @@ namespace GALMENIX.View
 
         internal virtual void LoadDocumentByTimer(object sender, EventArgs e)
         {
-            DXRichEditorView d1 = this;
             // Stopped first, so the tick runs only once per open.
             actionTimer.Stop();
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             richEditControl1.Document.Text = "";
             richEditControl1.LoadDocument(OpenDocument);
 
@@ -374,15 +372,13 @@ namespace GALMENIX.View
         //字体设置栏的开启和关闭
         internal virtual void btnFontSettings_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.ShowFontPanel = !viewModel.ShowFontPanel;
         }
         //确定字体并赋值
         internal virtual void FontComb_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.FontNameVal = FontComb.SelectedItem.ToString();
             SettingsRepository.sharedInstance.FontName = viewModel.FontNameVal;
             ChangeDocFontFamily();
@@ -390,8 +386,7 @@ namespace GALMENIX.View
         //改变字体大小并写入设置
         internal virtual void FontSizeSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Returns when the event arrives before richEditControl1, declared after the sliders,
             // has been assigned.
             if (richEditControl1 == null)
@@ -402,21 +397,19 @@ namespace GALMENIX.View
         //字体大小调整
         internal virtual void btnFontSizeDown_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             // The bound is tested before the step of 4, so the view model can pass it: 10 steps
             // down to 6, while the slider spans 8 to 72.
             if (FontSizeSlider.Value > FontSizeSlider.Minimum)
             {
-                var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 viewModel.FontSizeVal -= 4;
             }
         }
         internal virtual void btnFontSizeUp_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             if (FontSizeSlider.Value < FontSizeSlider.Maximum)
             {
-                var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 // From 70 the view model gets 74, beyond the slider's Maximum of 72.
                 viewModel.FontSizeVal += 4;
             }
@@ -426,10 +419,9 @@ namespace GALMENIX.View
         //刷新编辑窗口
         public virtual void RefreshRichTextEditorFont()
         {
-            DXRichEditorView DXRichEditorView = this;
             try
             {
-                var viewModel = ((DXRichEditorViewModel)(DXRichEditorView.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 viewModel.FontNameVal = SettingsRepository.sharedInstance.FontName;
                 viewModel.FontSizeVal = Convert.ToDouble(SettingsRepository.sharedInstance.FontSize);
                 // When the name differs from the current selection, this raises
@@ -446,10 +438,9 @@ namespace GALMENIX.View
         }
         internal virtual void ChangeDocFontFamily()
         {
-            DXRichEditorView DXRichEditorView = this;
             try
             {
-                var viewModel = ((DXRichEditorViewModel)(DXRichEditorView.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 // The font goes onto every character through a select-all, which overrides any
                 // fonts a loaded file carried. The selection then collapses to offset 0 and the
                 // view scrolls to the top.
@@ -492,8 +483,7 @@ namespace GALMENIX.View
         //行距
         internal virtual void LineSpacingSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Same guard as the font size slider, for events that arrive before the editor is
             // assigned.
             if (richEditControl1 == null)
@@ -544,19 +534,17 @@ namespace GALMENIX.View
         //文档是否修改，传递参数
         internal virtual void richEditControl1_ModifiedChanged(object sender, System.EventArgs e)
         {
-            DXRichEditorView d1 = this;
             // Before any document is opened, OpenDocument is still "", and modification changes
             // are not reported.
             if (OpenDocument == "")
                 return;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.TextModified = richEditControl1.Modified;
         }
         //文档内容变化，传递参数
         internal virtual void richEditControl1_TextChanged(object sender, System.EventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Every text change copies the full text and rebuilds the image position list.
             viewModel.FileContent = richEditControl1.Document.Text;
             if (richEditControl1.Document.Images.Count > 0)
@@ -802,14 +790,13 @@ namespace GALMENIX.View
         
         internal virtual void btnTypingEcho_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView dxviewer = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.TypingEcho);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(dxviewer.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             //去掉默认选择
             typingList.SelectedIndex = -1;
             Pop_TE.IsOpen = true;
@@ -1253,14 +1240,13 @@ namespace GALMENIX.View
 
         internal virtual void btnSpellingHelperOn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // This button turns the helper off.
             viewModel.SpellingHelperOn = false;
             isSpellingHelper = false;
@@ -1269,14 +1255,13 @@ namespace GALMENIX.View
 
         internal virtual void btnSpellingHelperOff_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // This button turns the helper on and hides any open list.
             viewModel.SpellingHelperOn = true;
             isSpellingHelper = true;

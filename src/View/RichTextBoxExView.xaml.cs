@@ -129,13 +129,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (int?)view.GetValue(TextSelectionStartPosProperty);
+                return (int?)GetValue(TextSelectionStartPosProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(TextSelectionStartPosProperty, value);
+                SetValue(TextSelectionStartPosProperty, value);
             }
         }
 
@@ -143,13 +141,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (int?)view.GetValue(TextSelectionLengthPosProperty);
+                return (int?)GetValue(TextSelectionLengthPosProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(TextSelectionLengthPosProperty, value);
+                SetValue(TextSelectionLengthPosProperty, value);
             }
         }
 
@@ -207,13 +203,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (int?)view.GetValue(TextColorStartPosProperty);
+                return (int?)GetValue(TextColorStartPosProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(TextColorStartPosProperty, value);
+                SetValue(TextColorStartPosProperty, value);
             }
         }
 
@@ -221,13 +215,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (int?)view.GetValue(TextColorLenProperty);
+                return (int?)GetValue(TextColorLenProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(TextColorLenProperty, value);
+                SetValue(TextColorLenProperty, value);
             }
         }
 
@@ -253,8 +245,7 @@ namespace GALMENIX.View
 
             set
             {
-                var view = this;
-                view.SetValue(DocumentContentProperty, value);
+                SetValue(DocumentContentProperty, value);
             }
         }
 
