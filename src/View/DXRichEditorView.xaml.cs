@@ -308,7 +308,7 @@ namespace GALMENIX.View
             }
             this.SaveDocument = false;
             viewModel.SaveFilePath = "";
-            ((Control)this.richEditControl1).Focus();
+            this.richEditControl1.Focus();
             this.richEditControl1.FocusKeyCodeTextBox();
             // A loaded document opens with the caret at its start.
             this.richEditControl1.Document.CaretPosition = richEditControl1.Document.Range.Start;
@@ -493,7 +493,7 @@ namespace GALMENIX.View
             // The spacing is set on the default paragraph properties as a multiple, so slider
             // values 1 to 3 mean single to triple spacing.
             richEditControl1.Document.DefaultParagraphProperties.LineSpacingType = DevExpress.XtraRichEdit.API.Native.ParagraphLineSpacing.Multiple;
-            richEditControl1.Document.DefaultParagraphProperties.LineSpacingMultiplier = (float)viewModel.LineSpacingVal; 
+            richEditControl1.Document.DefaultParagraphProperties.LineSpacingMultiplier = viewModel.LineSpacingVal; 
 
         }
 
@@ -833,7 +833,7 @@ namespace GALMENIX.View
             // the bound grows with it.
             for (var index = 0; index < 8; index++)
             {
-                string s = wordtag[(int)index];
+                string s = wordtag[index];
                 if (s == chr)
                     return true;
             }
@@ -850,7 +850,7 @@ namespace GALMENIX.View
             // The bound 6 is the count of wordtag and must grow with the list.
             for (var index = 0; index < 6; index++)
             {
-                string s = wordtag[(int)index];
+                string s = wordtag[index];
                 if (s == chr)
                     return true;
             }
@@ -1087,11 +1087,11 @@ namespace GALMENIX.View
             // Caret bounds come back in document units and are converted to pixels with the
             // editor's DPI before use.
             var rect = richEditControl1.GetBoundsFromPosition(documentPos);
-            var rect1 = (System.Drawing.Rectangle)DevExpress.Office.Utils.Units.DocumentsToPixels(rect, richEditControl1.DpiX, richEditControl1.DpiY);
+            var rect1 = DevExpress.Office.Utils.Units.DocumentsToPixels(rect, richEditControl1.DpiX, richEditControl1.DpiY);
             var point = new System.Drawing.Point(rect1.Right, rect1.Bottom);
 
             // The caret is in the editor's pixels; the list's margin is taken in its parent's.
-            var p = richEditControl1.TranslatePoint(new System.Windows.Point((double)point.X, (double)point.Y), (UIElement)AssistListBox.Parent);
+            var p = richEditControl1.TranslatePoint(new System.Windows.Point(point.X, point.Y), (UIElement)AssistListBox.Parent);
             // The caret's bottom-right corner is used. Each coordinate is held to at least 20, and
             // top gets 20 more when it is already 20 or more, so the list sits below the line.
             // Example: corner (150, 40) gives left 150 and top 60; then the padding is subtracted
