@@ -109,8 +109,7 @@ namespace GALMENIX
             {
                 _fileContent = value;
 
-                string tmpStr = FileContents[CurPage == 0 && value != "" ? 1 : CurPage];
-                if (tmpStr == "")
+                if (FileContents[CurPage == 0 && value != "" ? 1 : CurPage] == "")
                 {
                     if (CurPage == 0 && value != "")
                         FileContents[1] = _fileContent;

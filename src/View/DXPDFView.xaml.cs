@@ -230,7 +230,7 @@ namespace GALMENIX.View
             // The search starts from the current page, or from 0 when CurrentPage is null.
             param.CurrentPage = CurrentPage.GetValueOrDefault();
             param.Text = FindText;
-            PdfTextSearchResults results = pdfReader.Document.PerformSearch(param);
+            pdfReader.Document.PerformSearch(param);
             System.Windows.Forms.Application.DoEvents();
         }
         /// <summary>
@@ -364,8 +364,7 @@ namespace GALMENIX.View
                     DocumentRepository.sharedInstance.AddDocument(doc.Path, doc.Name);
                     mainWindowVM.DocListVM.AddDocumentVM(doc);
                 }
-                DXRichEditorViewModel oVM = mainWindowVM.DXRichEditorVM;
-                oVM.OpenFilePath = "NEWDOC";
+                mainWindowVM.DXRichEditorVM.OpenFilePath = "NEWDOC";
                 // If no list entry has the path, index ends equal to Count and the indexer throws.
                 // The catch below then shows that message.
                 int index = 0;

@@ -575,8 +575,7 @@ namespace GALMENIX.View
         }
         internal virtual DevExpress.Xpf.SpellChecker.SpellChecker CreateDefaultSpellCheckerControl()
         {
-            DevExpress.Xpf.SpellChecker.SpellChecker SC = new DevExpress.Xpf.SpellChecker.SpellChecker();
-            return SC;
+            return new DevExpress.Xpf.SpellChecker.SpellChecker();
         }
 
         #region Spelling Helper
@@ -809,8 +808,7 @@ namespace GALMENIX.View
         {
             try
             {
-                var aa = Microsoft.VisualBasic.Strings.Asc(character);
-                return aa;
+                return Microsoft.VisualBasic.Strings.Asc(character);
             }
             catch (Exception ex)
             {
@@ -873,8 +871,7 @@ namespace GALMENIX.View
                 int position2 = str_before.LastIndexOfAny(chars);
                 if (position2 == -1)
                     return str_before;
-                string res = str_before.Substring(position2, str_before.Length - position2);
-                return res;
+                return str_before.Substring(position2, str_before.Length - position2);
             }
             catch (Exception ex)
             {
@@ -895,8 +892,7 @@ namespace GALMENIX.View
                 int position2 = str_before.LastIndexOfAny(chars);
                 if (position2 == -1)
                     return str_before;
-                string res = str_before.Substring(position2, str_before.Length - position2);
-                return res;
+                return str_before.Substring(position2, str_before.Length - position2);
             }
             catch (Exception ex)
             {
@@ -919,10 +915,9 @@ namespace GALMENIX.View
         internal virtual string ConvertInputKeyToString(System.Windows.Input.Key key, bool shift)
         {
             string strSymbol = key.ToString();
-            string key_string = strSymbol;
             // The table is built on first use and cached in _convert_table. A key missing from it
             // maps to -1 and takes the default branch.
-            int key_int = key_string == null ? -1 : (_convert_table ?? CreateConvertTable()).TryGetValue(strSymbol, out key_int) ? key_int : -1;
+            int key_int = strSymbol == null ? -1 : (_convert_table ?? CreateConvertTable()).TryGetValue(strSymbol, out key_int) ? key_int : -1;
             switch (key_int)
             {
                 case 0:
@@ -1069,9 +1064,8 @@ namespace GALMENIX.View
             string result = basicWords.Trim() + " " + otherWords.Trim();
             if (result.Trim() != "")
             {
-                string s2 = result.Trim();
                 AssistListBox.Visibility = Visibility.Visible;
-                List<string> list = Swift.__Global.split(s2, " ");
+                List<string> list = Swift.__Global.split(result.Trim(), " ");
                 AssistListBox.Items.Clear();
                 for (int i = 0; i < list.Count; i++)
                 {
