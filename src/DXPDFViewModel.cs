@@ -24,7 +24,7 @@ namespace GALMENIX
             _fileContent = string.Empty;
             _allPages = 0;
             _curPage = 0;
-            _allOCPages = 0;
+            _allOCRPages = 0;
             _curOCRPage = 0;
             _bIsOCRVisibility = false;
             _bIsWaitingVisibility = false;
@@ -109,8 +109,7 @@ namespace GALMENIX
             {
                 _fileContent = value;
 
-                string tmpStr = FileContents[CurPage == 0 && value != "" ? 1 : CurPage];
-                if (tmpStr == "")
+                if (FileContents[CurPage == 0 && value != "" ? 1 : CurPage] == "")
                 {
                     if (CurPage == 0 && value != "")
                         FileContents[1] = _fileContent;
@@ -170,7 +169,7 @@ namespace GALMENIX
             }
         }
 
-        int _allOCPages = 0;
+        int _allOCRPages = 0;
 
         /// <summary>
         /// Shares FileContents with AllPages, so setting either count wipes the text stored under
@@ -178,13 +177,13 @@ namespace GALMENIX
         /// </summary>
         public int AllOCRPages
         {
-            get { return _allOCPages; }
+            get { return _allOCRPages; }
             set
             {
-                _allOCPages = value;
+                _allOCRPages = value;
 
                 FileContents = new List<string> { "" };
-                for (int i = 0; i < _allOCPages; ++i)
+                for (int i = 0; i < _allOCRPages; ++i)
                 {
                     FileContents.Add("");
                 }

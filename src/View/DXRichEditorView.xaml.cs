@@ -123,14 +123,14 @@ namespace GALMENIX.View
 
         }
         //保存修改的文档内容
-        internal static void OnModifiedChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
+        internal static void OnSaveDocumentPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             DXRichEditorView r = (DXRichEditorView)dependencyObject;
             r.OnPropertyChanged("SaveDocument");
-            r.OnModifiedChanged(e);
+            r.OnSaveDocumentPropertyChanged(e);
 
         }
-        internal virtual void OnModifiedChanged(DependencyPropertyChangedEventArgs e)
+        internal virtual void OnSaveDocumentPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             // Setting SaveDocument to true saves the file and then sets the property back to
             // false. That reset calls back again, but with false nothing is saved, so one true
@@ -231,8 +231,7 @@ namespace GALMENIX.View
             {
                 return;
             }
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // "NEWDOC" is a reserved value, not a path. It starts an empty document, and SaveFile
             // later builds that document's file name from its text.
             if (OpenDocument == "NEWDOC")
@@ -259,10 +258,9 @@ namespace GALMENIX.View
 
         internal virtual void LoadDocumentByTimer(object sender, EventArgs e)
         {
-            DXRichEditorView d1 = this;
             // Stopped first, so the tick runs only once per open.
             actionTimer.Stop();
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             richEditControl1.Document.Text = "";
             richEditControl1.LoadDocument(OpenDocument);
 
@@ -310,7 +308,7 @@ namespace GALMENIX.View
             }
             this.SaveDocument = false;
             viewModel.SaveFilePath = "";
-            ((Control)this.richEditControl1).Focus();
+            this.richEditControl1.Focus();
             this.richEditControl1.FocusKeyCodeTextBox();
             // A loaded document opens with the caret at its start.
             this.richEditControl1.Document.CaretPosition = richEditControl1.Document.Range.Start;
@@ -374,24 +372,21 @@ namespace GALMENIX.View
         //字体设置栏的开启和关闭
         internal virtual void btnFontSettings_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.ShowFontPanel = !viewModel.ShowFontPanel;
         }
         //确定字体并赋值
         internal virtual void FontComb_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.FontNameVal = FontComb.SelectedItem.ToString();
             SettingsRepository.sharedInstance.FontName = viewModel.FontNameVal;
             ChangeDocFontFamily();
         }
         //改变字体大小并写入设置
-        internal virtual void FontSizeSlider_ValueChanged1(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
+        internal virtual void FontSizeSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Returns when the event arrives before richEditControl1, declared after the sliders,
             // has been assigned.
             if (richEditControl1 == null)
@@ -402,21 +397,19 @@ namespace GALMENIX.View
         //字体大小调整
         internal virtual void btnFontSizeDown_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             // The bound is tested before the step of 4, so the view model can pass it: 10 steps
             // down to 6, while the slider spans 8 to 72.
             if (FontSizeSlider.Value > FontSizeSlider.Minimum)
             {
-                var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 viewModel.FontSizeVal -= 4;
             }
         }
         internal virtual void btnFontSizeUp_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             if (FontSizeSlider.Value < FontSizeSlider.Maximum)
             {
-                var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 // From 70 the view model gets 74, beyond the slider's Maximum of 72.
                 viewModel.FontSizeVal += 4;
             }
@@ -426,10 +419,9 @@ namespace GALMENIX.View
         //刷新编辑窗口
         public virtual void RefreshRichTextEditorFont()
         {
-            DXRichEditorView DXRichEditorView = this;
             try
             {
-                var viewModel = ((DXRichEditorViewModel)(DXRichEditorView.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 viewModel.FontNameVal = SettingsRepository.sharedInstance.FontName;
                 viewModel.FontSizeVal = Convert.ToDouble(SettingsRepository.sharedInstance.FontSize);
                 // When the name differs from the current selection, this raises
@@ -446,10 +438,9 @@ namespace GALMENIX.View
         }
         internal virtual void ChangeDocFontFamily()
         {
-            DXRichEditorView DXRichEditorView = this;
             try
             {
-                var viewModel = ((DXRichEditorViewModel)(DXRichEditorView.DataContext));
+                var viewModel = (DXRichEditorViewModel)DataContext;
                 // The font goes onto every character through a select-all, which overrides any
                 // fonts a loaded file carried. The selection then collapses to offset 0 and the
                 // view scrolls to the top.
@@ -492,8 +483,7 @@ namespace GALMENIX.View
         //行距
         internal virtual void LineSpacingSlider_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Same guard as the font size slider, for events that arrive before the editor is
             // assigned.
             if (richEditControl1 == null)
@@ -503,7 +493,7 @@ namespace GALMENIX.View
             // The spacing is set on the default paragraph properties as a multiple, so slider
             // values 1 to 3 mean single to triple spacing.
             richEditControl1.Document.DefaultParagraphProperties.LineSpacingType = DevExpress.XtraRichEdit.API.Native.ParagraphLineSpacing.Multiple;
-            richEditControl1.Document.DefaultParagraphProperties.LineSpacingMultiplier = (float)viewModel.LineSpacingVal; 
+            richEditControl1.Document.DefaultParagraphProperties.LineSpacingMultiplier = viewModel.LineSpacingVal; 
 
         }
 
@@ -544,19 +534,17 @@ namespace GALMENIX.View
         //文档是否修改，传递参数
         internal virtual void richEditControl1_ModifiedChanged(object sender, System.EventArgs e)
         {
-            DXRichEditorView d1 = this;
             // Before any document is opened, OpenDocument is still "", and modification changes
             // are not reported.
             if (OpenDocument == "")
                 return;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             viewModel.TextModified = richEditControl1.Modified;
         }
         //文档内容变化，传递参数
         internal virtual void richEditControl1_TextChanged(object sender, System.EventArgs e)
         {
-            DXRichEditorView d1 = this;
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // Every text change copies the full text and rebuilds the image position list.
             viewModel.FileContent = richEditControl1.Document.Text;
             if (richEditControl1.Document.Images.Count > 0)
@@ -587,8 +575,7 @@ namespace GALMENIX.View
         }
         internal virtual DevExpress.Xpf.SpellChecker.SpellChecker CreateDefaultSpellCheckerControl()
         {
-            DevExpress.Xpf.SpellChecker.SpellChecker SC = new DevExpress.Xpf.SpellChecker.SpellChecker();
-            return SC;
+            return new DevExpress.Xpf.SpellChecker.SpellChecker();
         }
 
         #region Spelling Helper
@@ -681,40 +668,40 @@ namespace GALMENIX.View
             // "X" around "hi" gives "<set xml=true>Xhi</volume>". Any other type only inserts the
             // opening tag and value at the caret.
             string l_CC = "<set xml=true>";
-            DevExpress.XtraRichEdit.API.Native.Document document4 = this.richEditControl1.Document;
-            DevExpress.XtraRichEdit.API.Native.DocumentRange selection = document4.Selection;
-            string text = document4.GetText(selection);
+            DevExpress.XtraRichEdit.API.Native.Document document = this.richEditControl1.Document;
+            DevExpress.XtraRichEdit.API.Native.DocumentRange selection = document.Selection;
+            string text = document.GetText(selection);
             // The selection is coloured brown before any replacement.
             CharacterProperties beginUpdateCharacters = this.richEditControl1.Document.BeginUpdateCharacters(selection);
             beginUpdateCharacters.ForeColor = Color.Brown;
             this.richEditControl1.Document.EndUpdateCharacters(beginUpdateCharacters);
             if (ccType == "volume")
             {
-                document4.BeginUpdate();
+                document.BeginUpdate();
                 try
                 {
-                    document4.Replace(selection, l_CC + ccValue+text + "</volume>");
-                    document4.Selection = selection;
+                    document.Replace(selection, l_CC + ccValue+text + "</volume>");
+                    document.Selection = selection;
                 }
                 finally
                 {
-                    document4.EndUpdate();
+                    document.EndUpdate();
                 }
              
                 
             }
             else if (ccType == "spell")
             {
-                document4.BeginUpdate();
+                document.BeginUpdate();
                 try
                 {
-                    document4.Replace(selection, l_CC + ccValue + text + "</spell>");
-                    document4.Selection = selection;
+                    document.Replace(selection, l_CC + ccValue + text + "</spell>");
+                    document.Selection = selection;
                     
                 }
                 finally
                 {
-                    document4.EndUpdate();
+                    document.EndUpdate();
                 }
                 
             }
@@ -802,14 +789,13 @@ namespace GALMENIX.View
         
         internal virtual void btnTypingEcho_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView dxviewer = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.TypingEcho);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(dxviewer.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             //去掉默认选择
             typingList.SelectedIndex = -1;
             Pop_TE.IsOpen = true;
@@ -822,8 +808,7 @@ namespace GALMENIX.View
         {
             try
             {
-                var aa = Microsoft.VisualBasic.Strings.Asc(character);
-                return aa;
+                return Microsoft.VisualBasic.Strings.Asc(character);
             }
             catch (Exception ex)
             {
@@ -846,7 +831,7 @@ namespace GALMENIX.View
             // the bound grows with it.
             for (var index = 0; index < 8; index++)
             {
-                string s = wordtag[(int)index];
+                string s = wordtag[index];
                 if (s == chr)
                     return true;
             }
@@ -863,7 +848,7 @@ namespace GALMENIX.View
             // The bound 6 is the count of wordtag and must grow with the list.
             for (var index = 0; index < 6; index++)
             {
-                string s = wordtag[(int)index];
+                string s = wordtag[index];
                 if (s == chr)
                     return true;
             }
@@ -886,8 +871,7 @@ namespace GALMENIX.View
                 int position2 = str_before.LastIndexOfAny(chars);
                 if (position2 == -1)
                     return str_before;
-                string res = str_before.Substring(position2, str_before.Length - position2);
-                return res;
+                return str_before.Substring(position2, str_before.Length - position2);
             }
             catch (Exception ex)
             {
@@ -908,8 +892,7 @@ namespace GALMENIX.View
                 int position2 = str_before.LastIndexOfAny(chars);
                 if (position2 == -1)
                     return str_before;
-                string res = str_before.Substring(position2, str_before.Length - position2);
-                return res;
+                return str_before.Substring(position2, str_before.Length - position2);
             }
             catch (Exception ex)
             {
@@ -932,10 +915,9 @@ namespace GALMENIX.View
         internal virtual string ConvertInputKeyToString(System.Windows.Input.Key key, bool shift)
         {
             string strSymbol = key.ToString();
-            string key_string = strSymbol;
             // The table is built on first use and cached in _convert_table. A key missing from it
             // maps to -1 and takes the default branch.
-            int key_int = key_string == null ? -1 : (_convert_table ?? CreateConvertTable()).TryGetValue(strSymbol, out key_int) ? key_int : -1;
+            int key_int = strSymbol == null ? -1 : (_convert_table ?? CreateConvertTable()).TryGetValue(strSymbol, out key_int) ? key_int : -1;
             switch (key_int)
             {
                 case 0:
@@ -1047,7 +1029,7 @@ namespace GALMENIX.View
                     e.Handled = true;
             }
         }
-        internal virtual void test__b(string str, ref bool b)
+        internal virtual void MatchesLastWords(string str, ref bool b)
         {
             b = str.ToUpper().StartsWith(sbLastWords.ToString().ToUpper());
         }
@@ -1065,26 +1047,25 @@ namespace GALMENIX.View
             }
             // The first source gives up to 10 words from offset page * 10, and page is always 0
             // here.
-            var list_ = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAdBs, ClassSpellingHelper.SpellingHelper.Instance.g_WordNBas, sbLastWords.ToString(), page * 10, 10, 1);
-            string newword = "";
-            int berelatenum = Swift.__Global.split(list_.Trim(), " ").Count();
-            total_num = 10 - berelatenum - 1;
+            var basicWords = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAdBs, ClassSpellingHelper.SpellingHelper.Instance.g_WordNBas, sbLastWords.ToString(), page * 10, 10, 1);
+            string otherWords = "";
+            int basicCount = Swift.__Global.split(basicWords.Trim(), " ").Count();
+            total_num = 10 - basicCount - 1;
             // When the first source gave fewer than 9 words, the second fills in 10 - n - 1 more,
             // so 9 at most in that case. Example: 4 from the first leave room for 5. With 9 or
             // more, only the first source is shown.
-            if (berelatenum < 9)
+            if (basicCount < 9)
             {
-                newword = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAd, ClassSpellingHelper.SpellingHelper.Instance.g_WordN, sbLastWords.ToString(), page * 10, total_num, 2);
+                otherWords = ClassSpellingHelper.SpellingHelper.Instance.GetSpellWordHelper(ClassSpellingHelper.SpellingHelper.Instance.WordTotalAd, ClassSpellingHelper.SpellingHelper.Instance.g_WordN, sbLastWords.ToString(), page * 10, total_num, 2);
             }
             else
-                newword = "";
+                otherWords = "";
             // Both lists are joined with one space and split again into items.
-            string result = list_.Trim() + " " + newword.Trim();
+            string result = basicWords.Trim() + " " + otherWords.Trim();
             if (result.Trim() != "")
             {
-                string s2 = result.Trim();
                 AssistListBox.Visibility = Visibility.Visible;
-                List<string> list = Swift.__Global.split(s2, " ");
+                List<string> list = Swift.__Global.split(result.Trim(), " ");
                 AssistListBox.Items.Clear();
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -1100,11 +1081,11 @@ namespace GALMENIX.View
             // Caret bounds come back in document units and are converted to pixels with the
             // editor's DPI before use.
             var rect = richEditControl1.GetBoundsFromPosition(documentPos);
-            var rect1 = (System.Drawing.Rectangle)DevExpress.Office.Utils.Units.DocumentsToPixels(rect, richEditControl1.DpiX, richEditControl1.DpiY);
+            var rect1 = DevExpress.Office.Utils.Units.DocumentsToPixels(rect, richEditControl1.DpiX, richEditControl1.DpiY);
             var point = new System.Drawing.Point(rect1.Right, rect1.Bottom);
 
             // The caret is in the editor's pixels; the list's margin is taken in its parent's.
-            var p = richEditControl1.TranslatePoint(new System.Windows.Point((double)point.X, (double)point.Y), (UIElement)AssistListBox.Parent);
+            var p = richEditControl1.TranslatePoint(new System.Windows.Point(point.X, point.Y), (UIElement)AssistListBox.Parent);
             // The caret's bottom-right corner is used. Each coordinate is held to at least 20, and
             // top gets 20 more when it is already 20 or more, so the list sits below the line.
             // Example: corner (150, 40) gives left 150 and top 60; then the padding is subtracted
@@ -1120,7 +1101,7 @@ namespace GALMENIX.View
         //按设置朗读输入的字母、单词或句子
         internal virtual void richEditControl1_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            string m_strKeyword = "";
+            string keyword = "";
             if (richEditControl1.ReadOnly)
                 return;
             // With all three echo settings at "0", nothing is read aloud, but a pending UNDO of 2
@@ -1164,36 +1145,36 @@ namespace GALMENIX.View
                     break;
                 case 3:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + getWord();
-                    // m_strKeyword is local and starts empty on each key. Here the letter and, at
+                        keyword = keyword + getWord();
+                    // keyword is local and starts empty on each key. Here the letter and, at
                     // a word end, the finished word are joined into one entry.
-                    m_strFeedBack = m_strFeedBack + ", " + m_strKeyword;
+                    m_strFeedBack = m_strFeedBack + ", " + keyword;
                     break;
                 case 4:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + " " + getWord();
+                        keyword = keyword + " " + getWord();
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
                 case 5:
-                    m_strKeyword = "";
+                    keyword = "";
                     if (c == "\n" || ISWordFinish(c) == true)
-                        m_strKeyword = m_strKeyword + " " + getWord();
+                        keyword = keyword + " " + getWord();
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
                 case 6:
                     if (UNDO != 2 || Asc(c) < 48 || Asc(c) > 57)
-                        m_strKeyword = c;
+                        keyword = c;
                     if (c == "\n" || ISSenfinish(c) == true)
-                        m_strKeyword = m_strKeyword + ", " + getsen();
-                    m_strFeedBack = m_strFeedBack + " " + m_strKeyword;
+                        keyword = keyword + ", " + getsen();
+                    m_strFeedBack = m_strFeedBack + " " + keyword;
                     break;
             }
             // Feedback that is empty or a lone comma after trimming is not spoken. Spoken feedback
@@ -1253,14 +1234,13 @@ namespace GALMENIX.View
 
         internal virtual void btnSpellingHelperOn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // This button turns the helper off.
             viewModel.SpellingHelperOn = false;
             isSpellingHelper = false;
@@ -1269,14 +1249,13 @@ namespace GALMENIX.View
 
         internal virtual void btnSpellingHelperOff_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DXRichEditorView d1 = this;
             var mw = (MainWindow)System.Windows.Application.Current.MainWindow;
             if (ClsUtils.sharedInstance.GetVersion(SettingsRepository.sharedInstance.SN) == ClsUtils.Version.Free)
             {
                 mw.ShowConfigureWindow(ClsUtils.Upgrade.WordPrediction);
                 return;
             }
-            var viewModel = ((DXRichEditorViewModel)(d1.DataContext));
+            var viewModel = (DXRichEditorViewModel)DataContext;
             // This button turns the helper on and hides any open list.
             viewModel.SpellingHelperOn = true;
             isSpellingHelper = true;
@@ -1571,7 +1550,7 @@ namespace GALMENIX.View
             _startPosProperty = DependencyProperty.Register("StartPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCaptionPropertyChanged));
             _lengthProperty = DependencyProperty.Register("Length", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCaptionPropertyChanged));
             _caretPosProperty = DependencyProperty.Register("CaretPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnCursorPosPropertyChanged));
-            _saveDocumentProperty = DependencyProperty.Register("SaveDocument", typeof(bool), typeof(DXRichEditorView), new PropertyMetadata(false, OnModifiedChanged));
+            _saveDocumentProperty = DependencyProperty.Register("SaveDocument", typeof(bool), typeof(DXRichEditorView), new PropertyMetadata(false, OnSaveDocumentPropertyChanged));
             _startColorPosProperty = DependencyProperty.Register("StartColorPos", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnColorPropertyChanged));
             _lengthColorProperty = DependencyProperty.Register("LengthColor", typeof(int), typeof(DXRichEditorView), new PropertyMetadata(default(int), OnColorPropertyChanged));
             // The default "" means the first real path is always a change and always opens.
