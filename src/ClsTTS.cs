@@ -119,87 +119,87 @@ namespace GALMENIX
 		{
 		}
 
-		private int qu = 0;
+		private int _ti = 0;
 
 		internal virtual int ti
 		{
 			get {
-				return qu;
+				return _ti;
 			}
 			set {
-				qu = value;
+				_ti = value;
 			}
 		}
 
-		private List<TTSClass.clsTTS.VoiceItem> qv;
+		private List<TTSClass.clsTTS.VoiceItem> _vitem;
 
 		internal virtual List<TTSClass.clsTTS.VoiceItem> vitem
 		{
 			get {
-				return qv;
+				return _vitem;
 			}
 			set {
-				qv = value;
+				_vitem = value;
 			}
 		}
 
-		private List<NaturalReaderModel.PEManager.ReplacePosition> qw = new List<NaturalReaderModel.PEManager.ReplacePosition>();
+		private List<NaturalReaderModel.PEManager.ReplacePosition> _pos = new List<NaturalReaderModel.PEManager.ReplacePosition>();
 
 		internal virtual List<NaturalReaderModel.PEManager.ReplacePosition> pos
 		{
 			get {
-				return qw;
+				return _pos;
 			}
 			set {
-				qw = value;
+				_pos = value;
 			}
 		}
 
-		private int qx = 0;
+		private int _posindex = 0;
 
 		internal virtual int posindex
 		{
 			get {
-				return qx;
+				return _posindex;
 			}
 			set {
-				qx = value;
+				_posindex = value;
 			}
 		}
 
-		private int qy = 0;
+		private int _g_Pianyi = 0;
 
 		internal virtual int g_Pianyi
 		{
 			get {
-				return qy;
+				return _g_Pianyi;
 			}
 			set {
-				qy = value;
+				_g_Pianyi = value;
 			}
 		}
 
-		private string qz = "";
+		private string _oldtxt = "";
 
 		internal virtual string oldtxt
 		{
 			get {
-				return qz;
+				return _oldtxt;
 			}
 			set {
-				qz = value;
+				_oldtxt = value;
 			}
 		}
 
-		private string ra = "";
+		private string _newtxt = "";
 
 		internal virtual string newtxt
 		{
 			get {
-				return ra;
+				return _newtxt;
 			}
 			set {
-				ra = value;
+				_newtxt = value;
 			}
 		}
 
@@ -217,15 +217,15 @@ namespace GALMENIX
 			internal readonly string language;
 			internal readonly bool? isnetvoice;
 			internal readonly int? key;
-			private SpeechLib.SpObjectToken rg;
+			private SpeechLib.SpObjectToken spToken;
 
 			internal SpeechLib.SpObjectToken _spToken
 			{
 				get {
-					return rg;
+					return spToken;
 				}
 				set {
-					rg = value;
+					spToken = value;
 				}
 			}
 
@@ -246,7 +246,7 @@ namespace GALMENIX
 				isnetvoice = aisnetvoice;
 				key = akey;
 
-				rg = a_spToken;
+				spToken = a_spToken;
 
 			}
 		}
@@ -261,92 +261,92 @@ namespace GALMENIX
 		internal virtual Action VoiceStart 
 		{
 			get {
-				return qm;
+				return _voiceStart;
 			}
 			set {
-				qm = value;
+				_voiceStart = value;
 			}
 		}
-		private	Action qm;
+		private	Action _voiceStart;
 
 		internal virtual Action<bool> VoiceEnd
 		{
 			get {
-				return qn;
+				return _voiceEnd;
 			}
 			set {
-				qn = value;
+				_voiceEnd = value;
 			}
 		}
-		private	Action<bool> qn;
+		private	Action<bool> _voiceEnd;
 
 		internal virtual Action VoiceChange
 		{
 			get {
-				return qo;
+				return _voiceChange;
 			}
 			set {
-				qo = value;
+				_voiceChange = value;
 			}
 		}
-		private	Action qo;
+		private	Action _voiceChange;
 
 		internal virtual Action VoicePause
 		{
 			get {
-				return qp;
+				return _voicePause;
 			}
 			set {
-				qp = value;
+				_voicePause = value;
 			}
 		}
-		private	Action qp;
+		private	Action _voicePause;
 
 		internal virtual Action VoiceResume
 		{
 			get {
-				return qq;
+				return _voiceResume;
 			}
 			set {
-				qq = value;
+				_voiceResume = value;
 			}
 		}
-		private	Action qq;
+		private	Action _voiceResume;
 
 		internal virtual Action<int, int> VoiceHighLight
 		{
 			get {
-				return qr;
+				return _voiceHighLight;
 			}
 			set {
-				qr = value;
+				_voiceHighLight = value;
 			}
 		}
-		private	Action<int, int> qr;
+		private	Action<int, int> _voiceHighLight;
 
 		internal virtual Action VoicePrepare
 		{
 			get {
-				return qs;
+				return _voicePrepare;
 			}
 			set {
-				qs = value;
+				_voicePrepare = value;
 			}
 		}
-		private	Action qs;
+		private	Action _voicePrepare;
 
 
 
 		internal virtual TTSClass.clsTTS oVoice
 		{
 			get {
-				return qt;
+				return _oVoice;
 			}
 			set {
-				qt = value;
+				_oVoice = value;
 			}
 		}
-		private	TTSClass.clsTTS qt;
+		private	TTSClass.clsTTS _oVoice;
 
 		internal ClsTTS()
 		{
@@ -437,64 +437,64 @@ namespace GALMENIX
 
 		public struct TTSFormatType
 		{
-			private string rb;
+			private string _fileFormat;
 			internal string fileFormat
 			{
 				get {
-					return rb;
+					return _fileFormat;
 				}
 				set {
-					rb = value;
+					_fileFormat = value;
 				}
 			}
-			private short? rc;
+			private short? _sample;
 			internal short? sample
 			{
 				get {
-					return rc;
+					return _sample;
 				}
 				set {
-					rc = value;
+					_sample = value;
 				}
 			}
-			private short? rd;
+			private short? _channels;
 			internal short? channels
 			{
 				get {
-					return rd;
+					return _channels;
 				}
 				set {
-					rd = value;
+					_channels = value;
 				}
 			}
-			private short? re;
+			private short? _bit;
 			internal short? bit
 			{
 				get {
-					return re;
+					return _bit;
 				}
 				set {
-					re = value;
+					_bit = value;
 				}
 			}
-			private short? rf;
+			private short? _kbps;
 			internal short? Kbps
 			{
 				get {
-					return rf;
+					return _kbps;
 				}
 				set {
-					rf = value;
+					_kbps = value;
 				}
 			}
 
 			public TTSFormatType(string afileFormat, short? asample, short? achannels, short? abit, short? aKbps)
 			{
-				rb = afileFormat;
-				rc = asample;
-				rd = achannels;
-				re = abit;
-				rf = aKbps;
+				_fileFormat = afileFormat;
+				_sample = asample;
+				_channels = achannels;
+				_bit = abit;
+				_kbps = aKbps;
 			}
 		}
 
