@@ -23,14 +23,14 @@ namespace GALMENIX
 		{
 			// The handler is copied to a local so a concurrent unsubscribe cannot null it between
 			// the check and the call.
-			var evt2 = VoiceEnd;
-			if (evt2 != null) evt2.Invoke(isAuto);
+			var handler = VoiceEnd;
+			if (handler != null) handler.Invoke(isAuto);
 		}
 
 		internal virtual void voicehighlightsub(int startpos, int length)
 		{
-			var evt2 = VoiceHighLight;
-			if (evt2 == null) return ;
+			var handler = VoiceHighLight;
+			if (handler == null) return ;
 			try
 			{
 				// Substring throws when the reported range falls outside newtxt, and the catch
@@ -40,41 +40,35 @@ namespace GALMENIX
 				// With no replacements, engine offsets already match the original text.
 				if (pos.Count==0)
 				{
-					evt2.Invoke(startpos, length);
+					handler.Invoke(startpos, length);
 				}
 				else
 				{
-					var b = false;
+					var found = false;
+					foreach (var p in pos)
 					{
-						var withBlock = pos;
-						foreach (var p in withBlock)
+						// A spoken word that lies wholly inside a replacement highlights the
+						// whole source word. For example, "Dr" replaced by "Doctor" at 0 turns
+						// a highlight of (0, 6) into (0, 2).
+						if (startpos >= p.replacePos && startpos + length <= p.replacePos + p.replaceWord.Length)
 						{
-							// A spoken word that lies wholly inside a replacement highlights the
-							// whole source word. For example, "Dr" replaced by "Doctor" at 0 turns
-							// a highlight of (0, 6) into (0, 2).
-							if (startpos >= p.replacePos && startpos + length <= p.replacePos + p.replaceWord.Length)
-							{
-								evt2.Invoke(p.sourcePos, p.sourceWord.Length);
-								b = true;
-								break;
-							}
+							handler.Invoke(p.sourcePos, p.sourceWord.Length);
+							found = true;
+							break;
 						}
 					}
-					if (!b)
+					if (!found)
 					{
-						int hg = 0;
+						int shift = 0;
+						foreach (NaturalReaderModel.PEManager.ReplacePosition p in pos)
 						{
-							var withBlock1 = pos;
-							foreach (NaturalReaderModel.PEManager.ReplacePosition p in withBlock1)
-							{
-								// Every replacement that ends at or before the word shifts it by
-								// the length difference. For example, in "Dr Smith" with "Dr"
-								// replaced by "Doctor", "Smith" sits at 7 in newtxt and maps back
-								// to 7 - 4 = 3.
-								if (startpos >= p.replacePos + p.replaceWord.Length) hg += p.replaceWord.Length - p.sourceWord.Length;
-							}
+							// Every replacement that ends at or before the word shifts it by
+							// the length difference. For example, in "Dr Smith" with "Dr"
+							// replaced by "Doctor", "Smith" sits at 7 in newtxt and maps back
+							// to 7 - 4 = 3.
+							if (startpos >= p.replacePos + p.replaceWord.Length) shift += p.replaceWord.Length - p.sourceWord.Length;
 						}
-						evt2.Invoke(startpos - hg, length);
+						handler.Invoke(startpos - shift, length);
 					}
 				}
 
