@@ -6,7 +6,7 @@ namespace GALMENIX
 {
 public class ClsAudioConvert
 {
-    internal static void Convert__tagFile__tagType__Kbps__id3__Callback(string srcFile, 
+    internal static void Convert(string srcFile, 
         string tagFile, ClsAudioConvert.FileType tagType, short Kbps, Id3Info id3, Action<bool?> Callback)
 	{
         Callback(false);

@@ -82,14 +82,13 @@ namespace GALMENIX
 
 		internal virtual string normolize(string sen)
 		{
-			string w = sen;
-			w = ClassLibraryString.ClsString.SharedInstance().getNormalizeStr(w);
+			string w = ClassLibraryString.ClsString.SharedInstance().getNormalizeStr(sen);
 			// The UTF-8 round trip turns unpaired surrogates into U+FFFD.
-			byte[] uu = System.Text.Encoding.UTF8.GetBytes(w);
-			string kk = System.Text.Encoding.UTF8.GetString(uu);
+			byte[] utf8 = System.Text.Encoding.UTF8.GetBytes(w);
+			string roundTrip = System.Text.Encoding.UTF8.GetString(utf8);
 			// Each CR or LF becomes one space, so line breaks keep their length. A CRLF becomes
 			// two spaces.
-			var n = kk.Replace("\r", " ");
+			var n = roundTrip.Replace("\r", " ");
 			n = n.Replace("\n", " ");
 			return n;
 		}
@@ -375,7 +374,7 @@ namespace GALMENIX
 				}
 				oVoice.Voices(true);
 				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
-				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertFormat(format));
 
 			}
 			catch (Exception ex)
@@ -389,8 +388,7 @@ namespace GALMENIX
 			try
 			{
 				oldtxt = txt;
-				string w = txt;
-				w = PEManager.SharedInstance().replacePEditorWord(w);
+				string w = PEManager.SharedInstance().replacePEditorWord(txt);
 				newtxt = w;
 
 				// pos is built from the original text and newtxt from the replaced text. Highlight
@@ -424,7 +422,7 @@ namespace GALMENIX
 		/// The format argument is not read. The AudioFormat setting alone decides the output
 		/// format.
 		/// </summary>
-		internal virtual string convertfam(TTSFormatType format)
+		internal virtual string convertFormat(TTSFormatType format)
 		{
 			return SettingsRepository.sharedInstance.AudioFormat;
 		}
@@ -492,7 +490,7 @@ namespace GALMENIX
 			}
 		}
 
-		internal virtual void Speak______filname__format(string txt, int speaker, int rate, string filname, TTSFormatType format)
+		internal virtual void Speak(string txt, int speaker, int rate, string filname, TTSFormatType format)
 		{
 			try
 			{
@@ -500,7 +498,7 @@ namespace GALMENIX
 				oVoice.Voices(true);
 				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
 				System.Windows.Forms.Application.DoEvents();
-				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertFormat(format));
 
 			}
 			catch (Exception ex)
