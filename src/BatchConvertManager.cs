@@ -107,7 +107,6 @@ namespace GALMENIX
 
             if (index < 0)
                 return;
-            ConvertObject obj = _files[index];
             _files.RemoveAt(index);
 
             // Later entries shift down one place, so the current index follows them: with current
@@ -170,7 +169,7 @@ namespace GALMENIX
             _mp3Path = _folderPath + "\\"
             + Path.GetFileNameWithoutExtension(obj.filePath) + ".mp3";
 
-            _Tvoice.BeginSpeak(content, _speaker, _speed, _wavPath, ff);
+            _Tvoice.BeginSpeak(content, _speaker, _speed, _wavPath, format);
             _Tvoice.VoiceEnd = voiceendsub;
         }
 
@@ -242,8 +241,7 @@ namespace GALMENIX
                 {
                     sr.BaseStream.Seek(0, SeekOrigin.Begin);
 
-                    string AllContent = sr.ReadToEnd();
-                    return AllContent;
+                    return sr.ReadToEnd();
                 }
             }
             
@@ -332,9 +330,9 @@ namespace GALMENIX
 
 
         /// <summary>
-        /// Output format handed to BeginSpeak; it starts as the enum's zero value.
+        /// Output format handed to BeginSpeak; it starts as the struct's default value.
         /// </summary>
-        internal virtual ClsTTS.TTSFormatType ff
+        internal virtual ClsTTS.TTSFormatType format
         {
             get { return _format; }
             set { _format = value; }
