@@ -15,7 +15,7 @@ namespace GALMENIX
         {
             try
             {
-                ConvertObject item = BatchConvertManager.sharedInstance.files[(int)index];
+                ConvertObject item = BatchConvertManager.sharedInstance.files[index];
                 
             }
             catch (System.Exception)
@@ -40,9 +40,9 @@ namespace GALMENIX
             Dispatcher.Invoke(new System.Action(() => initContentData()), null);
             // Only the last index ends the batch: controls are re-enabled and the manager's queue
             // is emptied.
-            if(index == (int)(BatchConvertManager.sharedInstance.files.Count - 1))
+            if(index == BatchConvertManager.sharedInstance.files.Count - 1)
             {
-                Dispatcher.Invoke(new System.Action(() => allCovertFinished()), null);
+                Dispatcher.Invoke(new System.Action(() => allConvertFinished()), null);
                 BatchConvertManager.sharedInstance.files.Clear();
             }
         }
@@ -64,18 +64,18 @@ namespace GALMENIX
 
             DataContext = this.BatchConvertVM;
             //默认提取位置
-            string m_folderPath = "";
+            string folderPath = "";
             // With no saved AudioPath, output goes to the documents folder under USERPROFILE.
             if (SettingsRepository.sharedInstance.AudioPath == "")
             {
-                m_folderPath = System.Environment.GetEnvironmentVariable("USERPROFILE") + "\\documents\\";
+                folderPath = System.Environment.GetEnvironmentVariable("USERPROFILE") + "\\documents\\";
             }
             else
             {
-                m_folderPath = SettingsRepository.sharedInstance.AudioPath;
+                folderPath = SettingsRepository.sharedInstance.AudioPath;
             }
-            BatchConvertManager.sharedInstance.folderPath = m_folderPath;
-            folderPathLable.Text = m_folderPath;
+            BatchConvertManager.sharedInstance.folderPath = folderPath;
+            folderPathLable.Text = folderPath;
         }
 
         void initContentData()
@@ -152,7 +152,7 @@ namespace GALMENIX
         }
         private void ConvertClick(object sender,RoutedEventArgs  e)
         {
-            // Reset to -1 before starting; the buttons stay disabled until allCovertFinished.
+            // Reset to -1 before starting; the buttons stay disabled until allConvertFinished.
             BatchConvertManager.sharedInstance.currentIndex = -1;
             BatchConvertManager.sharedInstance.startConvert();
             OpenBtn.IsEnabled = false;
@@ -160,7 +160,7 @@ namespace GALMENIX
             DelBtn.IsEnabled = false;
             convertBtn.IsEnabled = false;
         }
-        private void allCovertFinished()
+        private void allConvertFinished()
         {
             OpenBtn.IsEnabled = true;
             SaveBtn.IsEnabled = true;
