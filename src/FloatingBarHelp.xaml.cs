@@ -22,15 +22,13 @@ namespace GALMENIX
 
         internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            FloatingBarHelp floatingBarHelp = this;
-            floatingBarHelp.Close();
+            Close();
         }
 
         internal virtual void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            FloatingBarHelp floatingBarHelp = this;
             if (e.LeftButton == MouseButtonState.Pressed)
-                floatingBarHelp.DragMove();
+                DragMove();
         }
     }
 }
