@@ -198,11 +198,9 @@ namespace GALMENIX
         internal void delegatestartplayindex(short index)
         {
             
-            string s = nlp.getDetectSentence(index);
-            int startpos = nlp.m_pos;
-            int length = nlp.m_length;
-            RTBExVM.StartPos = startpos;
-            RTBExVM.Length = length;
+            nlp.getDetectSentence(index);
+            RTBExVM.StartPos = nlp.m_pos;
+            RTBExVM.Length = nlp.m_length;
         }
 
         /// <summary>
@@ -270,8 +268,7 @@ namespace GALMENIX
             else
                 co.SetSavePath(SettingsRepository.sharedInstance.AudioPath + "\\");
 
-            string res = ClipboardContent;
-            co.TranStr(NaturalReaderModel.PEManager.SharedInstance().replacePEditorWord(res));
+            co.TranStr(NaturalReaderModel.PEManager.SharedInstance().replacePEditorWord(ClipboardContent));
         }
         /// <summary>
         /// newTTS runs first so the new instance is wired before BeginSpeak. RTBExVM receives the
@@ -361,16 +358,16 @@ namespace GALMENIX
         }
 
 
-        internal string _bShowText = "";
+        internal string _showText = "";
         public string ShowText
         {
             get
             {
-                return _bShowText;
+                return _showText;
             }
             set
             {
-                _bShowText = value;
+                _showText = value;
                 RaisePropertyChanged("ShowText");
             }
         }
