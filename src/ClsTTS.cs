@@ -23,14 +23,14 @@ namespace GALMENIX
 		{
 			// The handler is copied to a local so a concurrent unsubscribe cannot null it between
 			// the check and the call.
-			var evt2 = VoiceEnd;
-			if (evt2 != null) evt2.Invoke(isAuto);
+			var handler = VoiceEnd;
+			if (handler != null) handler.Invoke(isAuto);
 		}
 
 		internal virtual void voicehighlightsub(int startpos, int length)
 		{
-			var evt2 = VoiceHighLight;
-			if (evt2 == null) return ;
+			var handler = VoiceHighLight;
+			if (handler == null) return ;
 			try
 			{
 				// Substring throws when the reported range falls outside newtxt, and the catch
@@ -40,41 +40,35 @@ namespace GALMENIX
 				// With no replacements, engine offsets already match the original text.
 				if (pos.Count==0)
 				{
-					evt2.Invoke(startpos, length);
+					handler.Invoke(startpos, length);
 				}
 				else
 				{
-					var b = false;
+					var found = false;
+					foreach (var p in pos)
 					{
-						var withBlock = pos;
-						foreach (var p in withBlock)
+						// A spoken word that lies wholly inside a replacement highlights the
+						// whole source word. For example, "Dr" replaced by "Doctor" at 0 turns
+						// a highlight of (0, 6) into (0, 2).
+						if (startpos >= p.replacePos && startpos + length <= p.replacePos + p.replaceWord.Length)
 						{
-							// A spoken word that lies wholly inside a replacement highlights the
-							// whole source word. For example, "Dr" replaced by "Doctor" at 0 turns
-							// a highlight of (0, 6) into (0, 2).
-							if (startpos >= p.replacePos && startpos + length <= p.replacePos + p.replaceWord.Length)
-							{
-								evt2.Invoke(p.sourcePos, p.sourceWord.Length);
-								b = true;
-								break;
-							}
+							handler.Invoke(p.sourcePos, p.sourceWord.Length);
+							found = true;
+							break;
 						}
 					}
-					if (!b)
+					if (!found)
 					{
-						int hg = 0;
+						int shift = 0;
+						foreach (NaturalReaderModel.PEManager.ReplacePosition p in pos)
 						{
-							var withBlock1 = pos;
-							foreach (NaturalReaderModel.PEManager.ReplacePosition p in withBlock1)
-							{
-								// Every replacement that ends at or before the word shifts it by
-								// the length difference. For example, in "Dr Smith" with "Dr"
-								// replaced by "Doctor", "Smith" sits at 7 in newtxt and maps back
-								// to 7 - 4 = 3.
-								if (startpos >= p.replacePos + p.replaceWord.Length) hg += p.replaceWord.Length - p.sourceWord.Length;
-							}
+							// Every replacement that ends at or before the word shifts it by
+							// the length difference. For example, in "Dr Smith" with "Dr"
+							// replaced by "Doctor", "Smith" sits at 7 in newtxt and maps back
+							// to 7 - 4 = 3.
+							if (startpos >= p.replacePos + p.replaceWord.Length) shift += p.replaceWord.Length - p.sourceWord.Length;
 						}
-						evt2.Invoke(startpos - hg, length);
+						handler.Invoke(startpos - shift, length);
 					}
 				}
 
@@ -88,14 +82,13 @@ namespace GALMENIX
 
 		internal virtual string normolize(string sen)
 		{
-			string w = sen;
-			w = ClassLibraryString.ClsString.SharedInstance().getNormalizeStr(w);
+			string w = ClassLibraryString.ClsString.SharedInstance().getNormalizeStr(sen);
 			// The UTF-8 round trip turns unpaired surrogates into U+FFFD.
-			byte[] uu = System.Text.Encoding.UTF8.GetBytes(w);
-			string kk = System.Text.Encoding.UTF8.GetString(uu);
+			byte[] utf8 = System.Text.Encoding.UTF8.GetBytes(w);
+			string roundTrip = System.Text.Encoding.UTF8.GetString(utf8);
 			// Each CR or LF becomes one space, so line breaks keep their length. A CRLF becomes
 			// two spaces.
-			var n = kk.Replace("\r", " ");
+			var n = roundTrip.Replace("\r", " ");
 			n = n.Replace("\n", " ");
 			return n;
 		}
@@ -119,87 +112,87 @@ namespace GALMENIX
 		{
 		}
 
-		private int qu = 0;
+		private int _ti = 0;
 
 		internal virtual int ti
 		{
 			get {
-				return qu;
+				return _ti;
 			}
 			set {
-				qu = value;
+				_ti = value;
 			}
 		}
 
-		private List<TTSClass.clsTTS.VoiceItem> qv;
+		private List<TTSClass.clsTTS.VoiceItem> _vitem;
 
 		internal virtual List<TTSClass.clsTTS.VoiceItem> vitem
 		{
 			get {
-				return qv;
+				return _vitem;
 			}
 			set {
-				qv = value;
+				_vitem = value;
 			}
 		}
 
-		private List<NaturalReaderModel.PEManager.ReplacePosition> qw = new List<NaturalReaderModel.PEManager.ReplacePosition>();
+		private List<NaturalReaderModel.PEManager.ReplacePosition> _pos = new List<NaturalReaderModel.PEManager.ReplacePosition>();
 
 		internal virtual List<NaturalReaderModel.PEManager.ReplacePosition> pos
 		{
 			get {
-				return qw;
+				return _pos;
 			}
 			set {
-				qw = value;
+				_pos = value;
 			}
 		}
 
-		private int qx = 0;
+		private int _posindex = 0;
 
 		internal virtual int posindex
 		{
 			get {
-				return qx;
+				return _posindex;
 			}
 			set {
-				qx = value;
+				_posindex = value;
 			}
 		}
 
-		private int qy = 0;
+		private int _g_Pianyi = 0;
 
 		internal virtual int g_Pianyi
 		{
 			get {
-				return qy;
+				return _g_Pianyi;
 			}
 			set {
-				qy = value;
+				_g_Pianyi = value;
 			}
 		}
 
-		private string qz = "";
+		private string _oldtxt = "";
 
 		internal virtual string oldtxt
 		{
 			get {
-				return qz;
+				return _oldtxt;
 			}
 			set {
-				qz = value;
+				_oldtxt = value;
 			}
 		}
 
-		private string ra = "";
+		private string _newtxt = "";
 
 		internal virtual string newtxt
 		{
 			get {
-				return ra;
+				return _newtxt;
 			}
 			set {
-				ra = value;
+				_newtxt = value;
 			}
 		}
 
@@ -217,15 +210,15 @@ namespace GALMENIX
 			internal readonly string language;
 			internal readonly bool? isnetvoice;
 			internal readonly int? key;
-			private SpeechLib.SpObjectToken rg;
+			private SpeechLib.SpObjectToken spToken;
 
 			internal SpeechLib.SpObjectToken _spToken
 			{
 				get {
-					return rg;
+					return spToken;
 				}
 				set {
-					rg = value;
+					spToken = value;
 				}
 			}
 
@@ -246,7 +239,7 @@ namespace GALMENIX
 				isnetvoice = aisnetvoice;
 				key = akey;
 
-				rg = a_spToken;
+				spToken = a_spToken;
 
 			}
 		}
@@ -261,92 +254,92 @@ namespace GALMENIX
 		internal virtual Action VoiceStart 
 		{
 			get {
-				return qm;
+				return _voiceStart;
 			}
 			set {
-				qm = value;
+				_voiceStart = value;
 			}
 		}
-		private	Action qm;
+		private	Action _voiceStart;
 
 		internal virtual Action<bool> VoiceEnd
 		{
 			get {
-				return qn;
+				return _voiceEnd;
 			}
 			set {
-				qn = value;
+				_voiceEnd = value;
 			}
 		}
-		private	Action<bool> qn;
+		private	Action<bool> _voiceEnd;
 
 		internal virtual Action VoiceChange
 		{
 			get {
-				return qo;
+				return _voiceChange;
 			}
 			set {
-				qo = value;
+				_voiceChange = value;
 			}
 		}
-		private	Action qo;
+		private	Action _voiceChange;
 
 		internal virtual Action VoicePause
 		{
 			get {
-				return qp;
+				return _voicePause;
 			}
 			set {
-				qp = value;
+				_voicePause = value;
 			}
 		}
-		private	Action qp;
+		private	Action _voicePause;
 
 		internal virtual Action VoiceResume
 		{
 			get {
-				return qq;
+				return _voiceResume;
 			}
 			set {
-				qq = value;
+				_voiceResume = value;
 			}
 		}
-		private	Action qq;
+		private	Action _voiceResume;
 
 		internal virtual Action<int, int> VoiceHighLight
 		{
 			get {
-				return qr;
+				return _voiceHighLight;
 			}
 			set {
-				qr = value;
+				_voiceHighLight = value;
 			}
 		}
-		private	Action<int, int> qr;
+		private	Action<int, int> _voiceHighLight;
 
 		internal virtual Action VoicePrepare
 		{
 			get {
-				return qs;
+				return _voicePrepare;
 			}
 			set {
-				qs = value;
+				_voicePrepare = value;
 			}
 		}
-		private	Action qs;
+		private	Action _voicePrepare;
 
 
 
 		internal virtual TTSClass.clsTTS oVoice
 		{
 			get {
-				return qt;
+				return _oVoice;
 			}
 			set {
-				qt = value;
+				_oVoice = value;
 			}
 		}
-		private	TTSClass.clsTTS qt;
+		private	TTSClass.clsTTS _oVoice;
 
 		internal ClsTTS()
 		{
@@ -381,7 +374,7 @@ namespace GALMENIX
 				}
 				oVoice.Voices(true);
 				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
-				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertFormat(format));
 
 			}
 			catch (Exception ex)
@@ -395,8 +388,7 @@ namespace GALMENIX
 			try
 			{
 				oldtxt = txt;
-				string w = txt;
-				w = PEManager.SharedInstance().replacePEditorWord(w);
+				string w = PEManager.SharedInstance().replacePEditorWord(txt);
 				newtxt = w;
 
 				// pos is built from the original text and newtxt from the replaced text. Highlight
@@ -430,75 +422,75 @@ namespace GALMENIX
 		/// The format argument is not read. The AudioFormat setting alone decides the output
 		/// format.
 		/// </summary>
-		internal virtual string convertfam(TTSFormatType format)
+		internal virtual string convertFormat(TTSFormatType format)
 		{
 			return SettingsRepository.sharedInstance.AudioFormat;
 		}
 
 		public struct TTSFormatType
 		{
-			private string rb;
+			private string _fileFormat;
 			internal string fileFormat
 			{
 				get {
-					return rb;
+					return _fileFormat;
 				}
 				set {
-					rb = value;
+					_fileFormat = value;
 				}
 			}
-			private short? rc;
+			private short? _sample;
 			internal short? sample
 			{
 				get {
-					return rc;
+					return _sample;
 				}
 				set {
-					rc = value;
+					_sample = value;
 				}
 			}
-			private short? rd;
+			private short? _channels;
 			internal short? channels
 			{
 				get {
-					return rd;
+					return _channels;
 				}
 				set {
-					rd = value;
+					_channels = value;
 				}
 			}
-			private short? re;
+			private short? _bit;
 			internal short? bit
 			{
 				get {
-					return re;
+					return _bit;
 				}
 				set {
-					re = value;
+					_bit = value;
 				}
 			}
-			private short? rf;
+			private short? _kbps;
 			internal short? Kbps
 			{
 				get {
-					return rf;
+					return _kbps;
 				}
 				set {
-					rf = value;
+					_kbps = value;
 				}
 			}
 
 			public TTSFormatType(string afileFormat, short? asample, short? achannels, short? abit, short? aKbps)
 			{
-				rb = afileFormat;
-				rc = asample;
-				rd = achannels;
-				re = abit;
-				rf = aKbps;
+				_fileFormat = afileFormat;
+				_sample = asample;
+				_channels = achannels;
+				_bit = abit;
+				_kbps = aKbps;
 			}
 		}
 
-		internal virtual void Speak______filname__format(string txt, int speaker, int rate, string filname, TTSFormatType format)
+		internal virtual void Speak(string txt, int speaker, int rate, string filname, TTSFormatType format)
 		{
 			try
 			{
@@ -506,7 +498,7 @@ namespace GALMENIX
 				oVoice.Voices(true);
 				int key = ClsUtils.sharedInstance.GetVoiceKeyByIndex(vitem, speaker);
 				System.Windows.Forms.Application.DoEvents();
-				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertfam(format));
+				oVoice.BeginSpeak(normolize(txt), key, rate, filname, convertFormat(format));
 
 			}
 			catch (Exception ex)
