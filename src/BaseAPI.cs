@@ -45,7 +45,7 @@ namespace GALMENIX
             List<byte> rstBytes = null;
             ClsWebClient client = new ClsWebClient();
             ClsLock responseLock = new ClsLock();
-            client.RequestData__path__data__ResponseCallback(method, _baseurl + _basever + path, data, new Func<bool?, string, List<byte>, bool>((isErr, repType, repData) =>
+            client.RequestData(method, _baseurl + _basever + path, data, new Func<bool?, string, List<byte>, bool>((isErr, repType, repData) =>
             {
                 // A null isErr throws here.
                 if ((bool)isErr)
@@ -78,10 +78,10 @@ namespace GALMENIX
         /// Same error mapping without blocking. rcb runs on whichever thread the client calls back
         /// on, and its return value is ignored.
         /// </summary>
-        internal virtual void APIAsync__path__data__ResponseCallback(string method, string path, Dictionary<string, string> data, Func<bool?, string, List<byte>, bool> rcb)
+        internal virtual void CallAPIAsync(string method, string path, Dictionary<string, string> data, Func<bool?, string, List<byte>, bool> rcb)
         {
             ClsWebClient client = new ClsWebClient();
-            client.RequestData__path__data__ResponseCallback(method, _baseurl + _basever + path, data, new Func<bool?, string, List<byte>, bool>((isErr, repType, repData) =>
+            client.RequestData(method, _baseurl + _basever + path, data, new Func<bool?, string, List<byte>, bool>((isErr, repType, repData) =>
             {
                 bool rstIsErr;
                 string rstType;

@@ -18,7 +18,7 @@ namespace GALMENIX
         /// <summary>
         /// data goes in the query string of a GET and as a form body with any other method.
         /// </summary>
-        internal virtual void RequestData__path__data__ResponseCallback(string method, string url, Dictionary<string, string> data, Func<bool?, string, List<byte>, bool> ResponseCallback)
+        internal virtual void RequestData(string method, string url, Dictionary<string, string> data, Func<bool?, string, List<byte>, bool> ResponseCallback)
         {
             ThreadPool.QueueUserWorkItem(_ =>
             {
