@@ -33,21 +33,16 @@ namespace GALMENIX
 
         internal virtual void btnSend_Click(object sender, RoutedEventArgs e)
         {
-            HelpShiftWindow helpShiftWindow = this;
-
-
-
-            String ques = helpShiftWindow.txtBox.Text;
+            String ques = txtBox.Text;
             ques = ques.Replace("\n", " ");
             if (ques.Trim() == "")
                 return;
-            helpShiftWindow.AskQuestion(ques);
+            AskQuestion(ques);
         }
 
         internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            HelpShiftWindow helpShiftWindow = this;
-            helpShiftWindow.Close();
+            Close();
         }
 
         internal virtual void datacompleted(object sender, System.Net.UploadValuesCompletedEventArgs e)
@@ -99,9 +94,8 @@ namespace GALMENIX
 
         internal virtual void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            HelpShiftWindow helpShiftWindow = this;
             if (e.LeftButton == MouseButtonState.Pressed)
-                helpShiftWindow.DragMove();
+                DragMove();
         }
 
         internal virtual void WB_LoadCompleted(object sender, NavigationEventArgs e)
