@@ -134,18 +134,16 @@ namespace GALMENIX
 
             Uri uri = new Uri(sourcePath);
 
-            string _downloadTemp = localPath;
+            webObject web = new webObject();
+            web.sourcePath = sourcePath;
+            web.webClient=client;
 
-            webObject a = new webObject();
-            a.sourcePath = sourcePath;
-            a.webClient=client;
-
-            webs.Add(a);
+            webs.Add(web);
 
             if (client.IsBusy)
                 client.CancelAsync();            
 
-            client.DownloadFileAsync(uri, _downloadTemp);
+            client.DownloadFileAsync(uri, localPath);
 
             client.DownloadProgressChanged += delegate(object senderD, DownloadProgressChangedEventArgs eD)
             {
@@ -210,16 +208,15 @@ namespace GALMENIX
 
         internal virtual void btnclose_Click(object sender, RoutedEventArgs e)
         {
-            LaunchWindow launchWindow = this;
-            launchWindow.isCancel = true;
+            isCancel = true;
 
             //cancel all downloads
-            if (launchWindow.webs !=null)
-                foreach(webObject re in launchWindow.webs)
-                    re.webClient.CancelAsync();
+            if (webs !=null)
+                foreach(webObject web in webs)
+                    web.webClient.CancelAsync();
 
-            launchWindow.webs.Clear();
-            launchWindow.Close();
+            webs.Clear();
+            Close();
         }
 
         internal virtual void Window_Loaded(object sender, RoutedEventArgs e)
