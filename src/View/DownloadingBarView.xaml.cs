@@ -42,7 +42,6 @@ namespace GALMENIX.View
         internal virtual void downloadFile(string sourcePath, string localPath )
         {
             WebClient webClient = new WebClient();
-            string DownloadPath = localPath;
             webObject webo = new webObject();
             webo.sourcePath = sourcePath;
             webo.webClient = webClient;
@@ -54,8 +53,8 @@ namespace GALMENIX.View
                 webClient.CancelAsync();
             // The first download makes the download folder; a folder that can't be made fails the
             // download, which then tells its error.
-            try { Directory.CreateDirectory(Path.GetDirectoryName(DownloadPath)); } catch (Exception) { }
-            webClient.DownloadFileAsync(new Uri(sourcePath), DownloadPath);
+            try { Directory.CreateDirectory(Path.GetDirectoryName(localPath)); } catch (Exception) { }
+            webClient.DownloadFileAsync(new Uri(sourcePath), localPath);
 
             webClient.DownloadProgressChanged += (object senderD, DownloadProgressChangedEventArgs eD) =>
             {
@@ -160,12 +159,10 @@ namespace GALMENIX.View
 
         internal virtual void pp(System.Object sender, System.EventArgs e)
         {
-            DownloadingBarView _this = this;
-
             try
             {
 
-                _this.Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     MainWindow mainWin = (MainWindow)System.Windows.Application.Current.MainWindow;
                     if (((Process)sender).ExitCode != 0)
@@ -177,7 +174,7 @@ namespace GALMENIX.View
                     mainWin.ShowConfirmWindow("", "The voice has been installed successfully, but you have to restart the software to load the new voices.", "restart",true);
                     SettingsRepository.sharedInstance.setXMLvalue("trialreader", _voicename);
                     actionTimer.Start();
-                })
+                }
                 );
             }
             catch (Exception ex)
