@@ -27,7 +27,7 @@ namespace GALMENIX.View
             InitializeComponent();
             webs = new List<webObject>();
             actionTimer.Interval = TimeSpan.FromMilliseconds(500);
-            actionTimer.Tick += new EventHandler(timer1);
+            actionTimer.Tick += new EventHandler(actionTimer_Tick);
         }
 
         public virtual void setDownloadParm(string downloadAdd, string voiceName, string saveadd )
@@ -102,7 +102,7 @@ namespace GALMENIX.View
 
             p.EnableRaisingEvents = true;
             p.StartInfo.UseShellExecute = false;
-            p.Exited += pp;
+            p.Exited += process_Exited;
             p.Start();
         }
 
@@ -114,7 +114,7 @@ namespace GALMENIX.View
             process.StartInfo = info;
             process.EnableRaisingEvents = true;
             process.StartInfo.UseShellExecute = false;
-            process.Exited += pp;
+            process.Exited += process_Exited;
             process.Start();
         }
 
@@ -142,7 +142,7 @@ namespace GALMENIX.View
                 process.StartInfo = info;
                 process.EnableRaisingEvents = true;
                 process.StartInfo.UseShellExecute = true;
-                process.Exited += pp;
+                process.Exited += process_Exited;
                 process.Start();
             }
             catch (Exception ex)
@@ -157,7 +157,7 @@ namespace GALMENIX.View
         {
         }
 
-        internal virtual void pp(System.Object sender, System.EventArgs e)
+        internal virtual void process_Exited(System.Object sender, System.EventArgs e)
         {
             try
             {
@@ -217,7 +217,7 @@ namespace GALMENIX.View
             downloadFile(_downloadadd, _savefileadd);
         }
 
-        internal virtual void timer1(System.Object sender, System.EventArgs e)
+        internal virtual void actionTimer_Tick(System.Object sender, System.EventArgs e)
         {
             actionTimer.Stop();
             closeView();
