@@ -290,10 +290,10 @@ namespace GALMENIX.View
                 return;
 
 
-            string b = (string)this.lbAddress.SelectedItem;
-            this.tbAddress.Text = b;
+            string address = (string)this.lbAddress.SelectedItem;
+            this.tbAddress.Text = address;
 
-            this.webReader.Navigate(b);
+            this.webReader.Navigate(address);
 
             this.Pop_list.IsOpen = false;
 
