@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO.MemoryMappedFiles;
 using System.Runtime.Remoting.Channels;
 using System.Web;
-using System.Collections.Generic;
 
 
 
