@@ -27,7 +27,7 @@ namespace GALMENIX.View
             InitializeComponent();
             webs = new List<webObject>();
             actionTimer.Interval = TimeSpan.FromMilliseconds(500);
-            actionTimer.Tick += new EventHandler(timer1);
+            actionTimer.Tick += new EventHandler(actionTimer_Tick);
         }
 
         public virtual void setDownloadParm(string downloadAdd, string voiceName, string saveadd )
@@ -42,7 +42,6 @@ namespace GALMENIX.View
         internal virtual void downloadFile(string sourcePath, string localPath )
         {
             WebClient webClient = new WebClient();
-            string DownloadPath = localPath;
             webObject webo = new webObject();
             webo.sourcePath = sourcePath;
             webo.webClient = webClient;
@@ -54,8 +53,8 @@ namespace GALMENIX.View
                 webClient.CancelAsync();
             // The first download makes the download folder; a folder that can't be made fails the
             // download, which then tells its error.
-            try { Directory.CreateDirectory(Path.GetDirectoryName(DownloadPath)); } catch (Exception) { }
-            webClient.DownloadFileAsync(new Uri(sourcePath), DownloadPath);
+            try { Directory.CreateDirectory(Path.GetDirectoryName(localPath)); } catch (Exception) { }
+            webClient.DownloadFileAsync(new Uri(sourcePath), localPath);
 
             webClient.DownloadProgressChanged += (object senderD, DownloadProgressChangedEventArgs eD) =>
             {
@@ -103,7 +102,7 @@ namespace GALMENIX.View
 
             p.EnableRaisingEvents = true;
             p.StartInfo.UseShellExecute = false;
-            p.Exited += pp;
+            p.Exited += process_Exited;
             p.Start();
         }
 
@@ -115,7 +114,7 @@ namespace GALMENIX.View
             process.StartInfo = info;
             process.EnableRaisingEvents = true;
             process.StartInfo.UseShellExecute = false;
-            process.Exited += pp;
+            process.Exited += process_Exited;
             process.Start();
         }
 
@@ -143,7 +142,7 @@ namespace GALMENIX.View
                 process.StartInfo = info;
                 process.EnableRaisingEvents = true;
                 process.StartInfo.UseShellExecute = true;
-                process.Exited += pp;
+                process.Exited += process_Exited;
                 process.Start();
             }
             catch (Exception ex)
@@ -158,14 +157,12 @@ namespace GALMENIX.View
         {
         }
 
-        internal virtual void pp(System.Object sender, System.EventArgs e)
+        internal virtual void process_Exited(System.Object sender, System.EventArgs e)
         {
-            DownloadingBarView _this = this;
-
             try
             {
 
-                _this.Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     MainWindow mainWin = (MainWindow)System.Windows.Application.Current.MainWindow;
                     if (((Process)sender).ExitCode != 0)
@@ -177,7 +174,7 @@ namespace GALMENIX.View
                     mainWin.ShowConfirmWindow("", "The voice has been installed successfully, but you have to restart the software to load the new voices.", "restart",true);
                     SettingsRepository.sharedInstance.setXMLvalue("trialreader", _voicename);
                     actionTimer.Start();
-                })
+                }
                 );
             }
             catch (Exception ex)
@@ -220,7 +217,7 @@ namespace GALMENIX.View
             downloadFile(_downloadadd, _savefileadd);
         }
 
-        internal virtual void timer1(System.Object sender, System.EventArgs e)
+        internal virtual void actionTimer_Tick(System.Object sender, System.EventArgs e)
         {
             actionTimer.Stop();
             closeView();
