@@ -101,8 +101,8 @@ namespace GALMENIX.View
             // Integer percentage: 3 of 8 pages gives 300/8 = 37. nImgNumber is not zero here
             // because StartOCR returns before starting the timer when there are no images.
             int value=this.convertIndex*100/this.nImgNumber;
-            this.ocrProgress.Value=(double)value;
-            this.ocrProgressWin.Value=(double)value;
+            this.ocrProgress.Value=value;
+            this.ocrProgressWin.Value=value;
             this.processLbl.Content=value.ToString()+"%";
             this.processLblWin.Content=value.ToString()+"%";
             if(this.convertIndex<this.nImgNumber)
@@ -263,7 +263,7 @@ namespace GALMENIX.View
                         {
                             mainWindow.ShowConfirmWindow("","The document does not exist.","",true);
                             ImageRepository.sharedInstance.RemoveFolder(captureDocumentViewModel.Folder);
-                            docListVM.ViewModels.Remove((ViewModelBase)captureDocumentViewModel);
+                            docListVM.ViewModels.Remove(captureDocumentViewModel);
                             break;
                         }
                     }
@@ -284,7 +284,7 @@ namespace GALMENIX.View
 
             // Zero-length files are deleted before the file check below. An error on one file is
             // ignored so it does not stop the others.
-            for(i=0;i<(int)files.Length;i++)
+            for(i=0;i<files.Length;i++)
             {
                 text=files[i];
 
@@ -328,7 +328,7 @@ namespace GALMENIX.View
                         {
                             mainWindow.ShowConfirmWindow("","The document does not exist.","",true);
                             ImageRepository.sharedInstance.RemoveFolder(captureDocumentViewModel.Folder);
-                            docListVM.ViewModels.Remove((ViewModelBase)captureDocumentViewModel);
+                            docListVM.ViewModels.Remove(captureDocumentViewModel);
                             break;
                         }
                     }
@@ -421,13 +421,13 @@ namespace GALMENIX.View
                             {
                                 if(mainWindow.ShowConfirmWindow("","The file has been processed, do you wish to open it now?","finish",false))
                                 {
-                                    ((DelegateCommand)captureDocumentViewModel.OpenDocumentCommand).Execute(null);
+                                    captureDocumentViewModel.OpenDocumentCommand.Execute(null);
                                 }
                             }
                             else
                             {
                                 mainWindow.ocrScrim.Visibility=Visibility.Collapsed;
-                                ((DelegateCommand)captureDocumentViewModel.OpenDocumentCommand).Execute(null);
+                                captureDocumentViewModel.OpenDocumentCommand.Execute(null);
                             }
 
                             break;
@@ -496,7 +496,7 @@ namespace GALMENIX.View
                     if(captureDocumentViewModel.Folder==this._ocrFolder)
                     {
                         mainWindow.ocrScrim.Visibility=Visibility.Collapsed;
-                        ((DelegateCommand)captureDocumentViewModel.OpenDocumentCommand).Execute(null);
+                        captureDocumentViewModel.OpenDocumentCommand.Execute(null);
                         break;
                     }
                 }
@@ -549,8 +549,8 @@ namespace GALMENIX.View
             {
                 this.windowGrid.Visibility=Visibility.Visible;
                 this.barGrid.Visibility=Visibility.Collapsed;
-                this.Height=(double)this.WINHEIGHT;
-                this.Width=(double)this.WINWIDTH;
+                this.Height=this.WINHEIGHT;
+                this.Width=this.WINWIDTH;
                 this.HorizontalAlignment=HorizontalAlignment.Center;
                 this.VerticalAlignment=VerticalAlignment.Center;
                 mainWindow.ocrScrim.Visibility=Visibility.Visible;
@@ -559,8 +559,8 @@ namespace GALMENIX.View
             {
                 this.windowGrid.Visibility=Visibility.Collapsed;
                 this.barGrid.Visibility=Visibility.Visible;
-                this.Height=(double)this.BARHEIGHT;
-                this.Width=(double)this.BARWIDTH;
+                this.Height=this.BARHEIGHT;
+                this.Width=this.BARWIDTH;
                 this.HorizontalAlignment=HorizontalAlignment.Left;
                 this.VerticalAlignment=VerticalAlignment.Bottom;
                 mainWindow.ocrScrim.Visibility=Visibility.Collapsed;
