@@ -269,8 +269,7 @@ namespace GALMENIX.View
                     }
                 }
 
-                int count=docListVM.ViewModels.Count;
-                Swift.__Global.println(count.ToString());
+                Swift.__Global.println(docListVM.ViewModels.Count.ToString());
                 this.closeView();
                 return;
             }//if file doesn't exist
@@ -308,9 +307,8 @@ namespace GALMENIX.View
             dataContext.IsOCRing=true;
             // The page count comes from the Images list, not from the files on disk.
             this.nImgNumber=Enumerable.Count<OcrImage>(this._ocrFolder.Images);
-            FileInfo fileInfo2=new FileInfo(this._ocrFolder.FolderPath);
             // The folder's last path segment becomes the merged PDF's name.
-            this.folderName=fileInfo2.Name;
+            this.folderName=new FileInfo(this._ocrFolder.FolderPath).Name;
             this.bookLbl.Content=this.folderName;
             this.bookLblWin.Text=this.folderName;
 
@@ -334,8 +332,7 @@ namespace GALMENIX.View
                     }
                 }
 
-                int count=docListVM.ViewModels.Count;
-                Swift.__Global.println(count.ToString());
+                Swift.__Global.println(docListVM.ViewModels.Count.ToString());
                 this.closeView();
                 return;
             }
