@@ -160,8 +160,7 @@ namespace GALMENIX
             // Folder "Book1" gives the document path followed by "Book1.pdf".
             string outFile = ClsUtils.sharedInstance.getDocumentPath() + folderName + ".pdf";
             mergePdfFiles(pdfList, outFile);
-            DocumentListViewModel dst = mainwdmodel.DocListVM;
-            dst.OpenDocumentPath = outFile;
+            mainwdmodel.DocListVM.OpenDocumentPath = outFile;
             this.Close();
         }
 
@@ -191,8 +190,7 @@ namespace GALMENIX
                 this.Close();
                 return;
             }
-            System.IO.FileInfo dirFileName = new System.IO.FileInfo(ocrFolder.FolderPath);
-            folderName = dirFileName.Name;
+            folderName = new System.IO.FileInfo(ocrFolder.FolderPath).Name;
 
             for(int i = 0; i < nImgNumber; i++)
             {
@@ -204,9 +202,9 @@ namespace GALMENIX
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow wd = (MainWindow)Application.Current.MainWindow;
+            MainWindow mainWindow = (MainWindow)Application.Current.MainWindow;
 
-            if (wd.ShowConfirmWindow("", "Are you sure you wish to cancel the conversion?", "", false))
+            if (mainWindow.ShowConfirmWindow("", "Are you sure you wish to cancel the conversion?", "", false))
             {
                 // Results still on their way no longer reach this window.
                 ClsDownloadAndUpload.sharedInstance.convertOcrCallback = null;
