@@ -19,8 +19,7 @@ namespace GALMENIX
             _folder = tmpFolder;
             // FileInfo is used only to take the last path segment and does not need the folder to
             // exist. A path ending in a separator gives an empty name.
-            FileInfo di = new FileInfo(_folder.FolderPath);
-            _folderName = di.Name;
+            _folderName = new FileInfo(_folder.FolderPath).Name;
 
             //pdf file-
             string pdfpath = ClsUtils.sharedInstance.getDocumentPath() + FolderName + ".pdf";
@@ -66,13 +65,13 @@ namespace GALMENIX
                 IsOCRed = false;
                 // The cast throws InvalidCastException if the application's main window is not a
                 // MainWindow.
-                MainWindow ma = (MainWindow)Application.Current.MainWindow;
+                MainWindow mainWindow = (MainWindow)Application.Current.MainWindow;
                 // Only one conversion runs at a time. While the OCR bar is visible the user is
                 // asked to retry, and no second PDF creation starts.
-                if (ma.ucOCRBar.Visibility == Visibility.Visible)
-                    ma.ShowConfirmWindow("", "We are converting other images to text now, please try it later.", "", true);
+                if (mainWindow.ucOCRBar.Visibility == Visibility.Visible)
+                    mainWindow.ShowConfirmWindow("", "We are converting other images to text now, please try it later.", "", true);
                 else
-                    ma.CreatePDF(Folder);
+                    mainWindow.CreatePDF(Folder);
             }
         }
         #region prop
