@@ -139,27 +139,27 @@ namespace GALMENIX {
           //获取Json中的字符串  
           string str = Encoding.UTF8.GetString(jsonStrParam);
 
-          BackData resultStr = JsonHelper.JsonDeserialize<BackData>(str);
+          BackData result = JsonHelper.JsonDeserialize<BackData>(str);
 
-          WebClient webClient2 = new WebClient();
-          downloadWebs.Add(webClient2);
+          WebClient downloadClient = new WebClient();
+          downloadWebs.Add(downloadClient);
           string downloadPath = System.IO.Path.GetDirectoryName(imagePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(imagePath) + ".pdf";
           pdfPaths.Add(downloadPath);
 
-          if (webClient2.IsBusy)
-            webClient2.CancelAsync();
+          if (downloadClient.IsBusy)
+            downloadClient.CancelAsync();
 
-          webClient2.DownloadFileAsync(new Uri(resultStr.pdfurl), downloadPath);
-          webClient2.DownloadProgressChanged += (senderD, eD) =>
+          downloadClient.DownloadFileAsync(new Uri(result.pdfurl), downloadPath);
+          downloadClient.DownloadProgressChanged += (senderD, eD) =>
           {
             if (downloadProgressCallback != null)
               downloadProgressCallback(eD.ProgressPercentage);
           };
 
 
-          webClient2.DownloadFileCompleted += (senderInner, eInner) =>
+          downloadClient.DownloadFileCompleted += (senderInner, eInner) =>
           {
-            downloadWebs.Remove(webClient2);
+            downloadWebs.Remove(downloadClient);
             pdfPaths.Remove(downloadPath);
             if (ocrPaths != null)
               foreach (var cachePath in ocrPaths) {
@@ -175,13 +175,13 @@ namespace GALMENIX {
                 convertOcrCallback("");
               }
               else {
-                HttpWebRequest webRequest1 = (HttpWebRequest)HttpWebRequest.Create(resultStr.pdfurl);
-                webRequest1.BeginGetResponse(lengResult =>
+                HttpWebRequest lengthRequest = (HttpWebRequest)HttpWebRequest.Create(result.pdfurl);
+                lengthRequest.BeginGetResponse(asyncResult =>
                 {
                   try {
-                    HttpWebRequest request = (HttpWebRequest)lengResult.AsyncState;
-                    HttpWebResponse response2 = (HttpWebResponse)request.EndGetResponse(lengResult);
-                    long len = response2.ContentLength;
+                    HttpWebRequest request = (HttpWebRequest)asyncResult.AsyncState;
+                    HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult);
+                    long len = response.ContentLength;
                     FileInfo downFile = new FileInfo(downloadPath);
                     if (downFile.Length == len)
                       convertOcrCallback(downloadPath);
@@ -189,13 +189,13 @@ namespace GALMENIX {
                       File.Delete(downloadPath);
                       convertOcrCallback("");
                     }
-                    response2.Close();
+                    response.Close();
                   }
                   catch (Exception) {
                     if (convertOcrCallback != null)
                       convertOcrCallback("");
                   }
-                }, webRequest1);
+                }, lengthRequest);
               }
           };
         }
@@ -234,28 +234,28 @@ namespace GALMENIX {
           //获取Json中的字符串  
           string str = Encoding.UTF8.GetString(jsonStrParam);
 
-          BackData resultStr = JsonHelper.JsonDeserialize<BackData>(str);
+          BackData result = JsonHelper.JsonDeserialize<BackData>(str);
 
           if (getQrCallback != null&&e.Error!=null) {
             getQrCallback("");
             return;
           }
 
-          WebClient webClient2 = new WebClient();
-          string downloadPath = NrFilePathManager.tempDirectory() + "\\" + Path.GetFileName(resultStr.qrpng);
+          WebClient downloadClient = new WebClient();
+          string downloadPath = NrFilePathManager.tempDirectory() + "\\" + Path.GetFileName(result.qrpng);
 
-          if (webClient2.IsBusy)
-            webClient2.CancelAsync();
+          if (downloadClient.IsBusy)
+            downloadClient.CancelAsync();
 
-          webClient2.DownloadFileAsync(new Uri(resultStr.qrpng), downloadPath);
-          webClient2.DownloadProgressChanged += (senderD, eD) =>
+          downloadClient.DownloadFileAsync(new Uri(result.qrpng), downloadPath);
+          downloadClient.DownloadProgressChanged += (senderD, eD) =>
           {
             if (downloadProgressCallback != null)
               downloadProgressCallback(eD.ProgressPercentage);
           };
 
 
-          webClient2.DownloadFileCompleted += (senderInner, eInner) =>
+          downloadClient.DownloadFileCompleted += (senderInner, eInner) =>
           {
             if (getQrCallback != null)
               if (eInner.Error != null)
