@@ -40,7 +40,7 @@ namespace GALMENIX
         
         public MainWindow mainWin { get; set; }
         public Rect RC { get; set; } = new Rect(0, 0, 0, 0);
-        internal SoundPlayer sp = new SoundPlayer();
+        internal SoundPlayer shutterSound = new SoundPlayer();
         public Capture captureOP { get; set; } = new Capture(0, 0, 500, 500, "");
         public Process[] processCurrent { get; set; }
         public CaptureBarWindow(MainWindow win)
@@ -57,7 +57,7 @@ namespace GALMENIX
         internal DispatcherTimer actionTimer = new DispatcherTimer();
         internal DispatcherTimer finishTimer = new DispatcherTimer();
 
-        internal string tmpFolderPath = "";
+        internal string tmpFolderName = "";
         internal NaturalReaderModel.Ocr tmpOCR = new Ocr();
         internal List<string> finalPaths = new List<string>();
         private void btnBack_Click(object sender, RoutedEventArgs e)
@@ -129,9 +129,9 @@ namespace GALMENIX
             finishTimer = new DispatcherTimer();
             finishTimer.Tick += this.FinishInvoke;
 
-            sp.SoundLocation = System.Windows.Forms.Application.StartupPath + "/photoShutter.wav";
+            shutterSound.SoundLocation = System.Windows.Forms.Application.StartupPath + "/photoShutter.wav";
             // Loaded ahead so the shutter sound played after each page does not wait on the file.
-            sp.LoadAsync();
+            shutterSound.LoadAsync();
         }
 
         void RefreshList()
@@ -199,8 +199,7 @@ namespace GALMENIX
             img.Save(tempPath, System.Drawing.Imaging.ImageFormat.Png);
             //3.设置为背景
             ImageBrush imgBrush = new ImageBrush();
-            System.Windows.Media.Imaging.BitmapImage img1 = new System.Windows.Media.Imaging.BitmapImage(new Uri(tempPath, UriKind.Absolute));
-            imgBrush.ImageSource = img1;
+            imgBrush.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri(tempPath, UriKind.Absolute));
             imgBrush.Stretch = Stretch.Fill;
             //4.释放资源
             img.Dispose();
@@ -243,8 +242,8 @@ namespace GALMENIX
                 string sTime = "#" + DateTime.Now.ToString("HH-mm-ss-fff");
                 // 3 pages at 14:05:09.123 give "Book (3 pics #14-05-09-123)"; 1 page gives "1
                 // pic".
-                tmpFolderPath = "Book (" + sPages + sTime + ")";
-                tmpOCR = mainWin.AddFolderVM(tmpFolderPath);
+                tmpFolderName = "Book (" + sPages + sTime + ")";
+                tmpOCR = mainWin.AddFolderVM(tmpFolderName);
 
 
                 string filepath = ClsUtils.sharedInstance.getImgTmpPath();
@@ -255,7 +254,7 @@ namespace GALMENIX
         }
         void capture_CaptureAudioDelegate()
         {
-            this.sp.Play();
+            this.shutterSound.Play();
         }
         void capture_CaptureFinishDelegate(List<String> paths)
         {
