@@ -16,7 +16,7 @@ namespace GALMENIX
         /// <summary>
         /// The key needs at least one dot, or keys[1] throws; parts after the second are ignored.
         /// </summary>
-        internal static string Read__key__(string cfgFileName, string key, string defaultval = "")
+        internal static string ReadString(string cfgFileName, string key, string defaultval = "")
         {
             var xml = new XmlDocument();
             XmlNode rootNode;
@@ -88,7 +88,7 @@ namespace GALMENIX
             if (node2 == null) return defaultval;
 
             // When toInt yields no value the result is 0, not defaultval.
-            return ((int)Swift.__ncf8c5a5b24fd29e62aadf2f9.toInt(node2.InnerText).GetValueOrDefault());
+            return (Swift.__ncf8c5a5b24fd29e62aadf2f9.toInt(node2.InnerText).GetValueOrDefault());
         }
 
         internal static bool Write(string cfgFileName, string key, string val)

@@ -75,8 +75,8 @@ namespace GALMENIX.Tests
             ClsConfigBase.Write(path, "Voice.Name", "Anna");
             ClsConfigBase.Write(path, "Font.Bold", true);
             ClsConfigBase.Write(path, "Font.Size", 12);
-            Assert.Equal(new object[] { "3", "Anna", true, 12 }, new object[] { ClsConfigBase.Read__key__(path, "Voice.Rate"),
-                ClsConfigBase.Read__key__(path, "Voice.Name"), ClsConfigBase.Read(path, "Font.Bold", false), ClsConfigBase.Read(path, "Font.Size", 0) });
+            Assert.Equal(new object[] { "3", "Anna", true, 12 }, new object[] { ClsConfigBase.ReadString(path, "Voice.Rate"),
+                ClsConfigBase.ReadString(path, "Voice.Name"), ClsConfigBase.Read(path, "Font.Bold", false), ClsConfigBase.Read(path, "Font.Size", 0) });
         }
 
         [Fact]
