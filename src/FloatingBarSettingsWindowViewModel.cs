@@ -49,7 +49,7 @@ namespace GALMENIX
             for (int i = 0; i < vlist.Count; i++)
             {
                 playnamelist.Add(vlist[i].showname);
-                int index = (int)vlist[i].vindex.toInt().GetValueOrDefault();
+                int index = vlist[i].vindex.toInt().GetValueOrDefault();
                 voiceindexlist.Add(index);
 
             }
@@ -222,7 +222,7 @@ namespace GALMENIX
         internal void OnSpeakerConfirm(nint e)
         {
             if (SpeakerConfirmEvent != null)
-                SpeakerConfirmEvent(this, new MyEventArgs((IntPtr)e));
+                SpeakerConfirmEvent(this, new MyEventArgs(e));
         }
         public event EventHandler<MyEventArgs> SpeakerConfirmEvent;
     }

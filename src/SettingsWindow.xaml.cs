@@ -133,7 +133,7 @@ namespace GALMENIX
                 vm.IsSimple = false;
 
             // toInt yields null for unparsable text, which falls back to position 0.
-            simpleComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0);
+            simpleComb.SelectedIndex = SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0;
 
             // Must run before the quality position is restored. Selecting a format fires
             // advancedComb_SelectionChanged, which fills qualityComb. If AudioFormat matches no
@@ -142,7 +142,7 @@ namespace GALMENIX
 
             // MP3Ogg holds a position, not a bitrate. The same position means a different kbit
             // value depending on AdvancedLevel.
-            qualityComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0);
+            qualityComb.SelectedIndex = SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0;
         }
 
         internal void SaveTextToMp3()
@@ -288,13 +288,13 @@ namespace GALMENIX
         {
             // IsChecked is bool?, and comparing it with true turns an indeterminate box into
             // false. A command whose key combo has no selection passes no key and keeps its stored one.
-            SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, (string)HKPlayComb.SelectedItem?.ToString(), "play");
-            SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, (string)HKMP3Comb.SelectedItem?.ToString(), "mp3");
-            SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, (string)HKMiniboardComb.SelectedItem?.ToString(), "miniboard");
-            SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, (string)HKPauseComb.SelectedItem?.ToString(), "pause");
-            SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, (string)HKSpeedUpComb.SelectedItem?.ToString(), "speedup");
-            SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, (string)HKSlowDownComb.SelectedItem?.ToString(), "slowdown");
-            SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, (string)HKSpeakerComb.SelectedItem?.ToString(), "speaker");
+            SettingsRepository.sharedInstance.addHotkey(HKPlayCtrlChk.IsChecked == true, HKPlayShiftChk.IsChecked == true, HKPlayAltChk.IsChecked == true, HKPlayComb.SelectedItem?.ToString(), "play");
+            SettingsRepository.sharedInstance.addHotkey(HKMP3CtrlChk.IsChecked == true, HKMP3ShiftChk.IsChecked == true, HKMP3AltChk.IsChecked == true, HKMP3Comb.SelectedItem?.ToString(), "mp3");
+            SettingsRepository.sharedInstance.addHotkey(HKMiniboardCtrlChk.IsChecked == true, HKMiniboardShiftChk.IsChecked == true, HKMiniboardAltChk.IsChecked == true, HKMiniboardComb.SelectedItem?.ToString(), "miniboard");
+            SettingsRepository.sharedInstance.addHotkey(HKPauseCtrlChk.IsChecked == true, HKPauseShiftChk.IsChecked == true, HKPauseAltChk.IsChecked == true, HKPauseComb.SelectedItem?.ToString(), "pause");
+            SettingsRepository.sharedInstance.addHotkey(HKSpeedUpCtrlChk.IsChecked == true, HKSpeedUpShiftChk.IsChecked == true, HKSpeedUpAltChk.IsChecked == true, HKSpeedUpComb.SelectedItem?.ToString(), "speedup");
+            SettingsRepository.sharedInstance.addHotkey(HKSlowDownCtrlChk.IsChecked == true, HKSlowDownShiftChk.IsChecked == true, HKSlowDownAltChk.IsChecked == true, HKSlowDownComb.SelectedItem?.ToString(), "slowdown");
+            SettingsRepository.sharedInstance.addHotkey(HKSpeakerCtrlChk.IsChecked == true, HKSpeakerShiftChk.IsChecked == true, HKSpeakerAltChk.IsChecked == true, HKSpeakerComb.SelectedItem?.ToString(), "speaker");
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace GALMENIX
                 // and the first voice is chosen.
                 try
                 {
-                    OfflineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
+                    OfflineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
                 }
                 catch (Exception)
                 {
@@ -442,8 +442,8 @@ namespace GALMENIX
                 // Language comes first. Its SelectionChanged handler reloads the speaker list and
                 // resets OnlineSpeakerComb to 0, which would overwrite a speaker position restored
                 // earlier.
-                OnlineLangComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0);
-                OnlineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0);
+                OnlineLangComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0;
+                OnlineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0;
             }
 
             // Matched by equality with the stored string. A resulting SelectionChanged updates
@@ -554,11 +554,11 @@ namespace GALMENIX
 
             vm.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
 
-            OfflineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
+            OfflineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
             
             // Language is restored before speaker for the same reason as in Window_Loaded.
-            OnlineLangComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0);
-            OnlineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0);
+            OnlineLangComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0;
+            OnlineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0;
 
             SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
@@ -594,7 +594,7 @@ namespace GALMENIX
             var vm = (SettingsWindowViewModel)this.DataContext;
             var val = SpeedComb.SelectedItem.ToString();
             // Non-numeric speed text becomes 0.
-            vm.Speed = (int)(val.toInt() ?? 0);
+            vm.Speed = val.toInt() ?? 0;
         }
 
         private void FontComb_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -41,7 +41,7 @@ namespace GALMENIX {
             _langList = this.GetLangs(_speakers);
             this.GetLocalVoices();
             // A Reader setting with no integer value becomes 0.
-            int readerno = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+            int readerno = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
             try
             {
                 // This read only probes the index. If it is negative or past the end, readerno
@@ -173,7 +173,7 @@ namespace GALMENIX {
                     hiddenItemCount = MAXROW;
                 // This writes the backing field directly, so no ListBoxHeight change is raised.
                 // Until this getter is first read, the height stays NaN.
-                _listBoxHeight = (double)ROWHEIGHT * hiddenItemCount + MOREVOICESHEIGHT;
+                _listBoxHeight = ROWHEIGHT * hiddenItemCount + MOREVOICESHEIGHT;
                 return _viewModels; }
         }
 

@@ -66,7 +66,7 @@ namespace GALMENIX {
                 _temp = _list[i];
                 // When toInt yields null, the index becomes 0. Names and indexes are added in
                 // pairs, so OnlineSpeakerIndexList[i] belongs to OnlineSpeakerList[i].
-                int index = (int)_temp.vindex.toInt().GetValueOrDefault();
+                int index = _temp.vindex.toInt().GetValueOrDefault();
                 _indexs.Add(index);
             }
             // New lists are assigned instead of filling the old ones, so the setters raise change

@@ -102,9 +102,9 @@ namespace GALMENIX.View
             }
             try
             {
-                speakerList.SelectedIndex = (int)idx;
+                speakerList.SelectedIndex = idx;
                 // Selecting past the list throws nothing, so reading the name here probes the index.
-                vm.SpeakerName = vm.SpeakerList[(int)idx];
+                vm.SpeakerName = vm.SpeakerList[idx];
             }
             catch (Exception)
             {
@@ -114,11 +114,11 @@ namespace GALMENIX.View
             }
             // SpeakerList and LangList are indexed together, so they must have the same count and
             // order as the list items. With no installed voice the starting name and language stay.
-            vm.SpeakerIndex = (int)idx;
+            vm.SpeakerIndex = idx;
             if (vm.SpeakerList.Count > 0)
             {
-                vm.SpeakerName = vm.SpeakerList[(int)idx];
-                vm.SpeakerLang = vm.LangList[(int)idx];
+                vm.SpeakerName = vm.SpeakerList[idx];
+                vm.SpeakerLang = vm.LangList[idx];
             }
             // The trial voices that can be downloaded follow the installed ones. Without the list
             // (no connection) only the installed voices are offered.
