@@ -24,7 +24,6 @@ namespace GALMENIX
 
         internal virtual void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
             
 
             if (SettingsRepository.sharedInstance.IsOffline)
@@ -32,38 +31,37 @@ namespace GALMENIX
             else
                 SpeakerModeComb.SelectedIndex=1;//online
 
-            if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1)
+            if (OfflineSpeakerComb.SelectedIndex == -1)
             {
 
-                SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+                SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
                 settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
 
                 //offlinereader
                 try
                 {
-                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+                    OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
                     // An index outside the list is not taken and throws nothing, so it is thrown here.
-                    if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1) throw new ArgumentOutOfRangeException("Reader");
+                    if (OfflineSpeakerComb.SelectedIndex == -1) throw new ArgumentOutOfRangeException("Reader");
                 }
                 catch (Exception exc)
                 {
                     SettingsRepository.sharedInstance.Reader = "0";
-                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex =0;
+                    OfflineSpeakerComb.SelectedIndex =0;
                 }
                 
-                floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
-                floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+                OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+                OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
 
             }
-            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+            SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
         }
 
         internal virtual void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingwindow = this;
-            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)floatingwindow.DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
-            FloatingBar floatingbar = (FloatingBar)floatingwindow.Owner;
+            FloatingBar floatingbar = (FloatingBar)Owner;
 
             MainWindow wind = (MainWindow)floatingbar.Owner;
 
@@ -102,27 +100,25 @@ namespace GALMENIX
                 wind.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
             settingsViewModel.SpeakerConfirmCommand.Execute(null);
-            floatingwindow.Close();
+            Close();
         }
 
         internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
             settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
-            floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
-            floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
-            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+            OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+            OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+            OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
 
-            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+            SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
-            floatingBarSettingsWindow.Close();
+            Close();
         }
         internal virtual void SpeakerModeComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
-            if (floatingBarSettingsWindow.SpeakerModeComb.SelectedIndex == 0)//offline
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
+            if (SpeakerModeComb.SelectedIndex == 0)//offline
                 settingsWindow.IsOfflineVoice = true;
             else
                 settingsWindow.IsOfflineVoice = false;
@@ -132,11 +128,10 @@ namespace GALMENIX
 
         internal virtual void OnlineLangComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
 
-            settingsWindow.ChangeSpeakersWithLangIndex(floatingBarSettingsWindow.OnlineLangComb.SelectedIndex);
-            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = 0;
+            settingsWindow.ChangeSpeakersWithLangIndex(OnlineLangComb.SelectedIndex);
+            OnlineSpeakerComb.SelectedIndex = 0;
         }
 
         internal virtual void OnlineSpeakerComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -148,10 +143,9 @@ namespace GALMENIX
 
         internal virtual void SpeedComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
 
-            String speedString = floatingBarSettingsWindow.SpeedComb.SelectedItem.ToString();
+            String speedString = SpeedComb.SelectedItem.ToString();
 
 
 
@@ -162,9 +156,8 @@ namespace GALMENIX
 
         internal virtual void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
             if (e.LeftButton == MouseButtonState.Pressed)
-                floatingBarSettingsWindow.DragMove();
+                DragMove();
         }
 
     }

@@ -69,8 +69,7 @@ namespace GALMENIX {
                 LocalVoiceViewModel voicemodel = new LocalVoiceViewModel(_speakerList[i], _langList[i], i);
                 this.ViewModels.Add(voicemodel);
             }
-            int n = this.ViewModels.Count;
-            Swift.__Global.println(n.ToString());
+            Swift.__Global.println(this.ViewModels.Count.ToString());
         }
         /// <summary>
         /// Trial voices are passed -1 as their index, whereas local voices get their list position.
@@ -80,8 +79,7 @@ namespace GALMENIX {
         {
             //限免声音
             string appPath = ClsUtils.sharedInstance.GetAPPPathbyReg();
-            ClsUtils.TrialVoiceListStc _tempTrialVoiceStc = new ClsUtils.TrialVoiceListStc();
-            _tempTrialVoiceStc = ClsUtils.sharedInstance.GettrialVoice();
+            ClsUtils.TrialVoiceListStc _tempTrialVoiceStc = ClsUtils.sharedInstance.GettrialVoice();
             string _trialPath = appPath + "\\voice\\engines";
             if (_tempTrialVoiceStc.voicelist != null)
             {

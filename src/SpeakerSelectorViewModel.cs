@@ -54,7 +54,6 @@ namespace GALMENIX {
         /// </summary>
         public virtual void ChangeSpeakersWithLangIndex(int nIndex)
         {
-            ClsOnline.onlinevoiceitem _temp;
             SettingsRepository _repository = SettingsRepository.sharedInstance;
             ClsOnline.voicelangList voicelang = _onlineLangAry[nIndex];
             List<ClsOnline.onlinevoiceitem> _list = _repository.getOnlinevoiceBylang(voicelang, _onlineStc);
@@ -63,10 +62,9 @@ namespace GALMENIX {
             for (int i = 0; i < _list.Count; i++)
             {
                 _names.Add(_list[i].showname);
-                _temp = _list[i];
                 // When toInt yields null, the index becomes 0. Names and indexes are added in
                 // pairs, so OnlineSpeakerIndexList[i] belongs to OnlineSpeakerList[i].
-                int index = _temp.vindex.toInt().GetValueOrDefault();
+                int index = _list[i].vindex.toInt().GetValueOrDefault();
                 _indexs.Add(index);
             }
             // New lists are assigned instead of filling the old ones, so the setters raise change

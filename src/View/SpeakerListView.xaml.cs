@@ -73,8 +73,7 @@ namespace GALMENIX.View
 
         public virtual void InitData()
         {
-            var view = this;
-            var vm = (SpeakerListViewModel)view.DataContext;
+            var vm = (SpeakerListViewModel)DataContext;
 
             vm.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
             // A missing or non-numeric Reader gives index 0.
@@ -129,13 +128,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (double?)view.GetValue(ListHeightProperty);
+                return (double?)GetValue(ListHeightProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(ListHeightProperty, value);
+                SetValue(ListHeightProperty, value);
             }
         }
 
