@@ -34,8 +34,8 @@ namespace GALMENIX
             if (OfflineSpeakerComb.SelectedIndex == -1)
             {
 
-                SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
-                settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+                SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
+                settingsViewModel.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
 
                 //offlinereader
                 try
@@ -63,26 +63,26 @@ namespace GALMENIX
 
             FloatingBar floatingbar = (FloatingBar)Owner;
 
-            MainWindow wind = (MainWindow)floatingbar.Owner;
+            MainWindow mainWindow = (MainWindow)floatingbar.Owner;
 
-            MainWindowViewModel wview = (MainWindowViewModel)wind.DataContext;
+            MainWindowViewModel mainVM = (MainWindowViewModel)mainWindow.DataContext;
 
-            wview.SpeakerVM.IsOfflineVoice = settingsViewModel.IsOfflineVoice;
+            mainVM.SpeakerVM.IsOfflineVoice = settingsViewModel.IsOfflineVoice;
 
                 if (settingsViewModel.IsOfflineVoice)
                 {
-                    wview.SpeakerVM.SpeakerIndex = OfflineSpeakerComb.SelectedIndex;
-                    wview.SpeakerVM.SpeakerName = OfflineSpeakerComb.SelectedItem.ToString();
+                    mainVM.SpeakerVM.SpeakerIndex = OfflineSpeakerComb.SelectedIndex;
+                    mainVM.SpeakerVM.SpeakerName = OfflineSpeakerComb.SelectedItem.ToString();
 
                     List<string> speakerlist = (List<string>)OfflineSpeakerComb.Tag;
-                    wview.SpeakerVM.SpeakerLang = speakerlist[OfflineSpeakerComb.SelectedIndex];
+                    mainVM.SpeakerVM.SpeakerLang = speakerlist[OfflineSpeakerComb.SelectedIndex];
                  }
                  else
                  {
-                        wview.SpeakerVM.SpeakerIndex = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex];
-                        wview.SpeakerVM.SpeakerName = settingsViewModel.OnlineSpeakerList[OnlineSpeakerComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerIndex = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerName = settingsViewModel.OnlineSpeakerList[OnlineSpeakerComb.SelectedIndex];
 
-                        wview.SpeakerVM.SpeakerLang = settingsViewModel.LanguageList[OnlineLangComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerLang = settingsViewModel.LanguageList[OnlineLangComb.SelectedIndex];
 
                  }
  
@@ -97,7 +97,7 @@ namespace GALMENIX
                     SettingsRepository.sharedInstance.OnLinekey = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
 
                 SettingsRepository.sharedInstance.Speed = settingsViewModel.Speed.ToString();
-                wind.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+                mainWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
             settingsViewModel.SpeakerConfirmCommand.Execute(null);
             Close();
@@ -105,8 +105,8 @@ namespace GALMENIX
 
         internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
-            settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
+            settingsViewModel.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
             OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
             OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
             OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
@@ -117,20 +117,20 @@ namespace GALMENIX
         }
         internal virtual void SpeakerModeComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
             if (SpeakerModeComb.SelectedIndex == 0)//offline
-                settingsWindow.IsOfflineVoice = true;
+                settingsViewModel.IsOfflineVoice = true;
             else
-                settingsWindow.IsOfflineVoice = false;
+                settingsViewModel.IsOfflineVoice = false;
  
 
         }
 
         internal virtual void OnlineLangComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
-            settingsWindow.ChangeSpeakersWithLangIndex(OnlineLangComb.SelectedIndex);
+            settingsViewModel.ChangeSpeakersWithLangIndex(OnlineLangComb.SelectedIndex);
             OnlineSpeakerComb.SelectedIndex = 0;
         }
 
@@ -143,14 +143,14 @@ namespace GALMENIX
 
         internal virtual void SpeedComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
             String speedString = SpeedComb.SelectedItem.ToString();
 
 
 
 
-            settingsWindow.Speed = Convert.ToInt32(speedString);
+            settingsViewModel.Speed = Convert.ToInt32(speedString);
 
         }
 

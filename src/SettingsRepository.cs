@@ -37,7 +37,7 @@ namespace GALMENIX
         /// load runs before HotKeyList is read, so each call returns the list as HotKey holds it
         /// after reloading, not as it was at the previous call.
         /// </summary>
-        public virtual List<HotKeyObject> loadHoykey()
+        public virtual List<HotKeyObject> loadHotkey()
         {
             HotKey.SharedInstance().load();
             return HotKey.SharedInstance().HotKeyList;
@@ -52,7 +52,7 @@ namespace GALMENIX
         {
             try
             {
-                List<HotKeyObject> list = this.loadHoykey();
+                List<HotKeyObject> list = this.loadHotkey();
                 // A null list means nothing gets registered; it is not treated as an error.
                 if (list != null)
                 {

@@ -219,7 +219,7 @@ namespace GALMENIX
         {
             // A null list leaves every hotkey row unset. Unknown commands are ignored, and if a
             // command appears twice the later entry wins.
-            List<HotKeyObject> list = SettingsRepository.sharedInstance.loadHoykey();
+            List<HotKeyObject> list = SettingsRepository.sharedInstance.loadHotkey();
             if (list != null)
             {
                 foreach (HotKeyObject o in list)
@@ -503,8 +503,8 @@ namespace GALMENIX
 
                 // Tag must hold a List<string> of languages parallel to the offline voice items,
                 // because the language is read at the same position.
-                List<string> list1 = (List<string>)OfflineSpeakerComb.Tag;
-                mainVM.SpeakerVM.SpeakerLang = list1[OfflineSpeakerComb.SelectedIndex];
+                List<string> langs = (List<string>)OfflineSpeakerComb.Tag;
+                mainVM.SpeakerVM.SpeakerLang = langs[OfflineSpeakerComb.SelectedIndex];
             }
             else
             {

@@ -338,8 +338,8 @@ namespace GALMENIX
         public void ChangeSpeakersWithLangIndex(int nIndex)
         {
             SettingsRepository repo = SettingsRepository.sharedInstance;
-            ClsOnline.voicelangList voiceItem = _onlineLangAry[nIndex];
-            List<ClsOnline.onlinevoiceitem> list = repo.getOnlinevoiceBylang(voiceItem, _onlineStc);
+            ClsOnline.voicelangList lang = _onlineLangAry[nIndex];
+            List<ClsOnline.onlinevoiceitem> list = repo.getOnlinevoiceBylang(lang, _onlineStc);
             List<string> onlineList = new List<string>();
             List<int> onlineListIndex = new List<int>();
             for (int i = 0; i < list.Count; ++i)
@@ -365,28 +365,28 @@ namespace GALMENIX
         /// </summary>
         List<string> GetSpeakers(List<clsTTS.VoiceItem> allVoices)
         {
-            List<string> strVoice = new List<string>();
+            List<string> names = new List<string>();
             if (allVoices != null)
             {
-                foreach (var str_item in allVoices)
+                foreach (var voice in allVoices)
                 {
-                    strVoice.Add(str_item.shortshowname);
+                    names.Add(voice.shortshowname);
                 }
             }
-            return strVoice;
+            return names;
         }
 
         List<string> GetLangs(List<clsTTS.VoiceItem> allVoices)
         {
-            List<string> strVoice = new List<string>();
+            List<string> langs = new List<string>();
             if (allVoices != null)
             {
-                foreach (var str_item in allVoices)
+                foreach (var voice in allVoices)
                 {
-                    strVoice.Add(str_item.language);
+                    langs.Add(voice.language);
                 }
             }
-            return strVoice;
+            return langs;
         }
 
         public DelegateCommand SpeakerConfirmCommand { get; set; }

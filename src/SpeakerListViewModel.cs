@@ -9,7 +9,7 @@ using Swift;
 
 namespace GALMENIX {
     /// <summary>
-    /// SpekearListViewModel
+    /// SpeakerListViewModel
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class SpeakerListViewModel : ViewModelBase
@@ -85,11 +85,11 @@ namespace GALMENIX {
             {
                 foreach (ClsUtils.TrialVoiceItem voice in _tempTrialVoiceStc.voicelist)
                 {
-                    TrialVoiceViewModel trailVoice = new TrialVoiceViewModel(voice.vname, voice.vc, -1, voice.vadd, voice.checkdir);
+                    TrialVoiceViewModel trialVoice = new TrialVoiceViewModel(voice.vname, voice.vc, -1, voice.vadd, voice.checkdir);
                     // A trial voice is listed only while its RegPath file does not exist under
                     // voice\engines.
-                    if (!File.Exists(_trialPath + "\\" + trailVoice.RegPath))
-                        this.ViewModels.Add(trailVoice);
+                    if (!File.Exists(_trialPath + "\\" + trialVoice.RegPath))
+                        this.ViewModels.Add(trialVoice);
                 }
             }
         }
@@ -166,12 +166,12 @@ namespace GALMENIX {
                 // example, 3 items give 44*3+4 = 136 and 10 items give 44*6+4 = 268.
                 if (_viewModels == null)
                     _viewModels = new ObservableCollection<ViewModelBase>();
-                int hiddenItemCount = _viewModels.Count;
+                int rowCount = _viewModels.Count;
                 if (_viewModels.Count > MAXROW)
-                    hiddenItemCount = MAXROW;
+                    rowCount = MAXROW;
                 // This writes the backing field directly, so no ListBoxHeight change is raised.
                 // Until this getter is first read, the height stays NaN.
-                _listBoxHeight = ROWHEIGHT * hiddenItemCount + MOREVOICESHEIGHT;
+                _listBoxHeight = ROWHEIGHT * rowCount + MOREVOICESHEIGHT;
                 return _viewModels; }
         }
 

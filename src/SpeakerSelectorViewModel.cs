@@ -8,7 +8,7 @@ using Swift;
 
 namespace GALMENIX {
     /// <summary>
-    /// SpekearSelectViewModel
+    /// SpeakerSelectorViewModel
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class SpeakerSelectorViewModel : ViewModelBase
@@ -58,19 +58,19 @@ namespace GALMENIX {
             ClsOnline.voicelangList voicelang = _onlineLangAry[nIndex];
             List<ClsOnline.onlinevoiceitem> _list = _repository.getOnlinevoiceBylang(voicelang, _onlineStc);
             List<string> _names = new List<string>();
-            List<int> _indexs = new List<int>();
+            List<int> _indexes = new List<int>();
             for (int i = 0; i < _list.Count; i++)
             {
                 _names.Add(_list[i].showname);
                 // When toInt yields null, the index becomes 0. Names and indexes are added in
                 // pairs, so OnlineSpeakerIndexList[i] belongs to OnlineSpeakerList[i].
                 int index = _list[i].vindex.toInt().GetValueOrDefault();
-                _indexs.Add(index);
+                _indexes.Add(index);
             }
             // New lists are assigned instead of filling the old ones, so the setters raise change
             // notifications. A plain List gives bindings no signal when it is modified in place.
             OnlineSpeakerList = _names;
-            OnlineSpeakerIndexList = _indexs;
+            OnlineSpeakerIndexList = _indexes;
         }
 
 

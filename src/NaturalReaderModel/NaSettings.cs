@@ -48,20 +48,20 @@ namespace NaturalReaderModel
             }
         }
 
-        public string GetEverything(string section, string defaultValue)
+        public string GetEverything(string name, string defaultValue)
         {
             lock (sync)
             {
                 string value;
-                return values.TryGetValue(section, out value) ? value : defaultValue;
+                return values.TryGetValue(name, out value) ? value : defaultValue;
             }
         }
 
-        public void SetEverything(string section, string value)
+        public void SetEverything(string name, string value)
         {
             lock (sync)
             {
-                values[section] = value ?? "";
+                values[name] = value ?? "";
                 using (FileStream stream = File.Create(ModelFile.PathOf(FileName)))
                 {
                     new XDocument(new XElement("settings", values.Select(v => new XElement("setting", new XAttribute("name", v.Key), v.Value)))).Save(stream);
