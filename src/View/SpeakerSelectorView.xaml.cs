@@ -194,7 +194,7 @@ namespace GALMENIX.View
         }
 
         //扬声器试用（下载按钮按钮）
-        internal virtual void Button_Click(object sender, RoutedEventArgs e)
+        internal virtual void lucydownloadbtn_Click(object sender, RoutedEventArgs e)
         {
             var mainWindow = (MainWindow)Application.Current.MainWindow;
             var model = ((MainWindowViewModel)mainWindow.DataContext);
@@ -234,7 +234,7 @@ namespace GALMENIX.View
             else
             {
                 model.IsDownloading = true;
-                // Same index rule as Button_Click; this button fetches Ryan for US and Peter for
+                // Same index rule as lucydownloadbtn_Click; this button fetches Ryan for US and Peter for
                 // UK.
                 switch (TrialCom.SelectedIndex) { 
                     case 0:
