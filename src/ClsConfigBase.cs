@@ -99,7 +99,6 @@ namespace GALMENIX
             XmlNode node2;
             var keys = new List<String>(key.Split(new[] { '.' }) ?? new String[0]);
 
-            xml = new XmlDocument();
             xml.XmlResolver = null;
             // The file must exist and parse; its other keys are saved back with this one.
             xml.Load(cfgFileName);
@@ -135,7 +134,6 @@ namespace GALMENIX
             XmlNode node2;
             var keys = new List<String>(key.Split(new[] { '.' }) ?? new String[0]);
 
-            xml = new XmlDocument();
             xml.XmlResolver = null;
             xml.Load(cfgFileName);
 
@@ -170,7 +168,6 @@ namespace GALMENIX
             XmlNode node2;
             var keys = new List<String>(key.Split(new[] { '.' }) ?? new String[0]);
 
-            xml = new XmlDocument();
             xml.XmlResolver = null;
             xml.Load(cfgFileName);
 
