@@ -41,9 +41,9 @@ namespace GALMENIX
         public void ChangeSpeakersWithLangIndex(int nIndex)
         {
             
-            SettingsRepository st = SettingsRepository.sharedInstance;
+            SettingsRepository repo = SettingsRepository.sharedInstance;
             ClsOnline.voicelangList lan = _onlineLangAry[nIndex];
-            List<ClsOnline.onlinevoiceitem> vlist= st.getOnlinevoiceBylang(lan, _onlineStc);
+            List<ClsOnline.onlinevoiceitem> vlist= repo.getOnlinevoiceBylang(lan, _onlineStc);
             List<string> playnamelist = new List<string>();
             List<int> voiceindexlist = new List<int>();
             for (int i = 0; i < vlist.Count; i++)
