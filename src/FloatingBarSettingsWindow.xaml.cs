@@ -24,7 +24,6 @@ namespace GALMENIX
 
         internal virtual void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
             
 
             if (SettingsRepository.sharedInstance.IsOffline)
@@ -32,59 +31,58 @@ namespace GALMENIX
             else
                 SpeakerModeComb.SelectedIndex=1;//online
 
-            if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1)
+            if (OfflineSpeakerComb.SelectedIndex == -1)
             {
 
-                SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
-                settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+                SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
+                settingsViewModel.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
 
                 //offlinereader
                 try
                 {
-                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+                    OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
                     // An index outside the list is not taken and throws nothing, so it is thrown here.
-                    if (floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex == -1) throw new ArgumentOutOfRangeException("Reader");
+                    if (OfflineSpeakerComb.SelectedIndex == -1) throw new ArgumentOutOfRangeException("Reader");
                 }
                 catch (Exception exc)
                 {
                     SettingsRepository.sharedInstance.Reader = "0";
-                    floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex =0;
+                    OfflineSpeakerComb.SelectedIndex =0;
                 }
                 
-                floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
-                floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+                OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+                OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
 
             }
-            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+            SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
         }
 
         internal virtual void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingwindow = this;
-            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)floatingwindow.DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
-            FloatingBar floatingbar = (FloatingBar)floatingwindow.Owner;
+            FloatingBar floatingbar = (FloatingBar)Owner;
 
-            MainWindow wind = (MainWindow)floatingbar.Owner;
+            MainWindow mainWindow = (MainWindow)floatingbar.Owner;
 
-            MainWindowViewModel wview = (MainWindowViewModel)wind.DataContext;
+            MainWindowViewModel mainVM = (MainWindowViewModel)mainWindow.DataContext;
 
-            wview.SpeakerVM.IsOfflineVoice = settingsViewModel.IsOfflineVoice;
+            mainVM.SpeakerVM.IsOfflineVoice = settingsViewModel.IsOfflineVoice;
 
                 if (settingsViewModel.IsOfflineVoice)
                 {
-                    wview.SpeakerVM.SpeakerIndex = OfflineSpeakerComb.SelectedIndex;
-                    wview.SpeakerVM.SpeakerName = OfflineSpeakerComb.SelectedItem.ToString();
+                    mainVM.SpeakerVM.SpeakerIndex = OfflineSpeakerComb.SelectedIndex;
+                    mainVM.SpeakerVM.SpeakerName = OfflineSpeakerComb.SelectedItem.ToString();
 
                     List<string> speakerlist = (List<string>)OfflineSpeakerComb.Tag;
-                    wview.SpeakerVM.SpeakerLang = speakerlist[OfflineSpeakerComb.SelectedIndex];
+                    mainVM.SpeakerVM.SpeakerLang = speakerlist[OfflineSpeakerComb.SelectedIndex];
                  }
                  else
                  {
-                        wview.SpeakerVM.SpeakerIndex = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex];
-                        wview.SpeakerVM.SpeakerName = settingsViewModel.OnlineSpeakerList[OnlineSpeakerComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerIndex = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerName = settingsViewModel.OnlineSpeakerList[OnlineSpeakerComb.SelectedIndex];
 
-                        wview.SpeakerVM.SpeakerLang = settingsViewModel.LanguageList[OnlineLangComb.SelectedIndex];
+                        mainVM.SpeakerVM.SpeakerLang = settingsViewModel.LanguageList[OnlineLangComb.SelectedIndex];
 
                  }
  
@@ -99,44 +97,41 @@ namespace GALMENIX
                     SettingsRepository.sharedInstance.OnLinekey = settingsViewModel.OnlineSpeakerIndexList[OnlineSpeakerComb.SelectedIndex].ToString();
 
                 SettingsRepository.sharedInstance.Speed = settingsViewModel.Speed.ToString();
-                wind.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+                mainWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
             settingsViewModel.SpeakerConfirmCommand.Execute(null);
-            floatingwindow.Close();
+            Close();
         }
 
         internal virtual void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
-            settingsWindow.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
-            floatingBarSettingsWindow.OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
-            floatingBarSettingsWindow.OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
-            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
+            settingsViewModel.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
+            OfflineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.Reader);
+            OnlineLangComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineLangIndex);
+            OnlineSpeakerComb.SelectedIndex = Convert.ToInt32(SettingsRepository.sharedInstance.OnLineVoiceIndex);
 
-            floatingBarSettingsWindow.SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
+            SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
-            floatingBarSettingsWindow.Close();
+            Close();
         }
         internal virtual void SpeakerModeComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
-            if (floatingBarSettingsWindow.SpeakerModeComb.SelectedIndex == 0)//offline
-                settingsWindow.IsOfflineVoice = true;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
+            if (SpeakerModeComb.SelectedIndex == 0)//offline
+                settingsViewModel.IsOfflineVoice = true;
             else
-                settingsWindow.IsOfflineVoice = false;
+                settingsViewModel.IsOfflineVoice = false;
  
 
         }
 
         internal virtual void OnlineLangComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
-            settingsWindow.ChangeSpeakersWithLangIndex(floatingBarSettingsWindow.OnlineLangComb.SelectedIndex);
-            floatingBarSettingsWindow.OnlineSpeakerComb.SelectedIndex = 0;
+            settingsViewModel.ChangeSpeakersWithLangIndex(OnlineLangComb.SelectedIndex);
+            OnlineSpeakerComb.SelectedIndex = 0;
         }
 
         internal virtual void OnlineSpeakerComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -148,23 +143,21 @@ namespace GALMENIX
 
         internal virtual void SpeedComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
-            SettingsWindowViewModel settingsWindow = (SettingsWindowViewModel)floatingBarSettingsWindow.DataContext;
+            SettingsWindowViewModel settingsViewModel = (SettingsWindowViewModel)DataContext;
 
-            String speedString = floatingBarSettingsWindow.SpeedComb.SelectedItem.ToString();
-
+            String speedString = SpeedComb.SelectedItem.ToString();
 
 
 
-            settingsWindow.Speed = Convert.ToInt32(speedString);
+
+            settingsViewModel.Speed = Convert.ToInt32(speedString);
 
         }
 
         internal virtual void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            FloatingBarSettingsWindow floatingBarSettingsWindow = this;
             if (e.LeftButton == MouseButtonState.Pressed)
-                floatingBarSettingsWindow.DragMove();
+                DragMove();
         }
 
     }

@@ -41,15 +41,15 @@ namespace GALMENIX
         public void ChangeSpeakersWithLangIndex(int nIndex)
         {
             
-            SettingsRepository st = SettingsRepository.sharedInstance;
+            SettingsRepository repo = SettingsRepository.sharedInstance;
             ClsOnline.voicelangList lan = _onlineLangAry[nIndex];
-            List<ClsOnline.onlinevoiceitem> vlist= st.getOnlinevoiceBylang(lan, _onlineStc);
+            List<ClsOnline.onlinevoiceitem> vlist= repo.getOnlinevoiceBylang(lan, _onlineStc);
             List<string> playnamelist = new List<string>();
             List<int> voiceindexlist = new List<int>();
             for (int i = 0; i < vlist.Count; i++)
             {
                 playnamelist.Add(vlist[i].showname);
-                int index = (int)vlist[i].vindex.toInt().GetValueOrDefault();
+                int index = vlist[i].vindex.toInt().GetValueOrDefault();
                 voiceindexlist.Add(index);
 
             }
@@ -222,7 +222,7 @@ namespace GALMENIX
         internal void OnSpeakerConfirm(nint e)
         {
             if (SpeakerConfirmEvent != null)
-                SpeakerConfirmEvent(this, new MyEventArgs((IntPtr)e));
+                SpeakerConfirmEvent(this, new MyEventArgs(e));
         }
         public event EventHandler<MyEventArgs> SpeakerConfirmEvent;
     }

@@ -9,7 +9,7 @@ using Swift;
 
 namespace GALMENIX {
     /// <summary>
-    /// SpekearListViewModel
+    /// SpeakerListViewModel
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class SpeakerListViewModel : ViewModelBase
@@ -41,7 +41,7 @@ namespace GALMENIX {
             _langList = this.GetLangs(_speakers);
             this.GetLocalVoices();
             // A Reader setting with no integer value becomes 0.
-            int readerno = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+            int readerno = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
             try
             {
                 // This read only probes the index. If it is negative or past the end, readerno
@@ -69,8 +69,7 @@ namespace GALMENIX {
                 LocalVoiceViewModel voicemodel = new LocalVoiceViewModel(_speakerList[i], _langList[i], i);
                 this.ViewModels.Add(voicemodel);
             }
-            int n = this.ViewModels.Count;
-            Swift.__Global.println(n.ToString());
+            Swift.__Global.println(this.ViewModels.Count.ToString());
         }
         /// <summary>
         /// Trial voices are passed -1 as their index, whereas local voices get their list position.
@@ -80,18 +79,17 @@ namespace GALMENIX {
         {
             //限免声音
             string appPath = ClsUtils.sharedInstance.GetAPPPathbyReg();
-            ClsUtils.TrialVoiceListStc _tempTrialVoiceStc = new ClsUtils.TrialVoiceListStc();
-            _tempTrialVoiceStc = ClsUtils.sharedInstance.GettrialVoice();
+            ClsUtils.TrialVoiceListStc _tempTrialVoiceStc = ClsUtils.sharedInstance.GettrialVoice();
             string _trialPath = appPath + "\\voice\\engines";
             if (_tempTrialVoiceStc.voicelist != null)
             {
                 foreach (ClsUtils.TrialVoiceItem voice in _tempTrialVoiceStc.voicelist)
                 {
-                    TrialVoiceViewModel trailVoice = new TrialVoiceViewModel(voice.vname, voice.vc, -1, voice.vadd, voice.checkdir);
+                    TrialVoiceViewModel trialVoice = new TrialVoiceViewModel(voice.vname, voice.vc, -1, voice.vadd, voice.checkdir);
                     // A trial voice is listed only while its RegPath file does not exist under
                     // voice\engines.
-                    if (!File.Exists(_trialPath + "\\" + trailVoice.RegPath))
-                        this.ViewModels.Add(trailVoice);
+                    if (!File.Exists(_trialPath + "\\" + trialVoice.RegPath))
+                        this.ViewModels.Add(trialVoice);
                 }
             }
         }
@@ -168,12 +166,12 @@ namespace GALMENIX {
                 // example, 3 items give 44*3+4 = 136 and 10 items give 44*6+4 = 268.
                 if (_viewModels == null)
                     _viewModels = new ObservableCollection<ViewModelBase>();
-                int hiddenItemCount = _viewModels.Count;
+                int rowCount = _viewModels.Count;
                 if (_viewModels.Count > MAXROW)
-                    hiddenItemCount = MAXROW;
+                    rowCount = MAXROW;
                 // This writes the backing field directly, so no ListBoxHeight change is raised.
                 // Until this getter is first read, the height stays NaN.
-                _listBoxHeight = (double)ROWHEIGHT * hiddenItemCount + MOREVOICESHEIGHT;
+                _listBoxHeight = ROWHEIGHT * rowCount + MOREVOICESHEIGHT;
                 return _viewModels; }
         }
 

@@ -73,8 +73,7 @@ namespace GALMENIX.View
 
         public virtual void InitData()
         {
-            var view = this;
-            var vm = (SpeakerListViewModel)view.DataContext;
+            var vm = (SpeakerListViewModel)DataContext;
 
             vm.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
             // A missing or non-numeric Reader gives index 0.
@@ -102,9 +101,9 @@ namespace GALMENIX.View
             }
             try
             {
-                speakerList.SelectedIndex = (int)idx;
+                speakerList.SelectedIndex = idx;
                 // Selecting past the list throws nothing, so reading the name here probes the index.
-                vm.SpeakerName = vm.SpeakerList[(int)idx];
+                vm.SpeakerName = vm.SpeakerList[idx];
             }
             catch (Exception)
             {
@@ -114,11 +113,11 @@ namespace GALMENIX.View
             }
             // SpeakerList and LangList are indexed together, so they must have the same count and
             // order as the list items. With no installed voice the starting name and language stay.
-            vm.SpeakerIndex = (int)idx;
+            vm.SpeakerIndex = idx;
             if (vm.SpeakerList.Count > 0)
             {
-                vm.SpeakerName = vm.SpeakerList[(int)idx];
-                vm.SpeakerLang = vm.LangList[(int)idx];
+                vm.SpeakerName = vm.SpeakerList[idx];
+                vm.SpeakerLang = vm.LangList[idx];
             }
             // The trial voices that can be downloaded follow the installed ones. Without the list
             // (no connection) only the installed voices are offered.
@@ -129,13 +128,11 @@ namespace GALMENIX.View
         {
             get
             {
-                var view = this;
-                return (double?)view.GetValue(ListHeightProperty);
+                return (double?)GetValue(ListHeightProperty);
             }
             set
             {
-                var view = this;
-                view.SetValue(ListHeightProperty, value);
+                SetValue(ListHeightProperty, value);
             }
         }
 
