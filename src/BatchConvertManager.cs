@@ -226,7 +226,7 @@ namespace GALMENIX
             {
                 ClsUtils utils = new ClsUtils();
                 // PDFs are opened with an empty password.
-                return utils.getTextFromPdf__passWord(filePath, "");
+                return utils.getTextFromPdf(filePath, "");
             }
             else if (Path.GetExtension(filePath).ToLower() == ".epub")
             {

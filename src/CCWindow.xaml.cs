@@ -117,8 +117,8 @@ namespace GALMENIX
       {
         ItemObject io = (ItemObject)this.speakerList.SelectedItem;
 
-        // Vaule holds the voice name from the TTS voice list.
-        String sCmd = "<VOICE REQUIRED=\"NAME=" + io.Vaule + "\">";
+        // Value holds the voice name from the TTS voice list.
+        String sCmd = "<VOICE REQUIRED=\"NAME=" + io.Value + "\">";
         // The first argument names the kind of command. The second is the exact tag text to insert
         // at the caret.
         this.insertCC("speaker", sCmd);

@@ -61,10 +61,10 @@ namespace GALMENIX
         {
             string nameValue, addressValue, languageValue, sexValue, checkdirValue;
 
-            public string vname { get => nameValue; set => nameValue = value; }
-            public string vadd { get => addressValue; set => addressValue = value; }
-            public string vc { get => languageValue; set => languageValue = value; }
-            public string vs { get => sexValue; set => sexValue = value; }
+            public string voiceName { get => nameValue; set => nameValue = value; }
+            public string voiceAddress { get => addressValue; set => addressValue = value; }
+            public string voiceLanguage { get => languageValue; set => languageValue = value; }
+            public string voiceSex { get => sexValue; set => sexValue = value; }
             public string checkdir { get => checkdirValue; set => checkdirValue = value; }
 
             public TrialVoiceItem(string avname, string avadd, string avc, string avs, string acheckdir)
@@ -150,10 +150,10 @@ namespace GALMENIX
             {
                 TrialVoiceItem vi = default(TrialVoiceItem);
 
-                vi.vname = VoiceListManager.SharedInstance().VoiceList[i].VoiceName;
-                vi.vadd = VoiceListManager.SharedInstance().VoiceList[i].UrlPath;
-                vi.vc = VoiceListManager.SharedInstance().VoiceList[i].Language;
-                vi.vs = VoiceListManager.SharedInstance().VoiceList[i].Sex;
+                vi.voiceName = VoiceListManager.SharedInstance().VoiceList[i].VoiceName;
+                vi.voiceAddress = VoiceListManager.SharedInstance().VoiceList[i].UrlPath;
+                vi.voiceLanguage = VoiceListManager.SharedInstance().VoiceList[i].Language;
+                vi.voiceSex = VoiceListManager.SharedInstance().VoiceList[i].Sex;
                 vi.checkdir = VoiceListManager.SharedInstance().VoiceList[i].ConfigPath;
 
                 arrv.Add(vi);
@@ -183,15 +183,15 @@ namespace GALMENIX
             {
                 TrialVoiceItem vi = default(TrialVoiceItem);
 
-                vi.vname = root.ChildNodes[i].ChildNodes[1].Name;
-                vi.vadd = root.ChildNodes[i].InnerText;
-                vi.vc = GetTrialVoiceLanguageName(root.ChildNodes[i].ChildNodes[2].Name);
-                vi.vs = root.ChildNodes[i].ChildNodes[3].Name;
+                vi.voiceName = root.ChildNodes[i].ChildNodes[1].Name;
+                vi.voiceAddress = root.ChildNodes[i].InnerText;
+                vi.voiceLanguage = GetTrialVoiceLanguageName(root.ChildNodes[i].ChildNodes[2].Name);
+                vi.voiceSex = root.ChildNodes[i].ChildNodes[3].Name;
                 vi.checkdir = root.ChildNodes[i].ChildNodes[4].Name.Split('-')[0] + "\\" + root.ChildNodes[i].ChildNodes[4].Name.Split('-')[1] + "\\" + root.ChildNodes[i].ChildNodes[4].Name.Split('-')[2];
 
                 arrv.Add(vi);
                 //add to model
-                VoiceListManager.SharedInstance().addVoice(vi.vname, vi.vc, vi.vs, vi.checkdir, vi.vadd);
+                VoiceListManager.SharedInstance().addVoice(vi.voiceName, vi.voiceLanguage, vi.voiceSex, vi.checkdir, vi.voiceAddress);
             }
 
             st.voicelist = arrv;
@@ -582,7 +582,7 @@ namespace GALMENIX
         }
 
         //read pdf txt from path with passwd
-        public virtual string getTextFromPdf__passWord(string pdfPath, string passWord = "")
+        public virtual string getTextFromPdf(string pdfPath, string passWord = "")
         {
             iTextSharp.text.pdf.PdfReader reader;
 

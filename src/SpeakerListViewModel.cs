@@ -85,7 +85,7 @@ namespace GALMENIX {
             {
                 foreach (ClsUtils.TrialVoiceItem voice in _tempTrialVoiceStc.voicelist)
                 {
-                    TrialVoiceViewModel trialVoice = new TrialVoiceViewModel(voice.vname, voice.vc, -1, voice.vadd, voice.checkdir);
+                    TrialVoiceViewModel trialVoice = new TrialVoiceViewModel(voice.voiceName, voice.voiceLanguage, -1, voice.voiceAddress, voice.checkdir);
                     // A trial voice is listed only while its RegPath file does not exist under
                     // voice\engines.
                     if (!File.Exists(_trialPath + "\\" + trialVoice.RegPath))

@@ -1198,7 +1198,7 @@ namespace GALMENIX.View
         }
         #endregion
         //listbox之间的切换
-        internal virtual void ListBoxItemMouseLeftButtonDown(object sender, RoutedEventArgs e)
+        internal virtual void ListBoxItemSelected(object sender, RoutedEventArgs e)
         {
             // Wired to ListBoxItem.Selected through PopupListItemStyle, not to a mouse event.
             ListBoxItem lbi = (ListBoxItem)sender;

@@ -17,7 +17,7 @@ namespace GALMENIX.View
             this.InitializeComponent();
         }
 
-        internal virtual void ListBoxItemMouseLeftButtonDown(object sender, RoutedEventArgs e)
+        internal virtual void ListBoxItemSelected(object sender, RoutedEventArgs e)
         {
             ListBoxItem item = (ListBoxItem)sender;
             if (item.Content is System.Windows.Controls.Label)

@@ -22,7 +22,7 @@ namespace GALMENIX.View
             this.InitializeComponent();
         }
         //SelectedEvent
-        internal virtual void ListBoxItemMouseLeftButtonDown(object sender,RoutedEventArgs e)
+        internal virtual void ListBoxItemSelected(object sender,RoutedEventArgs e)
         {
             // Dispatches on the Grid's Tag string, which must match one of these exactly. Other
             // tags and non-Grid content do nothing.

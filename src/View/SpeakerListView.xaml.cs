@@ -33,7 +33,7 @@ namespace GALMENIX.View
         /// programmatic SelectedIndex set in InitData. A local voice then becomes the stored
         /// reader, and the popup closes.
         /// </summary>
-        internal virtual void ListBoxItemMouseLeftButtonDown(object sender, RoutedEventArgs e)
+        internal virtual void ListBoxItemSelected(object sender, RoutedEventArgs e)
         {
             var t = (ListBoxItem)sender;
             var win = (MainWindow)Application.Current.MainWindow;

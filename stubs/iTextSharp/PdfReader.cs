@@ -1,5 +1,5 @@
 // Stand-in for iTextSharp's PDF reader and text extractor (iText 5, not served): only the members that
-// ClsUtils.getTextFromPdf__passWord calls. The reading is handed to PdfPig.
+// ClsUtils.getTextFromPdf calls. The reading is handed to PdfPig.
 using System.IO;
 using System.Text;
 using UglyToad.PdfPig;

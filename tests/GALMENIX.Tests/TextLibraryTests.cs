@@ -26,7 +26,7 @@ namespace GALMENIX.Tests
             string path = TempFile(".pdf");
             File.WriteAllBytes(path, builder.Build());
 
-            string text = new ClsUtils().getTextFromPdf__passWord(path, "");
+            string text = new ClsUtils().getTextFromPdf(path, "");
 
             Assert.Equal("First page here.Second page.", text.Replace("\n", "").Replace("\r", ""));
 
@@ -36,7 +36,7 @@ namespace GALMENIX.Tests
             string lockedPath = TempFile(".pdf");
             locked.Save(lockedPath);
 
-            text = new ClsUtils().getTextFromPdf__passWord(lockedPath, "secret");
+            text = new ClsUtils().getTextFromPdf(lockedPath, "secret");
 
             Assert.Equal("First page here.Second page.", text.Replace("\n", "").Replace("\r", ""));
         }

@@ -186,21 +186,21 @@ namespace GALMENIX.Tests
             Assert.Equal("OK", list.rst);
             Assert.Equal(4, list.voicelist.Count);
             ClsUtils.TrialVoiceItem first = list.voicelist[0];
-            Assert.Equal("Heather", first.vname);
-            Assert.Equal("US English", first.vc);
-            Assert.Equal("http://downloads.example/voices/HeatherTrial.exe", first.vadd);
-            Assert.Equal("Female", new ClsUtils().getsex(first.vs));
+            Assert.Equal("Heather", first.voiceName);
+            Assert.Equal("US English", first.voiceLanguage);
+            Assert.Equal("http://downloads.example/voices/HeatherTrial.exe", first.voiceAddress);
+            Assert.Equal("Female", new ClsUtils().getsex(first.voiceSex));
             Assert.Equal("Heather\\en_us\\heather.dat", first.checkdir);
 
             // As the download bar fetches it, with its progress.
-            string installer = Path.Combine(dir, first.vname + ".exe");
+            string installer = Path.Combine(dir, first.voiceName + ".exe");
             var progress = new List<int>();
             var o = new Outcome();
             using (var web = new WebClient())
             {
                 web.DownloadProgressChanged += (s, e) => progress.Add(e.ProgressPercentage);
                 web.DownloadFileCompleted += (s, e) => o.Named0("done")();
-                web.DownloadFileAsync(new Uri(first.vadd), installer);
+                web.DownloadFileAsync(new Uri(first.voiceAddress), installer);
                 Assert.Equal("done", o.Wait());
             }
             Assert.Contains("Heather", File.ReadAllText(installer));
