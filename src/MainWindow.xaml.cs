@@ -955,7 +955,7 @@ namespace GALMENIX
         /// Order of checks: version 0 gets the upgrade window, then an online voice is refused
         /// before any settings are read. The text is the editor selection, or the whole document if
         /// the trimmed selection is empty. In the PDF view the selection is used only when
-        /// IsManulSelected, and on any error all text is used. Empty text converts nothing.
+        /// IsManualSelected, and on any error all text is used. Empty text converts nothing.
         /// </summary>
         private void btnMP3_Click(object sender, RoutedEventArgs e)
         {
@@ -1022,7 +1022,7 @@ namespace GALMENIX
             {
                 try
                 {
-                    if (dxPDFView.IsManulSelected)
+                    if (dxPDFView.IsManualSelected)
                     {
                         string str = dxPDFView.pdfReader.Document.SelectionResults.Text;
                         str = str.Trim();

@@ -84,7 +84,7 @@ namespace GALMENIX.View
             set { SetValue(FindTextProperty, value); }
         }
 
-        public bool IsManulSelected { get; set; }
+        public bool IsManualSelected { get; set; }
 
 
         public static readonly DependencyProperty TotalPagesProperty =
@@ -220,7 +220,7 @@ namespace GALMENIX.View
         {
             // Each new search text resets the manual-selection flag. An empty text only does the
             // reset.
-            IsManulSelected = false;
+            IsManualSelected = false;
             if (FindText == string.Empty)
             {
 
@@ -246,11 +246,11 @@ namespace GALMENIX.View
                 // whitespace-only selection leaves the flag as it was.
                 string s = pdfReader.Document.SelectionResults.Text.Trim();
                 if (s.Length > 0)
-                    IsManulSelected = true;
+                    IsManualSelected = true;
             }
             catch(System.Exception)
             {
-                IsManulSelected = false;
+                IsManualSelected = false;
             }
         }
 
