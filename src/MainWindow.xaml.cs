@@ -485,7 +485,7 @@ namespace GALMENIX
 
         /// <summary>
         /// The order matters here. The window handle exists by Loaded, so it can be given to both
-        /// hot key objects. The message hook is attached before regishotkey, so the first key
+        /// hot key objects. The message hook is attached before registerHotkeys, so the first key
         /// presses are not lost. Every service callback is assigned before the request that fires
         /// it. Any exception shows its message and skips all later steps, including the
         /// registration thread.
@@ -505,7 +505,7 @@ namespace GALMENIX
            
                 WindowInteropHelper tmpHwnd = new WindowInteropHelper(this);
                 IntPtr tmpPtr = tmpHwnd.Handle;
-                NaturalReaderModel.HotKey.SharedInstance().recieveHandle = tmpPtr;
+                NaturalReaderModel.HotKey.SharedInstance().receiveHandle = tmpPtr;
             
                 ClassHotKey.clsHK tmpHk = ClassHotKey.clsHK.SharedInstance();
 
@@ -513,7 +513,7 @@ namespace GALMENIX
                 tmpHk.setHwnd();
                 
                 tmpHk.sendmsghook += new ClassHotKey.clsHK.MSGHooK(getmsghook);
-                SettingsRepository.sharedInstance.regishotkey();
+                SettingsRepository.sharedInstance.registerHotkeys();
 
                 ClsCheckService.sharedInstance.CheckOSNoUpdateCallback = CallBack_OSNoUpdate;
                 ClsCheckService.sharedInstance.CheckOSSuggestUpdateCallback = CallBack_OSSuggestUpdate;

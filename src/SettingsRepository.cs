@@ -48,7 +48,7 @@ namespace GALMENIX
         /// loading or from a single entry, ends the loop and is swallowed, so entries after a
         /// failing one are not added and the caller is not told.
         /// </summary>
-        public virtual void regishotkey()
+        public virtual void registerHotkeys()
         {
             try
             {

@@ -17,7 +17,7 @@ namespace NaturalReaderModel
 
     /// <summary>
     /// The global hot-keys, kept in hotkey.xml and registered with Windows for the window whose
-    /// handle is recieveHandle. Command i of Commands is registered under id 1000 + i, the ids
+    /// handle is receiveHandle. Command i of Commands is registered under id 1000 + i, the ids
     /// that MainWindow.getmsghook acts on.
     /// </summary>
     public class HotKey
@@ -34,7 +34,7 @@ namespace NaturalReaderModel
         [DllImport("user32.dll")]
         static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
-        public IntPtr recieveHandle { get; set; }
+        public IntPtr receiveHandle { get; set; }
         public List<HotKeyObject> HotKeyList { get; set; }
 
         public static HotKey SharedInstance()
@@ -81,15 +81,15 @@ namespace NaturalReaderModel
             ModelFile.Save(FileName, HotKeyList);
 
             int index = Array.IndexOf(Commands, cmd);
-            if (index < 0 || recieveHandle == IntPtr.Zero)
+            if (index < 0 || receiveHandle == IntPtr.Zero)
                 return;
             uint modifiers = (ctl ? MOD_CONTROL : 0) | (shift ? MOD_SHIFT : 0) | (alt ? MOD_ALT : 0);
             // One letter or digit is its own key code; other names are those of the Keys enumeration.
             uint code = key.Length == 1 ? char.ToUpperInvariant(key[0]) : (uint)(Keys)Enum.Parse(typeof(Keys), key, true);
             try
             {
-                UnregisterHotKey(recieveHandle, 1000 + index);
-                RegisterHotKey(recieveHandle, 1000 + index, modifiers, code);
+                UnregisterHotKey(receiveHandle, 1000 + index);
+                RegisterHotKey(receiveHandle, 1000 + index, modifiers, code);
             }
             catch (DllNotFoundException)
             {
