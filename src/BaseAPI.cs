@@ -38,7 +38,7 @@ namespace GALMENIX
         /// Blocks the calling thread until the callback releases the lock, with no timeout on the
         /// wait. Results are written before UnLock, so they are set when Lock returns.
         /// </summary>
-        internal virtual Tuple<bool?, string, List<byte>> API__path__data(string method, string path, Dictionary<string, string> data)
+        internal virtual Tuple<bool?, string, List<byte>> CallAPI(string method, string path, Dictionary<string, string> data)
         {
             bool rstIsErr = false;
             string rstType = null;

@@ -147,7 +147,7 @@ namespace GALMENIX
             var data = new Dictionary<string, string> { { "text", list[i] }, { "voice", speaker.ToString() }, { "speed", speed.ToString() } };
             return Task.Run(() =>
             {
-                Tuple<bool?, string, List<byte>> r = new BaseAPI().API__path__data("POST", "/tts", data);
+                Tuple<bool?, string, List<byte>> r = new BaseAPI().CallAPI("POST", "/tts", data);
                 return r.Item1 == false && r.Item3 != null ? r.Item3.ToArray() : null;
             });
         }

@@ -62,7 +62,7 @@ namespace GALMENIX.Tests
     {
         private static Tuple<bool?, string, List<byte>> Call(BaseAPI api, string method, string path, Dictionary<string, string> data)
         {
-            Task<Tuple<bool?, string, List<byte>>> t = Task.Run(() => api.API__path__data(method, path, data));
+            Task<Tuple<bool?, string, List<byte>>> t = Task.Run(() => api.CallAPI(method, path, data));
             Assert.True(t.Wait(15000), "no answer");
             return t.Result;
         }

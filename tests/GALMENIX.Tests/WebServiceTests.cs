@@ -212,12 +212,12 @@ namespace GALMENIX.Tests
         {
             var api = new BaseAPI();
 
-            Tuple<bool?, string, List<byte>> speech = api.API__path__data("POST", "/tts", new Dictionary<string, string> { { "text", "Hello there." }, { "voice", "2" }, { "speed", "0" } });
+            Tuple<bool?, string, List<byte>> speech = api.CallAPI("POST", "/tts", new Dictionary<string, string> { { "text", "Hello there." }, { "voice", "2" }, { "speed", "0" } });
 
             Assert.Equal(false, speech.Item1);
             Assert.Equal("audio/wav", speech.Item2);
             Assert.Equal("RIFF", Encoding.ASCII.GetString(speech.Item3.Take(4).ToArray()));
-            Assert.Equal(true, api.API__path__data("POST", "/tts", new Dictionary<string, string> { { "text", "Hello." }, { "voice", "99" } }).Item1);
+            Assert.Equal(true, api.CallAPI("POST", "/tts", new Dictionary<string, string> { { "text", "Hello." }, { "voice", "99" } }).Item1);
         }
 
         [Fact]
