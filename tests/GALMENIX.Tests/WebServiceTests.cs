@@ -144,11 +144,19 @@ namespace GALMENIX.Tests
             Assert.Equal("pdf:", o.Wait());
             Assert.Empty(up.ocrPaths);
 
-            // The server goes away once the PDF is downloaded, so its length can't be checked.
+            // The server goes away once the PDF is downloaded, so its length can't be checked. The
+            // progress handler is attached after the download starts, so a small PDF can arrive before
+            // it and report no progress: such a download leaves the server up and is tried again.
             File.WriteAllBytes(image, Convert.FromBase64String(Png4x4));
-            up.downloadProgressCallback = p => { if (p == 100) standIn.Stop(); };
-            up.UploadImageToGetPdf(image);
-            Assert.Equal("pdf:", o.Wait());
+            bool stopped = false;
+            up.downloadProgressCallback = p => { if (p == 100) { standIn.Stop(); stopped = true; } };
+            string result = "";
+            for (int i = 0; i < 5 && !stopped; i++)
+            {
+                up.UploadImageToGetPdf(image);
+                result = o.Wait();
+            }
+            Assert.Equal("pdf:", result);
             File.Delete(Path.GetDirectoryName(image) + "\\page1.pdf");
 
             // With no callback assigned, failed uploads end quietly.
