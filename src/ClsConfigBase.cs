@@ -88,7 +88,7 @@ namespace GALMENIX
             if (node2 == null) return defaultval;
 
             // When toInt yields no value the result is 0, not defaultval.
-            return (Swift.__ncf8c5a5b24fd29e62aadf2f9.toInt(node2.InnerText).GetValueOrDefault());
+            return ((int)Swift.__ncf8c5a5b24fd29e62aadf2f9.toInt(node2.InnerText).GetValueOrDefault());
         }
 
         internal static bool Write(string cfgFileName, string key, string val)

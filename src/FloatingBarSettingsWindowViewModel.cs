@@ -49,7 +49,7 @@ namespace GALMENIX
             for (int i = 0; i < vlist.Count; i++)
             {
                 playnamelist.Add(vlist[i].showname);
-                int index = vlist[i].vindex.toInt().GetValueOrDefault();
+                int index = (int)vlist[i].vindex.toInt().GetValueOrDefault();
                 voiceindexlist.Add(index);
 
             }

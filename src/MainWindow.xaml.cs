@@ -433,7 +433,7 @@ namespace GALMENIX
             MainWindowViewModel mainVM = (MainWindowViewModel)this.DataContext;
 
             string strSpeed = SpeedComb.SelectedItem.ToString();
-            mainVM.Speed = strSpeed.toInt() ?? 0;
+            mainVM.Speed = (int)(strSpeed.toInt() ?? 0);
             SettingsRepository.sharedInstance.Speed = strSpeed;
         }
 
@@ -856,7 +856,7 @@ namespace GALMENIX
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             int count = tmpVM.SpeakerVM.SpeakerList.Count;
-                            int i = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
+                            int i = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
                             if (i < count - 1)
                                 i++;
                             else
@@ -978,9 +978,9 @@ namespace GALMENIX
 
             int nVoiceIndex = mainVM.SpeakerVM.SpeakerIndex;
             int nVoiceRate = mainVM.Speed;
-            int Optioncontrol = SettingsRepository.sharedInstance.OptionControl.toInt() ?? 0;
-            int Simplycontrol = SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0;
-            int mp3OGG = SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0;
+            int Optioncontrol = (int)((SettingsRepository.sharedInstance.OptionControl).toInt() ?? 0);
+            int Simplycontrol = (int)((SettingsRepository.sharedInstance.SimplyControl).toInt() ?? 0);
+            int mp3OGG = (int)((SettingsRepository.sharedInstance.MP3Ogg).toInt() ?? 0);
 
             clsVoice.SetVoice(nVoiceIndex);
             clsVoice.SetRate(nVoiceRate);

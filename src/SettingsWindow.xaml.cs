@@ -133,7 +133,7 @@ namespace GALMENIX
                 vm.IsSimple = false;
 
             // toInt yields null for unparsable text, which falls back to position 0.
-            simpleComb.SelectedIndex = SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0;
+            simpleComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.SimplyControl.toInt() ?? 0);
 
             // Must run before the quality position is restored. Selecting a format fires
             // advancedComb_SelectionChanged, which fills qualityComb. If AudioFormat matches no
@@ -142,7 +142,7 @@ namespace GALMENIX
 
             // MP3Ogg holds a position, not a bitrate. The same position means a different kbit
             // value depending on AdvancedLevel.
-            qualityComb.SelectedIndex = SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0;
+            qualityComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.MP3Ogg.toInt() ?? 0);
         }
 
         internal void SaveTextToMp3()
@@ -431,7 +431,7 @@ namespace GALMENIX
                 // and the first voice is chosen.
                 try
                 {
-                    OfflineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
+                    OfflineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
                 }
                 catch (Exception)
                 {
@@ -442,8 +442,8 @@ namespace GALMENIX
                 // Language comes first. Its SelectionChanged handler reloads the speaker list and
                 // resets OnlineSpeakerComb to 0, which would overwrite a speaker position restored
                 // earlier.
-                OnlineLangComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0;
-                OnlineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0;
+                OnlineLangComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0);
+                OnlineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0);
             }
 
             // Matched by equality with the stored string. A resulting SelectionChanged updates
@@ -554,11 +554,11 @@ namespace GALMENIX
 
             vm.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
 
-            OfflineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt() ?? 0;
+            OfflineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.Reader.toInt() ?? 0);
             
             // Language is restored before speaker for the same reason as in Window_Loaded.
-            OnlineLangComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0;
-            OnlineSpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0;
+            OnlineLangComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineLangIndex.toInt() ?? 0);
+            OnlineSpeakerComb.SelectedIndex = (int)(SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt() ?? 0);
 
             SpeedComb.SelectedItem = SettingsRepository.sharedInstance.Speed;
 
@@ -594,7 +594,7 @@ namespace GALMENIX
             var vm = (SettingsWindowViewModel)this.DataContext;
             var val = SpeedComb.SelectedItem.ToString();
             // Non-numeric speed text becomes 0.
-            vm.Speed = val.toInt() ?? 0;
+            vm.Speed = (int)(val.toInt() ?? 0);
         }
 
         private void FontComb_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -41,7 +41,7 @@ namespace GALMENIX {
             _langList = this.GetLangs(_speakers);
             this.GetLocalVoices();
             // A Reader setting with no integer value becomes 0.
-            int readerno = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+            int readerno = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
             try
             {
                 // This read only probes the index. If it is negative or past the end, readerno

@@ -64,7 +64,7 @@ namespace GALMENIX {
                 _names.Add(_list[i].showname);
                 // When toInt yields null, the index becomes 0. Names and indexes are added in
                 // pairs, so OnlineSpeakerIndexList[i] belongs to OnlineSpeakerList[i].
-                int index = _list[i].vindex.toInt().GetValueOrDefault();
+                int index = (int)_list[i].vindex.toInt().GetValueOrDefault();
                 _indexes.Add(index);
             }
             // New lists are assigned instead of filling the old ones, so the setters raise change

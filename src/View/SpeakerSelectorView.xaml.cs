@@ -66,7 +66,7 @@ namespace GALMENIX.View
                 // A missing stored value becomes index 0 through GetValueOrDefault. If anything
                 // here throws, the stored reader is reset to "0" and the first offline voice is
                 // selected.
-                this.SpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+                this.SpeakerComb.SelectedIndex = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
             }
             catch (Exception)
             {
@@ -78,8 +78,8 @@ namespace GALMENIX.View
             // speaker to 0. Set in the other order, the stored speaker index would be overwritten.
             // If the language index is unchanged, the handler does not fire and the list stays as
             // it was.
-            this.OnlineLangCombo.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt().GetValueOrDefault();
-            this.OnlineSpeakerCombo.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt().GetValueOrDefault();
+            this.OnlineLangCombo.SelectedIndex = (int)SettingsRepository.sharedInstance.OnLineLangIndex.toInt().GetValueOrDefault();
+            this.OnlineSpeakerCombo.SelectedIndex = (int)SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt().GetValueOrDefault();
             // A previous index of -1 means the voice combo had no selection yet, so this is the
             // first call. Only then are VoiceIndex, VoiceName and VoiceLang pushed from the stored
             // settings; later calls only restore the combos.
@@ -87,7 +87,7 @@ namespace GALMENIX.View
             {
                 if (model.IsOfflineVoice == true)
                 {
-                    this.VoiceIndex = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+                    this.VoiceIndex = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
                     VoiceName = SpeakerComb.SelectedItem.ToString();
                     var lst = (List<string>)SpeakerComb.Tag;
                     // SpeakerComb.Tag holds a list of language names parallel to the combo items.
@@ -186,9 +186,9 @@ namespace GALMENIX.View
         {
             var model = ((SpeakerSelectorViewModel)this.DataContext);
             model.IsOfflineVoice = SettingsRepository.sharedInstance.IsOffline;
-            SpeakerComb.SelectedIndex = SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
-            this.OnlineLangCombo.SelectedIndex = SettingsRepository.sharedInstance.OnLineLangIndex.toInt().GetValueOrDefault();
-            this.OnlineSpeakerCombo.SelectedIndex = SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt().GetValueOrDefault();
+            SpeakerComb.SelectedIndex = (int)SettingsRepository.sharedInstance.Reader.toInt().GetValueOrDefault();
+            this.OnlineLangCombo.SelectedIndex = (int)SettingsRepository.sharedInstance.OnLineLangIndex.toInt().GetValueOrDefault();
+            this.OnlineSpeakerCombo.SelectedIndex = (int)SettingsRepository.sharedInstance.OnLineVoiceIndex.toInt().GetValueOrDefault();
 
             model.IsPopShow = false;
         }
